@@ -1,0 +1,87 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Reactor.Common.Infrastructure
+{
+    /// <summary>
+    /// Runs an async callback on a repeating timer. Ticks are skipped while the app is in the
+    /// background.
+    /// </summary>
+    public class BaseTimer
+    {
+        #region Fields
+
+        protected Timer _timer;
+        readonly Func<Task> _callbackTask;
+
+        protected int PeriodTimeSec;
+        protected int DelayTimeSec;
+
+        #endregion
+
+        #region Props
+
+        /// <summary>
+        /// Falls back to CancellationToken.None until the timer has been started.
+        /// </summary>
+        public CancellationToken TimerCancellationToken => _timer?.Token ?? CancellationToken.None;
+
+        #endregion
+
+        #region Constructor
+
+        public BaseTimer(Func<Task> callbackTask, int periodTimeSec, int delayTimeSec)
+        {
+            _callbackTask = callbackTask;
+            this.PeriodTimeSec = periodTimeSec;
+            this.DelayTimeSec = delayTimeSec;
+        }
+
+        #endregion
+
+        #region Methods
+
+        public void Start()
+        {
+            this.Start(DelayTimeSec, PeriodTimeSec);
+        }
+
+        public virtual void ReStart(int delayTimeSec, int periodTimeSec)
+        {
+            this.PeriodTimeSec = periodTimeSec;
+            this.DelayTimeSec = delayTimeSec;
+            this.Start();
+        }
+
+        /// <summary>
+        /// Disposes any running timer before creating a new one, so at most one timer fires at a
+        /// time.
+        /// </summary>
+        protected virtual void Start(int delayTimeSec, int period)
+        {
+            this.Dispose();
+            // The delay and period values are passed through unchanged to this Timer type.
+            _timer = new Timer(TimerCallback, 1, delayTimeSec, period, true);
+        }
+
+        public void Dispose()
+        {
+            _timer?.Dispose();
+        }
+
+        /// <summary>
+        /// async void, so an exception from the callback is not observed by any caller. Ticks can
+        /// overlap if a callback runs longer than the period.
+        /// </summary>
+        async void TimerCallback(object state)
+        {
+            if(!AppSettings.Instance.IsInBackground)
+            {
+                await _callbackTask.Invoke();
+            }
+        }
+
+        #endregion
+    }
+}

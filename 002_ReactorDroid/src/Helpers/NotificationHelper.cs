@@ -1,0 +1,159 @@
+using Android.App;
+using Android.Content;
+using Android.Media;
+using Android.Net;
+using Android.OS;
+using Reactor.Common.Enums;
+using Reactor.Common.Services.Db;
+using System;
+
+namespace Reactor.Droid.Helpers
+{
+    /// <summary>
+    /// Posts a single notification for a message. A new call replaces the previous one, because the
+    /// ID 1001 is fixed.
+    /// </summary>
+    class NotificationHelper
+    {
+        public static void ShowNotification(Context context, string contentTitle, string contentText, ActionType actionType, string url = "")
+        {
+            // Any failure, including a null launch intent or null system services, is swallowed,
+            // so the notification is silently dropped.
+            try
+            {
+                // The user's notification preference may be changed below to match the device
+                // ringer mode.
+                var notification = new DbService().Settings.NotificationType;
+
+                var alertSound = RingtoneManager.GetDefaultUri(RingtoneType.Notification);
+
+                PendingIntent pIntent = null;
+                switch (actionType)
+                {
+                    case ActionType.OpenApp:
+                        var intent = context.PackageManager.GetLaunchIntentForPackage(context.PackageName);
+                        intent.AddFlags(ActivityFlags.ClearTop);
+                        pIntent = PendingIntent.GetActivity(context, 0, intent, PendingIntentFlags.UpdateCurrent);
+                        break;
+                    case ActionType.Url:
+                        var uri = new Intent(Intent.ActionView);
+                        uri.SetData(Android.Net.Uri.Parse(url));
+                        // Flag 0 makes this PendingIntent mutable on older APIs. Request code 0 is
+                        // shared with OpenApp.
+                        pIntent = PendingIntent.GetActivity(context, 0, uri, 0);
+                        break;
+                }
+
+
+
+                // Android 8 (API 26) and above require channels. Sound and vibration there are set
+                // on the channel, not on the builder.
+                if (((int)Build.VERSION.SdkInt) >= 26)
+                {
+                    var audioManager = context.GetSystemService(Context.AudioService) as AudioManager;
+
+                    switch (audioManager.RingerMode)
+                    {
+                        case RingerMode.Vibrate:
+                            // In vibrate mode Default becomes Sound, which in this code means
+                            // vibration without a tone.
+                            if (notification == Common.Enums.NotificationType.Default)
+                            {
+                                notification = Common.Enums.NotificationType.Sound;
+                            }
+                            break;
+                        case RingerMode.Silent:
+                            notification = Common.Enums.NotificationType.Silent;
+                            break;
+                        case RingerMode.Normal:
+                            break;
+                        default:
+                            break;
+                    }
+
+                    // Each preference gets its own channel ID. The settings of an existing channel
+                    // cannot be changed once it is created, so a shared ID would keep the first
+                    // sound setting.
+                    var channelId = "AWSNotificationChannel";
+                    channelId += notification.ToString();
+
+                    NotificationChannel channel = new NotificationChannel(channelId, "AWSNotification", NotificationImportance.Default);
+
+                    Notification.Builder mNotificationBuilder = new Notification.Builder(context, channelId)
+                    .SetContentTitle(contentTitle)
+                    .SetContentText(contentText)
+                    .SetSmallIcon(Resource.Drawable.ic_notification);
+
+                    mNotificationBuilder.SetContentIntent(pIntent);
+
+                    if (notification == Common.Enums.NotificationType.Default)
+                    {
+                        AudioAttributes audioAttributes = new AudioAttributes.Builder()
+                        .SetContentType(AudioContentType.Sonification)
+                        .SetUsage(AudioUsageKind.Alarm).Build();
+
+                        channel.SetSound(alertSound, audioAttributes);
+                        // The pattern is off/on delays in milliseconds: wait 1000 ms, then vibrate
+                        // 1000 ms.
+                        channel.SetVibrationPattern(new long[] { 1000, 1000 });
+                        channel.EnableVibration(true);
+                    }
+
+                    if (notification == Common.Enums.NotificationType.Sound)
+                    {
+                        channel.SetSound(null, null);
+                        channel.SetVibrationPattern(new long[] { 1000, 1000 });
+                        channel.EnableVibration(true);
+                    }
+
+                    if (notification == Common.Enums.NotificationType.Silent)
+                    {
+                        channel.SetSound(null, null);
+                        channel.EnableVibration(false);
+                    }
+
+                    NotificationManager notificationManager =
+                    context.GetSystemService(Context.NotificationService) as NotificationManager;
+
+                    notificationManager.CreateNotificationChannel(channel);
+
+                    Notification notify = mNotificationBuilder.Build();
+                    notify.Flags = NotificationFlags.AutoCancel;
+                    notificationManager.Notify(1001, notify);
+                }
+                else
+                {
+                    Notification.Builder builder = new Notification.Builder(context)
+                    .SetContentTitle(contentTitle)
+                    .SetContentText(contentText)
+                    .SetSmallIcon(Resource.Drawable.ic_notification);
+
+                    builder.SetContentIntent(pIntent);
+
+                    if (notification == Common.Enums.NotificationType.Default)
+                    {
+                        // On older APIs Sound gets vibration only, and Silent sets neither sound
+                        // nor vibration.
+                        builder.SetVibrate(new long[] { 1000, 1000, 1000, 1000, 1000 })
+                        .SetSound(alertSound);
+                    }
+
+                    if (notification == Common.Enums.NotificationType.Sound)
+                    {
+                        builder.SetVibrate(new long[] { 1000, 1000, 1000, 1000, 1000 });
+                    }
+
+                    NotificationManager notificationManager =
+                    context.GetSystemService(Context.NotificationService) as NotificationManager;
+
+                    Notification notify = builder.Build();
+                    notify.Flags = NotificationFlags.AutoCancel;
+                    notificationManager.Notify(1001, notify);
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+    }
+}
