@@ -168,7 +168,7 @@ namespace Reactor.Common.Converters
         /// Same scheme as pressure: ratio 1 for matching or unlisted units, then optional snapping
         /// to the target's step.
         /// </summary>
-        public static double ConvertFromDeviceVolume(VolumeItem volumeItem, VolumeUnit volumeUnit, bool withRound)
+        public static double ConvertFromDeviceVolume(VolumeItem volumeItem, VolumeUnit volumeUnit, bool withRound = true)
         {
             double result = volumeItem.Value;
             float volumeRatio = 1;

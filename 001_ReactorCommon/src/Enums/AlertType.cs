@@ -12,6 +12,10 @@ namespace Reactor.Common.Enums
         /// </summary>
         MultiUserSystemName,
         MultiUserCycles,
-        MultiUserSetpoint
+        MultiUserSetpoint,
+        Default,
+        GotoMenu,
+        MotorRaceCondition,
+        NonStallingPump
     }
 }

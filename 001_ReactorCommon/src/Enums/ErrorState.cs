@@ -46,6 +46,7 @@ namespace Reactor.Common.Enums
         ExpiredCode,
         UserNotConfirmed,
 
-        RestrictedByCompany
+        RestrictedByCompany,
+        ApiProblem
     }
 }

@@ -16,6 +16,7 @@ namespace Reactor.Common.Enums
         DataInvalid,
         InvalidToken,
         WrongTimestamp,
-        Timeout
+        Timeout,
+        WrongSignature
     }
 }

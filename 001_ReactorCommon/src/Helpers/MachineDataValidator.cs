@@ -25,91 +25,91 @@ namespace Reactor.Common.Helpers
         public static bool IsValid(this MachineData machineData)
         {
             bool isValid = true;
-            if (machineData.TemperatureHeaterA == null || machineData.TemperatureHeaterA.Units == TemperatureUnits.None)
+            if (machineData.TemperatureHeaterA == null || machineData.TemperatureHeaterA.Units == TemperatureUnit.None)
             {
                 isValid = false;
             }
-            else if (machineData.TemperatureHeaterB == null || machineData.TemperatureHeaterB.Units == TemperatureUnits.None)
+            else if (machineData.TemperatureHeaterB == null || machineData.TemperatureHeaterB.Units == TemperatureUnit.None)
             {
                 isValid = false;
             }
-            else if (machineData.PressurePumpA == null || machineData.PressurePumpA.Units == PressureUnits.None)
+            else if (machineData.PressurePumpA == null || machineData.PressurePumpA.Units == PressureUnit.None)
             {
                 isValid = false;
             }
-            else if (machineData.PressurePumpB == null || machineData.PressurePumpB.Units == PressureUnits.None)
+            else if (machineData.PressurePumpB == null || machineData.PressurePumpB.Units == PressureUnit.None)
             {
                 isValid = false;
             }
-            else if (machineData.TemperatureHeaterASetpoint == null || machineData.TemperatureHeaterASetpoint.Units == TemperatureUnits.None)
+            else if (machineData.TemperatureHeaterASetpoint == null || machineData.TemperatureHeaterASetpoint.Units == TemperatureUnit.None)
             {
                 isValid = false;
             }
-            else if (machineData.TemperatureHeaterBSetpoint == null || machineData.TemperatureHeaterBSetpoint.Units == TemperatureUnits.None)
+            else if (machineData.TemperatureHeaterBSetpoint == null || machineData.TemperatureHeaterBSetpoint.Units == TemperatureUnit.None)
             {
                 isValid = false;
             }
-            else if (machineData.PressurePumpSetpoint == null || machineData.PressurePumpSetpoint.Units == PressureUnits.None)
+            else if (machineData.PressurePumpSetpoint == null || machineData.PressurePumpSetpoint.Units == PressureUnit.None)
             {
                 isValid = false;
             }
-            else if (machineData.UnitsPressure == null || machineData.UnitsPressure.Value == UnitsPressure.None)
+            else if (machineData.UnitsPressure == null || machineData.UnitsPressure.Value == Unit.None)
             {
                 isValid = false;
             }
-            else if (machineData.UnitsVolume == null || machineData.UnitsVolume.Value == UnitsVolume.None)
+            else if (machineData.UnitsVolume == null || machineData.UnitsVolume.Value == Unit.None)
             {
                 isValid = false;
             }
-            else if (machineData.UnitsTemperature == null || machineData.UnitsTemperature.Value == UnitsTemperature.None)
+            else if (machineData.UnitsTemperature == null || machineData.UnitsTemperature.Value == Unit.None)
             {
                 isValid = false;
             }
-            else if (machineData.PressurePumpMax == null || machineData.PressurePumpMax.Units == PressureUnits.None)
+            else if (machineData.PressurePumpMax == null || machineData.PressurePumpMax.Units == PressureUnit.None)
             {
                 isValid = false;
             }
-            else if (machineData.TemperatureHeaterBSetpoint == null || machineData.TemperatureHeaterBSetpoint.Units == TemperatureUnits.None)
+            else if (machineData.TemperatureHeaterBSetpoint == null || machineData.TemperatureHeaterBSetpoint.Units == TemperatureUnit.None)
             {
                 isValid = false;
             }
-            else if (machineData.TemperatureHeaterHoseMax == null || machineData.TemperatureHeaterHoseMax.Units == TemperatureUnits.None)
+            else if (machineData.TemperatureHeaterHoseMax == null || machineData.TemperatureHeaterHoseMax.Units == TemperatureUnit.None)
             {
                 isValid = false;
             }
-            else if (machineData.TemperatureHeaterABMax == null || machineData.TemperatureHeaterABMax.Units == TemperatureUnits.None)
+            else if (machineData.TemperatureHeaterABMax == null || machineData.TemperatureHeaterABMax.Units == TemperatureUnit.None)
             {
                 isValid = false;
             }
-            else if (machineData.ControlModePump == null || machineData.ControlModePump.Value == ControlMode.None)
+            else if (machineData.ControlModePump == null || machineData.ControlModePump.Value == PumpMode.None)
             {
                 isValid = false;
             }
-            else if (machineData.CurrentHeaterHose == null || machineData.CurrentHeaterHose.Units == CurrentUnits.None)
+            else if (machineData.CurrentHeaterHose == null || machineData.CurrentHeaterHose.Units == CurrentUnit.None)
             {
                 isValid = false;
             }
-            else if (machineData.CurrentHoseSetpoint == null || machineData.CurrentHoseSetpoint.Units == CurrentUnits.None)
+            else if (machineData.CurrentHoseSetpoint == null || machineData.CurrentHoseSetpoint.Units == CurrentUnit.None)
             {
                 isValid = false;
             }
-            else if (machineData.PressurePumpInletA == null || machineData.PressurePumpInletA.Units == PressureUnits.None)
+            else if (machineData.PressurePumpInletA == null || machineData.PressurePumpInletA.Units == PressureUnit.None)
             {
                 isValid = false;
             }
-            else if (machineData.PressurePumpInletB == null || machineData.PressurePumpInletB.Units == PressureUnits.None)
+            else if (machineData.PressurePumpInletB == null || machineData.PressurePumpInletB.Units == PressureUnit.None)
             {
                 isValid = false;
             }
-            else if (machineData.TemperaturePumpInletA == null || machineData.TemperaturePumpInletA.Units == TemperatureUnits.None)
+            else if (machineData.TemperaturePumpInletA == null || machineData.TemperaturePumpInletA.Units == TemperatureUnit.None)
             {
                 isValid = false;
             }
-            else if (machineData.TemperaturePumpInletB == null || machineData.TemperaturePumpInletB.Units == TemperatureUnits.None)
+            else if (machineData.TemperaturePumpInletB == null || machineData.TemperaturePumpInletB.Units == TemperatureUnit.None)
             {
                 isValid = false;
             }
-            else if (machineData.ControlModeHeaterHose == null || machineData.ControlModeHeaterHose.Value == ControlMode.None)
+            else if (machineData.ControlModeHeaterHose == null || machineData.ControlModeHeaterHose.Value == HoseControlMode.None)
             {
                 isValid = false;
             }
@@ -117,11 +117,11 @@ namespace Reactor.Common.Helpers
             {
                 isValid = false;
             }
-            else if (machineData.VolumePumpA == null || machineData.VolumePumpA.Units == VolumeUnits.None)
+            else if (machineData.VolumePumpA == null || machineData.VolumePumpA.Units == VolumeUnit.None)
             {
                 isValid = false;
             }
-            else if (machineData.VolumePumpB == null || machineData.VolumePumpB.Units == VolumeUnits.None)
+            else if (machineData.VolumePumpB == null || machineData.VolumePumpB.Units == VolumeUnit.None)
             {
                 isValid = false;
             }
@@ -189,11 +189,11 @@ namespace Reactor.Common.Helpers
             {
                 isValid = false;
             }
-            else if (machineData.MaterialAmountA == null || machineData.MaterialAmountA.Units == VolumeUnits.None)
+            else if (machineData.MaterialAmountA == null || machineData.MaterialAmountA.Units == VolumeUnit.None)
             {
                 isValid = false;
             }
-            else if (machineData.MaterialAmountB == null || machineData.MaterialAmountB.Units == VolumeUnits.None)
+            else if (machineData.MaterialAmountB == null || machineData.MaterialAmountB.Units == VolumeUnit.None)
             {
                 isValid = false;
             }

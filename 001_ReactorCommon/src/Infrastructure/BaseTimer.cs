@@ -31,7 +31,7 @@ namespace Reactor.Common.Infrastructure
 
         #region Constructor
 
-        public BaseTimer(Func<Task> callbackTask, int periodTimeSec, int delayTimeSec)
+        public BaseTimer(Func<Task> callbackTask, int periodTimeSec, int delayTimeSec = 0)
         {
             _callbackTask = callbackTask;
             this.PeriodTimeSec = periodTimeSec;

@@ -78,7 +78,7 @@ namespace Reactor.Common.Infrastructure
                 return;
             }
 
-            if(errorState == ErrorState.Good)
+            if(errorState == ErrorState.Success)
             {
                 InvalidResponseType = InvalidResponseHandlingType.None;
             }

@@ -6,12 +6,12 @@ namespace Reactor.Common.Infrastructure
 {
     public static class ItemExtensions
     {
-        public static double GetValue(this PressureItem pressureItem, PressureUnit unit, bool withRound)
+        public static double GetValue(this PressureItem pressureItem, PressureUnit unit, bool withRound = true)
         {
             return UnitConverter.ConvertFromDevicePressure(pressureItem, unit, withRound);
         }
 
-        public static double GetValue(this TemperatureItem temperatureItem, TemperatureUnit unit, bool withRound)
+        public static double GetValue(this TemperatureItem temperatureItem, TemperatureUnit unit, bool withRound = true)
         {
             return UnitConverter.ConvertFromDeviceTemperature(temperatureItem, unit, withRound);
         }
@@ -20,7 +20,7 @@ namespace Reactor.Common.Infrastructure
         /// A null volume item reads as 0. The pressure and temperature overloads do not guard
         /// against null.
         /// </summary>
-        public static double GetValue(this VolumeItem volumeItem, VolumeUnit unit, bool withRound)
+        public static double GetValue(this VolumeItem volumeItem, VolumeUnit unit, bool withRound = true)
         {
             if(volumeItem == null)
             {

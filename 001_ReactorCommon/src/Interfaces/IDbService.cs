@@ -2,7 +2,7 @@ using Reactor.Common.Models.Alerts;
 using Reactor.Common.Infrastructure;
 using Reactor.Common.Models.DB;
 using Reactor.Common.Models.Reactor;
-using Reactor.Common.Services.Db.DbService;
+using static Reactor.Common.Services.Db.DbService;
 using System.Collections.Generic;
 
 namespace Reactor.Common.Interfaces

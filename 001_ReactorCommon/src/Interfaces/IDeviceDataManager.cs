@@ -16,7 +16,7 @@ namespace Reactor.Common.Interfaces
         /// Reads are keyed by device token and may be cancelled.
         /// </summary>
         Task<ResponseWrapper<DeviceDataModel>> GetDeviceData(string deviceToken, CancellationToken token);
-        Task<ResponseWrapper<SetPointResponseModel>> SendDeviceData(string deviceToken, DeviceDataModel deviceDataModel, CancellationToken token);
+        Task<ResponseWrapper<SetPointResponseModel>> SendDeviceData(string deviceToken, DeviceDataModel deviceDataModel, CancellationToken token = default);
         /// <summary>
         /// Leaderboard is built from the given reactors.
         /// </summary>

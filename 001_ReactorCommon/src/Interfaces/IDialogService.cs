@@ -1,5 +1,4 @@
 using Reactor.Common.Infrastructure.Attributes;
-using Reactor.Common.Infrastructure.Converters;
 using Reactor.Common.ViewModels;
 using System.Threading.Tasks;
 
@@ -20,7 +19,7 @@ namespace Reactor.Common.Interfaces
         /// </summary>
         Task<DialogResult?> ShowWithNeutralAsync(DialogViewModel settings);
 
-        void ShowToast(string message, ToastMessageType notificationType, bool longDuration = false);
+        void ShowToast(string message, ToastMessageType notificationType = ToastMessageType.None, bool longDuration = false);
     }
 
     /// <summary>

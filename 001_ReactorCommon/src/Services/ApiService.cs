@@ -206,7 +206,7 @@ namespace Reactor.Common.Services
             ApiResponseWrapper<TResult> result = new ApiResponseWrapper<TResult>();
             // A GET is still sent after cancellation and left to the worker's token. Other methods
             // are stopped here so no write goes out.
-            if (token.IsCancellationRequested && requestType != RequestType.Get)
+            if (token.IsCancellationRequested && requestType != RequestType.GET)
             {
                 result.ResponseStatus.ResponseType = ResponseType.TokenCancel;
                 return result;

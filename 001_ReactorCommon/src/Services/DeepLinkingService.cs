@@ -96,7 +96,7 @@ namespace Reactor.Common.Services
                 }
                 else if (launchedParameters.DeepLinkType == DeepLinkParameter.ChangePassword)
                 {
-                    await _navigationService.Navigate<EnterNewPasswordViewModel>(new EnterNewPasswordParameter()
+                    await _navigationService.Navigate<EnterNewPasswordViewModel, object>(new EnterNewPasswordParameter()
                     {
                         Email = launchedParameters.Parameter,
                         Code = launchedParameters.Code

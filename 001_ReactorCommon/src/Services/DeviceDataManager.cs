@@ -330,10 +330,10 @@ namespace Reactor.Common.Services
 
                 var eventModels = new List<ReactorEventModel>();
                 // While the mute timer runs, every alert is dropped; otherwise only types ranked
-                // at or after ReactorTurnsOff pass.
+                // at or after MultiUserSystemName pass.
                 if (_multiUserTimer == null)
                 {
-                    foreach (var alert in changedDataAlerts.Where(x => (int)x.AlertType >= (int)MeasurementsAlertType.ReactorTurnsOff))
+                    foreach (var alert in changedDataAlerts.Where(x => (int)x.AlertType >= (int)AlertType.MultiUserSystemName))
                     {
                         eventModels.Add(alert);
                     }

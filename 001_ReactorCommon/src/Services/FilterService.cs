@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using MvvmCross;
 using Reactor.Common.Models.Filter;
 using Reactor.Common.Services.Api;
-using WebApiCaller;
 
 namespace Reactor.Common.Services
 {

@@ -10,6 +10,6 @@ namespace Reactor.Common.Services
     /// </summary>
     public interface IAuthorizationService
     {
-        Task<ResponseWrapper<DeviceDataModel>> Connect(string imei, string key, CancellationToken token, bool isAddedAutomatically);
+        Task<ResponseWrapper<DeviceDataModel>> Connect(string imei, string key, CancellationToken token, bool isAddedAutomatically = false);
     }
 }

@@ -17,17 +17,17 @@ namespace Reactor.Common.Services
         /// </summary>
         Task<ResponseWrapper<bool>> SignIn(string email, string password, bool keepSignIn, CancellationToken token);
         Task<ResponseWrapper<bool>> SignUp(SignUpUserModel userModel, CancellationToken token);
-        Task<ResponseWrapper<bool>> ResendConfirmationCode(string email, CancellationToken token);
+        Task<ResponseWrapper<bool>> ResendConfirmationCode(string email, CancellationToken token = default);
         Task<ResponseWrapper<PersonalInfo>> GetPersonalInfo(string email, CancellationToken token);
         Task<ResponseWrapper<bool>> RefreshToken(CancellationToken token);
-        Task<ResponseWrapper<bool>> ResetPassword(string email, CancellationToken token);
+        Task<ResponseWrapper<bool>> ResetPassword(string email, CancellationToken token = default);
         /// <summary>
         /// Password reset with a mailed code, after ResetPassword.
         /// </summary>
-        Task<ResponseWrapper<bool>> ChangePasswordWithCode(string email, string confirmationCode, string newPassword, CancellationToken token);
+        Task<ResponseWrapper<bool>> ChangePasswordWithCode(string email, string confirmationCode, string newPassword, CancellationToken token = default);
         /// <summary>
         /// Changing a password while signed in needs the current one.
         /// </summary>
-        Task<ResponseWrapper<bool>> ChangePasswordWithPassword(string currentPassword, string newPassword, CancellationToken token);
+        Task<ResponseWrapper<bool>> ChangePasswordWithPassword(string currentPassword, string newPassword, CancellationToken token = default);
     }
 }

@@ -12,7 +12,6 @@ using Reactor.Common.Models.Api;
 using Reactor.Common.Models.Api.Reactors;
 using Reactor.Common.Models.Reactor;
 using Reactor.Common.Services.Api;
-using WebApiCaller;
 
 namespace Reactor.Common.Services
 {
@@ -83,7 +82,7 @@ namespace Reactor.Common.Services
             return result;
         }
 
-        public async Task<ResponseWrapper<List<ReactorDetailsModel>>> GetAllReactors(bool useDefaultFilter, CancellationToken token, bool addExtraReactorsForDashboard = false)
+        public async Task<ResponseWrapper<List<ReactorDetailsModel>>> GetAllReactors(bool useDefaultFilter = false, CancellationToken token = default, bool addExtraReactorsForDashboard = false)
         {
             // Signed-out users see only stored units they control; signed-in users see all stored
             // units.

@@ -3,6 +3,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using MvvmCross;
+using Reactor.Common.Services.Api;
 using MvvmCross.Logging;
 
 namespace Reactor.Common.Services

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using MvvmCross;
 using MvvmCross.Plugin.File;
 using MvvmCross.Plugin.Messenger;
-using Reactor.Common.Constants;
 using Reactor.Common.Enums;
 using Reactor.Common.Infrastructure;
 using Reactor.Common.Interfaces;

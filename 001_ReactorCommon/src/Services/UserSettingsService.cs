@@ -127,7 +127,7 @@ namespace Reactor.Common.Services {
 
         #region Auth
 
-        public async Task SignIn(string email, string password, bool isKeepSignedIn, CancellationToken token) {
+        public async Task SignIn(string email, string password, bool isKeepSignedIn, CancellationToken token = default) {
             if (Connectivity.NetworkAccess != NetworkAccess.Internet) {
                 throw new NoInternetException(Resources.StringRes.NoInternetConnection);
             }

@@ -3,15 +3,9 @@ using MvvmCross.Commands;
 using MvvmCross.Navigation;
 using MvvmCross.Plugin.WebBrowser;
 using Reactor.Common.Infrastructure.Attributes;
-using Reactor.Common.Infrastructure.Constants;
 using Reactor.Common.Resources;
 using Reactor.Common.Services.Api;
-using Reactor.Common.ViewModels.Account;
-using Reactor.Common.ViewModels.Authentication;
 using Reactor.Common.ViewModels.Base;
-using Reactor.Common.ViewModels.Company;
-using Reactor.Common.ViewModels.General;
-using Reactor.Common.ViewModels.Setting;
 
 namespace Reactor.Common.ViewModels
 {

@@ -3,7 +3,6 @@ using Reactor.Common.Commands;
 using Reactor.Common.Enums;
 using Reactor.Common.Infrastructure;
 using Reactor.Common.Interfaces;
-using Reactor.Common.Models.Reactor.QRCode;
 using Reactor.Common.Resources;
 using Reactor.Common.Services;
 using Reactor.Common.Services.Api;

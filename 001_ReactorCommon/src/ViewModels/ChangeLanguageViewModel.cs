@@ -142,7 +142,7 @@ namespace Reactor.Common.ViewModels
                 {
                     if (UserSettingsService.Instance.IsSignIned)
                     {
-                        var newInfo = new PersonalInfo(UserSettingsService.Instance.PersonalInfo.Id,
+                        var newInfo = new Models.User.PersonalInfo(UserSettingsService.Instance.PersonalInfo.Id,
                                                       UserSettingsService.Instance.PersonalInfo.Email, 
                                                       UserSettingsService.Instance.PersonalInfo.FirstName,
                                                       UserSettingsService.Instance.PersonalInfo.LastName, languageName,

@@ -120,8 +120,8 @@ namespace Reactor.Common.ViewModels
         {
             await WebNavigationHelper.NavigateToWebCompany(_userSettingsService,
                 IsFilterLimitReached
-                    ? WebCompanyAction.Filters
-                    : WebCompanyAction.CreateFilter);
+                    ? WebCompanyAction.Reactors
+                    : WebCompanyAction.SetUpFilter);
         }
 
         private async Task InitFilterSource()

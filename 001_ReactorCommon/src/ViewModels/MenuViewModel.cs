@@ -197,7 +197,7 @@ namespace Reactor.Common.ViewModels
                 var fileReports = ReportService.Instance.GetFileReports();
 
                 reportItemViewModel.NotViewedReportCount = fileReports.Count(x =>
-                    x.StatusType == ReportStatusType.Ready && !x.IsViewed);
+                    x.StatusType == ReportItemStatusType.Success && !x.IsViewed);
             }
         }
 

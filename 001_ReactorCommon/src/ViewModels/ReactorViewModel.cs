@@ -963,6 +963,7 @@ namespace Reactor.Common.ViewModels
                 new ReactorItemActionSheetViewModel(ReactorMenuType.Events, ShowEvents, IsActiveEvent),
                 new ReactorItemActionSheetViewModel(ReactorMenuType.Reports, ShowReports),
                 new ReactorItemActionSheetViewModel(ReactorMenuType.Info, ShowInfo),
+                new ReactorItemActionSheetViewModel(ReactorMenuType.LeaderBoard, ShowLeaderBoard),
                 new ReactorItemActionSheetViewModel(ReactorMenuType.ContactGalbenix, ContactGalbenix),
             };
 

@@ -1,6 +1,5 @@
 using Reactor.Common.Enums;
 using Reactor.Common.Models.Report;
-using Reactor.Common.Utils;
 using MvvmCross.ViewModels;
 
 namespace Reactor.Common.ViewModels

@@ -2,11 +2,9 @@ using Galbenix.Reactor.ViewModels;
 using MvvmCross.Commands;
 using Reactor.Common.Infrastructure;
 using Reactor.Common.Interfaces;
-using Reactor.Common.Interfaces.Device;
 using Reactor.Common.Models.Reactor;
 using Reactor.Common.Resources;
 using Reactor.Common.ViewModels.Base;
-using Reactor.Common.Extentions;
 using System;
 using System.Collections.Generic;
 

@@ -7,7 +7,6 @@ using MvvmCross.Commands;
 using MvvmCross.Plugin.Messenger;
 using MvvmCross.ViewModels;
 using Reactor.Common.Enums;
-using Reactor.Common.Extentions;
 using Reactor.Common.Infrastructure;
 using Reactor.Common.Interfaces;
 using Reactor.Common.Messages;

@@ -197,7 +197,7 @@ namespace Reactor.Common.ViewModels
                 IsLoading = true;
                 var response = await _userApiService.ConfirmRegister(_parameter.Email, _parameter.Code);
 
-                if (response.ErrorState == ApiErrorState.None)
+                if (response.ErrorState == ErrorState.Success)
                 {
                     _dialogService.ShowToast(StringRes.YourAccountIsActivated, ToastMessageType.Success);
                     return;

@@ -62,7 +62,7 @@ namespace Reactor.Common.ViewModels
                 userModel.Password = Password.Text;
 
                 var result = await _awsAuthorizationService.SignUp(userModel, CancellationToken.None);
-                if (result.ErrorState == ErrorState.NoError)
+                if (result.ErrorState == ErrorState.Success)
                 {
                     Mvx.IoCProvider.Resolve<IAnalytics>().LogEvent(
                         AnalyticsEvents.SIGN_UP,

@@ -387,11 +387,11 @@ namespace Reactor.Common.ViewModels
                 // The email lookup needs a fresh token; if the token update fails, the field shows
                 // "service unavailable" instead.
                 var tokenResult = await _cognitoApiService.UpdateToken(CancellationToken.None);
-                if (tokenResult.ErrorState == ErrorState.NoError)
+                if (tokenResult.ErrorState == ErrorState.Success)
                 {
                     var isValid = true;
                     var result = await _userApiService.IsEmailRegistered(Email.Text, CancellationToken.None);
-                    if (result.ErrorState == ErrorState.NoError)
+                    if (result.ErrorState == ErrorState.Success)
                     {
                         if (result.Result)
                         {

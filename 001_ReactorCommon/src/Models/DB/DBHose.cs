@@ -1,8 +1,6 @@
 using Realms;
-using Reactor.Common.Diagnostic;
 using Reactor.Common.Enums;
 using Reactor.Common.Infrastructure;
-using Reactor.Common.Utilities;
 using Realms.Weaving;
 
 namespace Reactor.Common.Models.DB

@@ -101,7 +101,7 @@ namespace Reactor.Common.Models.Reactor
 
 	public static class PressureItemExtension
 	{
-		public static PressureItem GetWithConvertedUnits(this PressureItem item, PressureUnit unit, bool withRound)
+		public static PressureItem GetWithConvertedUnits(this PressureItem item, PressureUnit unit, bool withRound = true)
 		{
 			// With no number, the original instance is returned unchanged. Otherwise the new item
 			// keeps only the converted value and unit; LastUpdate is not carried over.

@@ -91,7 +91,7 @@ namespace Reactor.Common.Models.Reactor
 	/// </summary>
 	public static class TemperatureItemExtension
 	{
-        public static TemperatureItem GetWithConvertedUnits(this TemperatureItem item, TemperatureUnit unit, bool withRound)
+        public static TemperatureItem GetWithConvertedUnits(this TemperatureItem item, TemperatureUnit unit, bool withRound = true)
         {
 			if (item.ValueExists)
 			{

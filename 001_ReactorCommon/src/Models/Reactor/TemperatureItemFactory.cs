@@ -12,7 +12,7 @@ namespace Reactor.Common.Models.Reactor
 		/// </summary>
 		public static TemperatureItem Create(this TemperatureItem temperatureItem)
 		{
-			if(temperatureItem == null || temperatureItem.Units == TemperatureUnit.Empty)
+			if(temperatureItem == null || temperatureItem.Units == TemperatureUnit.None)
 			{
 				return new EmptyTemperatureItem();
 			}

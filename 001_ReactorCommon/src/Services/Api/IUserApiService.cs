@@ -19,8 +19,8 @@ namespace Reactor.Common.Services.Api
         /// flow choose between registering and signing in.
         /// </summary>
         Task<ResponseWrapper<bool>> IsEmailRegistered(string email, CancellationToken token);
-        Task<ResponseWrapper<bool>> ConfirmRegister(string email, string code, CancellationToken token);
-        Task<ResponseWrapper<PersonalInfo>> UpdatePersonalInfo(PersonalInfo personalInfo, CancellationToken token);
+        Task<ResponseWrapper<bool>> ConfirmRegister(string email, string code, CancellationToken token = default);
+        Task<ResponseWrapper<PersonalInfo>> UpdatePersonalInfo(PersonalInfo personalInfo, CancellationToken token = default);
         Task<ResponseWrapper<CompanyProfile>> GetActiveCompanyProfile(CancellationToken token);
         Task<ResponseWrapper<List<CompanyProfile>>> GetAvailableCompanies(CancellationToken token);
         /// <summary>
@@ -28,7 +28,7 @@ namespace Reactor.Common.Services.Api
         /// be read again afterwards.
         /// </summary>
         Task<ResponseWrapper<bool>> ActivateCompanyProfile(string profileId, CancellationToken token);
-        Task<ResponseWrapper<InvitationInfoResponseModel>> GetInvitationsForUser(string userId, CancellationToken token);
+        Task<ResponseWrapper<InvitationInfoResponseModel>> GetInvitationsForUser(string userId, CancellationToken token = default);
         /// <summary>
         /// The culture string selects the language of the returned country names.
         /// </summary>

@@ -2,7 +2,6 @@ using Reactor.Common.Enums;
 using Reactor.Common.Infrastructure;
 using Reactor.Common.Models.Api.Reports;
 using Reactor.Common.Models.Report;
-using Reactor.Common.Services.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;

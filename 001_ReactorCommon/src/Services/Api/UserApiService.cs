@@ -11,7 +11,6 @@ using Reactor.Common.Infrastructure;
 using Reactor.Common.Models.Api;
 using Reactor.Common.Models.Api.Users;
 using Reactor.Common.Models.User;
-using Reactor.Common.Services.Interfaces;
 
 namespace Reactor.Common.Services.Api
 {

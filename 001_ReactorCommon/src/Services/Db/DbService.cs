@@ -1,3 +1,4 @@
+using Reactor.Common.Enums;
 using Reactor.Common.Extensions;
 using Reactor.Common.Infrastructure;
 using Reactor.Common.Interfaces;

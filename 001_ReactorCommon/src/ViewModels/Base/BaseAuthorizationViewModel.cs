@@ -140,15 +140,14 @@ namespace Reactor.Common.ViewModels.Base
                 if (_currentFlow == AuthorizationFlow.AuthorizeCompanyReactor)
                 {
                     await _dialogService.ShowAsync(
-                        new DialogViewModel(string.Empty, StringRes.SuccessAddReactor, StringRes.OK,
-                            okNotify: true));
+                        new DialogViewModel(string.Empty, StringRes.SuccessAddReactor, StringRes.OK));
                     await NavigateAfterAssignCloudReactor(imei);
                     return res.ErrorState;
                 }
 
                 // The assign offer is shown only to users with an active company, and only for
                 // units not already in that company.
-                if (_currentFlow == AuthorizationFlow.AuthorizeReactor && currentUser.HasActiveCompany &&
+                if (_currentFlow == AuthorizationFlow.Default && currentUser.HasActiveCompany &&
                     !isAlreadyAssignedReactorToCompany)
                 {
                     if (reactorDetails == null ||

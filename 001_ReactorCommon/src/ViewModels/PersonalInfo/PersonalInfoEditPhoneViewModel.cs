@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using MvvmCross.Commands;
 using MvvmCross.ViewModels;
-using MvvmCross.Views;
 using Newtonsoft.Json;
 using Reactor.Common.Enums;
 using Reactor.Common.Extensions;

@@ -94,7 +94,7 @@ namespace Reactor.Common.ViewModels.ReportConfigurations
                     else
                     {
                         var toastMsg = string.IsNullOrEmpty(response.Error) ? StringRes.InternalServerError : response.Error;
-                        _dialogService.ShowToast(toastMsg, ToastMessageType.Error, needShowConnectionAlert: true);
+                        _dialogService.ShowToast(toastMsg, ToastMessageType.Error, longDuration: true);
                     }
                 }
 
@@ -115,7 +115,7 @@ namespace Reactor.Common.ViewModels.ReportConfigurations
             }
             catch
             {
-                _dialogService.ShowToast(StringRes.InternalServerError, ToastMessageType.Error, needShowConnectionAlert: true);
+                _dialogService.ShowToast(StringRes.InternalServerError, ToastMessageType.Error, longDuration: true);
             }
             finally
             {

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using MvvmCross;
 using MvvmCross.ViewModels;
-using Reactor.Common.Entities;
 using Reactor.Common.Interfaces;
 using Reactor.Common.Resources;
 using Reactor.Common.Services;

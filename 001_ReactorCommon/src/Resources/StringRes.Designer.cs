@@ -1,0 +1,218 @@
+using System.Globalization;
+using System.Resources;
+
+namespace Reactor.Common.Resources
+{
+    /// <summary>
+    /// Strongly typed access to the app's UI texts in StringRes.resx, looked up in <see cref="Culture"/>.
+    /// </summary>
+    public static class StringRes
+    {
+        private static ResourceManager _resourceManager;
+
+        /// <summary>
+        /// The resource manager over the embedded Reactor.Common.Resources.StringRes resources.
+        /// </summary>
+        public static ResourceManager ResourceManager => _resourceManager ??= new ResourceManager("Reactor.Common.Resources.StringRes", typeof(StringRes).Assembly);
+
+        /// <summary>
+        /// The culture the texts are looked up in; null means the current UI culture.
+        /// </summary>
+        public static CultureInfo Culture { get; set; }
+
+        public static string AccessRestrict => ResourceManager.GetString("AccessRestrict", Culture);
+        public static string AccountUpper => ResourceManager.GetString("AccountUpper", Culture);
+        public static string ActiveCompany => ResourceManager.GetString("ActiveCompany", Culture);
+        public static string ActiveJog => ResourceManager.GetString("ActiveJog", Culture);
+        public static string ActivePark => ResourceManager.GetString("ActivePark", Culture);
+        public static string ActiveSpray => ResourceManager.GetString("ActiveSpray", Culture);
+        public static string Alert => ResourceManager.GetString("Alert", Culture);
+        public static string All => ResourceManager.GetString("All", Culture);
+        public static string AllReactorSystems => ResourceManager.GetString("AllReactorSystems", Culture);
+        public static string AreYouSureYouWantToSkipSignUp => ResourceManager.GetString("AreYouSureYouWantToSkipSignUp", Culture);
+        public static string Assign => ResourceManager.GetString("Assign", Culture);
+        public static string AuthorizationDataChangedText => ResourceManager.GetString("AuthorizationDataChangedText", Culture);
+        public static string AuthorizationDataChangedTitle => ResourceManager.GetString("AuthorizationDataChangedTitle", Culture);
+        public static string AuthorizeIMEI => ResourceManager.GetString("AuthorizeIMEI", Culture);
+        public static string AutoPressureBalanceEnabled => ResourceManager.GetString("AutoPressureBalanceEnabled", Culture);
+        public static string BackToSignUp => ResourceManager.GetString("BackToSignUp", Culture);
+        public static string Bar => ResourceManager.GetString("Bar", Culture);
+        public static string CanNotUpdateKey => ResourceManager.GetString("CanNotUpdateKey", Culture);
+        public static string Cancel => ResourceManager.GetString("Cancel", Culture);
+        public static string ChangeLanguage => ResourceManager.GetString("ChangeLanguage", Culture);
+        public static string ChangePassword => ResourceManager.GetString("ChangePassword", Culture);
+        public static string CheckImei => ResourceManager.GetString("CheckImei", Culture);
+        public static string CheckYourEnvironmentConfigurations => ResourceManager.GetString("CheckYourEnvironmentConfigurations", Culture);
+        public static string ClearCycles => ResourceManager.GetString("ClearCycles", Culture);
+        public static string ClickResendConfirmationButton => ResourceManager.GetString("ClickResendConfirmationButton", Culture);
+        public static string CompAccessOnly => ResourceManager.GetString("CompAccessOnly", Culture);
+        public static string Companies => ResourceManager.GetString("Companies", Culture);
+        public static string Company => ResourceManager.GetString("Company", Culture);
+        public static string ConfirmDeleteMessage => ResourceManager.GetString("ConfirmDeleteMessage", Culture);
+        public static string ConfirmNewPassword => ResourceManager.GetString("ConfirmNewPassword", Culture);
+        public static string ConfirmPassword => ResourceManager.GetString("ConfirmPassword", Culture);
+        public static string ConfirmationLinkExpired => ResourceManager.GetString("ConfirmationLinkExpired", Culture);
+        public static string Connect => ResourceManager.GetString("Connect", Culture);
+        public static string ConnectionLost => ResourceManager.GetString("ConnectionLost", Culture);
+        public static string Continue => ResourceManager.GetString("Continue", Culture);
+        public static string CountryCodes => ResourceManager.GetString("CountryCodes", Culture);
+        public static string CreateCompany => ResourceManager.GetString("CreateCompany", Culture);
+        public static string CurrentPassword => ResourceManager.GetString("CurrentPassword", Culture);
+        public static string CurrentPasswordIsInvalid => ResourceManager.GetString("CurrentPasswordIsInvalid", Culture);
+        public static string CycleCountWasCleared => ResourceManager.GetString("CycleCountWasCleared", Culture);
+        public static string Cycles => ResourceManager.GetString("Cycles", Culture);
+        public static string CyclesShoudBeCleared => ResourceManager.GetString("CyclesShoudBeCleared", Culture);
+        public static string DailyMaterialUsage => ResourceManager.GetString("DailyMaterialUsage", Culture);
+        public static string Dashboard => ResourceManager.GetString("Dashboard", Culture);
+        public static string DashboardHeaderActualSprayTime => ResourceManager.GetString("DashboardHeaderActualSprayTime", Culture);
+        public static string DashboardHeaderDailyMaterialUsage => ResourceManager.GetString("DashboardHeaderDailyMaterialUsage", Culture);
+        public static string DashboardHeaderDailyPowerOnTime => ResourceManager.GetString("DashboardHeaderDailyPowerOnTime", Culture);
+        public static string Delete => ResourceManager.GetString("Delete", Culture);
+        public static string DeviceNotFound => ResourceManager.GetString("DeviceNotFound", Culture);
+        public static string DisconnectReactor => ResourceManager.GetString("DisconnectReactor", Culture);
+        public static string DoYouWantToAssignReactorToCompanyMask => ResourceManager.GetString("DoYouWantToAssignReactorToCompanyMask", Culture);
+        public static string Email => ResourceManager.GetString("Email", Culture);
+        public static string End => ResourceManager.GetString("End", Culture);
+        public static string Events => ResourceManager.GetString("Events", Culture);
+        public static string Failed => ResourceManager.GetString("Failed", Culture);
+        public static string FilterBy => ResourceManager.GetString("FilterBy", Culture);
+        public static string FirstName => ResourceManager.GetString("FirstName", Culture);
+        public static string FormatIsIncorrect => ResourceManager.GetString("FormatIsIncorrect", Culture);
+        public static string GalbenixReactorsUpper => ResourceManager.GetString("GalbenixReactorsUpper", Culture);
+        public static string GallonShortForm => ResourceManager.GetString("GallonShortForm", Culture);
+        public static string Gallons => ResourceManager.GetString("Gallons", Culture);
+        public static string GetAccessReport => ResourceManager.GetString("GetAccessReport", Culture);
+        public static string Hose => ResourceManager.GetString("Hose", Culture);
+        public static string HourShortForm => ResourceManager.GetString("HourShortForm", Culture);
+        public static string IMEI => ResourceManager.GetString("IMEI", Culture);
+        public static string IfYouUseApplicationAsGuestMessage => ResourceManager.GetString("IfYouUseApplicationAsGuestMessage", Culture);
+        public static string Info => ResourceManager.GetString("Info", Culture);
+        public static string Information => ResourceManager.GetString("Information", Culture);
+        public static string InletPressure => ResourceManager.GetString("InletPressure", Culture);
+        public static string InletTemperature => ResourceManager.GetString("InletTemperature", Culture);
+        public static string InternalServerError => ResourceManager.GetString("InternalServerError", Culture);
+        public static string InvalidEmailFormat => ResourceManager.GetString("InvalidEmailFormat", Culture);
+        public static string InvalidIMEIformat => ResourceManager.GetString("InvalidIMEIformat", Culture);
+        public static string InvalidPasswordFormat => ResourceManager.GetString("InvalidPasswordFormat", Culture);
+        public static string InvalidPasswordOrEmail => ResourceManager.GetString("InvalidPasswordOrEmail", Culture);
+        public static string InvalidReactorData => ResourceManager.GetString("InvalidReactorData", Culture);
+        public static string Invitations => ResourceManager.GetString("Invitations", Culture);
+        public static string InvitationsNotExists => ResourceManager.GetString("InvitationsNotExists", Culture);
+        public static string KeyInvalid => ResourceManager.GetString("KeyInvalid", Culture);
+        public static string Language => ResourceManager.GetString("Language", Culture);
+        public static string LastName => ResourceManager.GetString("LastName", Culture);
+        public static string LeaderBoard => ResourceManager.GetString("LeaderBoard", Culture);
+        public static string LiterShortForm => ResourceManager.GetString("LiterShortForm", Culture);
+        public static string Lowercase => ResourceManager.GetString("Lowercase", Culture);
+        public static string Map => ResourceManager.GetString("Map", Culture);
+        public static string MaterialA => ResourceManager.GetString("MaterialA", Culture);
+        public static string MaterialB => ResourceManager.GetString("MaterialB", Culture);
+        public static string Minimum8characters => ResourceManager.GetString("Minimum8characters", Culture);
+        public static string Model => ResourceManager.GetString("Model", Culture);
+        public static string Mpa => ResourceManager.GetString("Mpa", Culture);
+        public static string Name => ResourceManager.GetString("Name", Culture);
+        public static string NewPassword => ResourceManager.GetString("NewPassword", Culture);
+        public static string NewReport => ResourceManager.GetString("NewReport", Culture);
+        public static string No => ResourceManager.GetString("No", Culture);
+        public static string NoInternet => ResourceManager.GetString("NoInternet", Culture);
+        public static string NoInternetConnection => ResourceManager.GetString("NoInternetConnection", Culture);
+        public static string NotificationAllow => ResourceManager.GetString("NotificationAllow", Culture);
+        public static string NotificationMessage => ResourceManager.GetString("NotificationMessage", Culture);
+        public static string NotificationMute => ResourceManager.GetString("NotificationMute", Culture);
+        public static string NotificationOff => ResourceManager.GetString("NotificationOff", Culture);
+        public static string NotificationOpenSettings => ResourceManager.GetString("NotificationOpenSettings", Culture);
+        public static string NotificationRemindLater => ResourceManager.GetString("NotificationRemindLater", Culture);
+        public static string NotificationSettings => ResourceManager.GetString("NotificationSettings", Culture);
+        public static string NotificationSound => ResourceManager.GetString("NotificationSound", Culture);
+        public static string NotificationVibrate => ResourceManager.GetString("NotificationVibrate", Culture);
+        public static string Numbers => ResourceManager.GetString("Numbers", Culture);
+        public static string OK => ResourceManager.GetString("OK", Culture);
+        public static string Off => ResourceManager.GetString("Off", Culture);
+        public static string On => ResourceManager.GetString("On", Culture);
+        public static string Password => ResourceManager.GetString("Password", Culture);
+        public static string PasswordsDoNotMatch => ResourceManager.GetString("PasswordsDoNotMatch", Culture);
+        public static string PersonalInfo => ResourceManager.GetString("PersonalInfo", Culture);
+        public static string Phone => ResourceManager.GetString("Phone", Culture);
+        public static string PhoneShouldBeMaximumDigits => ResourceManager.GetString("PhoneShouldBeMaximumDigits", Culture);
+        public static string PleaseCheckYourEmail => ResourceManager.GetString("PleaseCheckYourEmail", Culture);
+        public static string Pressure => ResourceManager.GetString("Pressure", Culture);
+        public static string Psi => ResourceManager.GetString("Psi", Culture);
+        public static string Pump => ResourceManager.GetString("Pump", Culture);
+        public static string PumpAlertOffText => ResourceManager.GetString("PumpAlertOffText", Culture);
+        public static string PumpAlertOffTitle => ResourceManager.GetString("PumpAlertOffTitle", Culture);
+        public static string PumpAlertOnText => ResourceManager.GetString("PumpAlertOnText", Culture);
+        public static string PumpAlertOnTitle => ResourceManager.GetString("PumpAlertOnTitle", Culture);
+        public static string ReactorAlertOffText => ResourceManager.GetString("ReactorAlertOffText", Culture);
+        public static string ReactorAlertOffTitle => ResourceManager.GetString("ReactorAlertOffTitle", Culture);
+        public static string ReactorAlertOnText => ResourceManager.GetString("ReactorAlertOnText", Culture);
+        public static string ReactorAlertOnTitle => ResourceManager.GetString("ReactorAlertOnTitle", Culture);
+        public static string ReactorConnectInquiry => ResourceManager.GetString("ReactorConnectInquiry", Culture);
+        public static string ReactorInfo => ResourceManager.GetString("ReactorInfo", Culture);
+        public static string ReactorInfoError => ResourceManager.GetString("ReactorInfoError", Culture);
+        public static string ReactorIsAssignedToCompany => ResourceManager.GetString("ReactorIsAssignedToCompany", Culture);
+        public static string ReactorIsOwnedAndRestricted => ResourceManager.GetString("ReactorIsOwnedAndRestricted", Culture);
+        public static string ReactorNameChanged => ResourceManager.GetString("ReactorNameChanged", Culture);
+        public static string ReactorPartNumber => ResourceManager.GetString("ReactorPartNumber", Culture);
+        public static string ReactorSerialNumber => ResourceManager.GetString("ReactorSerialNumber", Culture);
+        public static string ReactorWasNotAssigned => ResourceManager.GetString("ReactorWasNotAssigned", Culture);
+        public static string ReceiveGalbenixNews => ResourceManager.GetString("ReceiveGalbenixNews", Culture);
+        public static string Reports => ResourceManager.GetString("Reports", Culture);
+        public static string RequiredField => ResourceManager.GetString("RequiredField", Culture);
+        public static string Resend => ResourceManager.GetString("Resend", Culture);
+        public static string ScanCode => ResourceManager.GetString("ScanCode", Culture);
+        public static string ScannedCodeNotValidMessage => ResourceManager.GetString("ScannedCodeNotValidMessage", Culture);
+        public static string ScannedCodeNotValidTitle => ResourceManager.GetString("ScannedCodeNotValidTitle", Culture);
+        public static string SendingDataError => ResourceManager.GetString("SendingDataError", Culture);
+        public static string SerialNumber => ResourceManager.GetString("SerialNumber", Culture);
+        public static string ServiceUnavailable => ResourceManager.GetString("ServiceUnavailable", Culture);
+        public static string SetpointWasChanged => ResourceManager.GetString("SetpointWasChanged", Culture);
+        public static string Settings => ResourceManager.GetString("Settings", Culture);
+        public static string SignIn => ResourceManager.GetString("SignIn", Culture);
+        public static string SignOut => ResourceManager.GetString("SignOut", Culture);
+        public static string Skip => ResourceManager.GetString("Skip", Culture);
+        public static string SortAndFilterBy => ResourceManager.GetString("SortAndFilterBy", Culture);
+        public static string SortBy => ResourceManager.GetString("SortBy", Culture);
+        public static string Spray => ResourceManager.GetString("Spray", Culture);
+        public static string Start => ResourceManager.GetString("Start", Culture);
+        public static string Status => ResourceManager.GetString("Status", Culture);
+        public static string StopYieldCalculationMessage => ResourceManager.GetString("StopYieldCalculationMessage", Culture);
+        public static string StopYieldCalculationTitle => ResourceManager.GetString("StopYieldCalculationTitle", Culture);
+        public static string Success => ResourceManager.GetString("Success", Culture);
+        public static string SuccessAddReactor => ResourceManager.GetString("SuccessAddReactor", Culture);
+        public static string Temperature => ResourceManager.GetString("Temperature", Culture);
+        public static string TermsOfUse => ResourceManager.GetString("TermsOfUse", Culture);
+        public static string TermsOfUseText => ResourceManager.GetString("TermsOfUseText", Culture);
+        public static string TryAgain => ResourceManager.GetString("TryAgain", Culture);
+        public static string Tutorial => ResourceManager.GetString("Tutorial", Culture);
+        public static string TutorialDescription1 => ResourceManager.GetString("TutorialDescription1", Culture);
+        public static string TutorialDescription10 => ResourceManager.GetString("TutorialDescription10", Culture);
+        public static string TutorialDescription11 => ResourceManager.GetString("TutorialDescription11", Culture);
+        public static string TutorialDescription12 => ResourceManager.GetString("TutorialDescription12", Culture);
+        public static string TutorialDescription2 => ResourceManager.GetString("TutorialDescription2", Culture);
+        public static string TutorialDescription3 => ResourceManager.GetString("TutorialDescription3", Culture);
+        public static string TutorialDescription4 => ResourceManager.GetString("TutorialDescription4", Culture);
+        public static string TutorialDescription4WithoutYield => ResourceManager.GetString("TutorialDescription4WithoutYield", Culture);
+        public static string TutorialDescription5 => ResourceManager.GetString("TutorialDescription5", Culture);
+        public static string TutorialDescription6 => ResourceManager.GetString("TutorialDescription6", Culture);
+        public static string TutorialDescription7 => ResourceManager.GetString("TutorialDescription7", Culture);
+        public static string TutorialDescription8 => ResourceManager.GetString("TutorialDescription8", Culture);
+        public static string TutorialDescription9 => ResourceManager.GetString("TutorialDescription9", Culture);
+        public static string Type => ResourceManager.GetString("Type", Culture);
+        public static string UnableRecognizeInformationProvided => ResourceManager.GetString("UnableRecognizeInformationProvided", Culture);
+        public static string UnexpectedServerResponse => ResourceManager.GetString("UnexpectedServerResponse", Culture);
+        public static string Units => ResourceManager.GetString("Units", Culture);
+        public static string Uppercase => ResourceManager.GetString("Uppercase", Culture);
+        public static string UserAlreadyConfirmed => ResourceManager.GetString("UserAlreadyConfirmed", Culture);
+        public static string UserAlreadyExists => ResourceManager.GetString("UserAlreadyExists", Culture);
+        public static string UserEmailNotConfirmed => ResourceManager.GetString("UserEmailNotConfirmed", Culture);
+        public static string UserNotConfirmed => ResourceManager.GetString("UserNotConfirmed", Culture);
+        public static string VerificationFailed => ResourceManager.GetString("VerificationFailed", Culture);
+        public static string Version => ResourceManager.GetString("Version", Culture);
+        public static string WeSentLinkToReset => ResourceManager.GetString("WeSentLinkToReset", Culture);
+        public static string YieldCalculator => ResourceManager.GetString("YieldCalculator", Culture);
+        public static string YieldHistory => ResourceManager.GetString("YieldHistory", Culture);
+        public static string YouHaveInvitationToCompany => ResourceManager.GetString("YouHaveInvitationToCompany", Culture);
+        public static string YourAccountIsActivated => ResourceManager.GetString("YourAccountIsActivated", Culture);
+        public static string YourPasswordWasUpdated => ResourceManager.GetString("YourPasswordWasUpdated", Culture);
+    }
+}

@@ -1,0 +1,225 @@
+// Stand-in for the Android presenter (MvvmCross's Android view presenter and the app's
+// AndroidReactorPresenter): keeps the shown view models as a stack of screens and prints each one.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using MvvmCross;
+using MvvmCross.Navigation;
+using MvvmCross.Presenters;
+using MvvmCross.ViewModels;
+using Reactor.Common.PresentationHints;
+
+namespace Reactor.AndroidHost
+{
+    /// <summary>
+    /// Shows view models as a back stack of screens, raising their lifecycle calls as they are shown,
+    /// covered, uncovered and closed, and prints each screen that comes to the top.
+    /// </summary>
+    public class ConsolePresenter : IMvxViewPresenter
+    {
+        private readonly object _lock = new object();
+        private readonly List<IMvxViewModel> _stack = new List<IMvxViewModel>();
+        private readonly List<KeyValuePair<Func<IMvxViewModel, bool>, TaskCompletionSource<IMvxViewModel>>> _waiters =
+            new List<KeyValuePair<Func<IMvxViewModel, bool>, TaskCompletionSource<IMvxViewModel>>>();
+
+        /// <summary>
+        /// Raised after a view model has come to the top (shown or uncovered).
+        /// </summary>
+        public event Action<IMvxViewModel> ScreenShown;
+
+        /// <summary>
+        /// The view model on top, or null.
+        /// </summary>
+        public IMvxViewModel Current
+        {
+            get
+            {
+                lock (_lock)
+                {
+                    return _stack.LastOrDefault();
+                }
+            }
+        }
+
+        /// <summary>
+        /// The shown view models, bottom first.
+        /// </summary>
+        public IReadOnlyList<IMvxViewModel> Stack
+        {
+            get
+            {
+                lock (_lock)
+                {
+                    return _stack.ToList();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Completes with the first view model of type T to come to the top from now on (or already
+        /// on top); fails with TimeoutException after the timeout.
+        /// </summary>
+        public async Task<T> WaitFor<T>(TimeSpan timeout) where T : class, IMvxViewModel
+        {
+            var shown = new TaskCompletionSource<IMvxViewModel>(TaskCreationOptions.RunContinuationsAsynchronously);
+            var waiter = new KeyValuePair<Func<IMvxViewModel, bool>, TaskCompletionSource<IMvxViewModel>>(vm => vm is T, shown);
+            lock (_lock)
+            {
+                if (_stack.LastOrDefault() is T current)
+                {
+                    return current;
+                }
+
+                _waiters.Add(waiter);
+            }
+
+            if (await Task.WhenAny(shown.Task, Task.Delay(timeout)) != shown.Task)
+            {
+                lock (_lock)
+                {
+                    _waiters.Remove(waiter);
+                }
+
+                throw new TimeoutException(typeof(T).Name + " was not shown within " + timeout + "; on top: " + Current?.GetType().Name);
+            }
+
+            return (T)shown.Task.Result;
+        }
+
+        public Task<bool> Show(IMvxViewModel viewModel)
+        {
+            IMvxViewModel covered;
+            lock (_lock)
+            {
+                covered = _stack.LastOrDefault();
+                _stack.Add(viewModel);
+            }
+
+            if (covered != null)
+            {
+                covered.ViewDisappearing();
+                covered.ViewDisappeared();
+            }
+
+            viewModel.ViewCreated();
+            Appear(viewModel);
+            return Task.FromResult(true);
+        }
+
+        public Task<bool> Close(IMvxViewModel viewModel)
+        {
+            IMvxViewModel uncovered;
+            lock (_lock)
+            {
+                int index = _stack.IndexOf(viewModel);
+                if (index < 0)
+                {
+                    return Task.FromResult(false);
+                }
+
+                bool wasOnTop = index == _stack.Count - 1;
+                _stack.RemoveAt(index);
+                uncovered = wasOnTop ? _stack.LastOrDefault() : null;
+            }
+
+            viewModel.ViewDisappearing();
+            viewModel.ViewDisappeared();
+            viewModel.ViewDestroy(true);
+            if (uncovered != null)
+            {
+                Appear(uncovered);
+            }
+            else if (Current == null)
+            {
+                Console.WriteLine("== no screen (the app is closed) ==");
+            }
+
+            return Task.FromResult(true);
+        }
+
+        /// <summary>
+        /// A pop-to hint closes the screens above the newest one of its type, or, when none is
+        /// shown, closes every screen and navigates to that type; other hints change nothing.
+        /// </summary>
+        public async Task<bool> ChangePresentation(MvxPresentationHint hint)
+        {
+            if (hint is PopToPresentationHint popTo)
+            {
+                List<IMvxViewModel> above;
+                bool found;
+                lock (_lock)
+                {
+                    int index = _stack.FindLastIndex(vm => vm.GetType() == popTo.ViewModelType);
+                    found = index >= 0;
+                    above = _stack.Skip(found ? index + 1 : 0).Reverse().ToList();
+                }
+
+                foreach (var viewModel in above)
+                {
+                    CloseWithoutAppear(viewModel);
+                }
+
+                if (found)
+                {
+                    if (above.Count > 0)
+                    {
+                        Appear(Current);
+                    }
+                }
+                else
+                {
+                    await NavigateTo(popTo.ViewModelType);
+                }
+            }
+
+            return true;
+        }
+
+        private void CloseWithoutAppear(IMvxViewModel viewModel)
+        {
+            bool wasOnTop;
+            lock (_lock)
+            {
+                wasOnTop = _stack.LastOrDefault() == viewModel;
+                _stack.Remove(viewModel);
+            }
+
+            if (wasOnTop)
+            {
+                viewModel.ViewDisappearing();
+                viewModel.ViewDisappeared();
+            }
+
+            viewModel.ViewDestroy(true);
+        }
+
+        private static Task<bool> NavigateTo(Type viewModelType)
+        {
+            // The navigation service's Navigate<TViewModel>() for a type known only at run time.
+            var navigate = typeof(IMvxNavigationService).GetMethods()
+                .First(m => m.Name == nameof(IMvxNavigationService.Navigate) && m.GetGenericArguments().Length == 1)
+                .MakeGenericMethod(viewModelType);
+            return (Task<bool>)navigate.Invoke(Mvx.IoCProvider.Resolve<IMvxNavigationService>(), new object[] { null, CancellationToken.None });
+        }
+
+        private void Appear(IMvxViewModel viewModel)
+        {
+            viewModel.ViewAppearing();
+            viewModel.ViewAppeared();
+            Console.WriteLine(ScreenPrinter.Describe(viewModel));
+
+            List<TaskCompletionSource<IMvxViewModel>> done;
+            lock (_lock)
+            {
+                var matching = _waiters.Where(w => w.Key(viewModel)).ToList();
+                matching.ForEach(w => _waiters.Remove(w));
+                done = matching.Select(w => w.Value).ToList();
+            }
+
+            done.ForEach(d => d.TrySetResult(viewModel));
+            ScreenShown?.Invoke(viewModel);
+        }
+    }
+}
