@@ -19,10 +19,24 @@ namespace Reactor.AndroidHost
     /// </summary>
     public class ConsolePresenter : IMvxViewPresenter
     {
+        /// <summary>
+        /// View models shown by an activity of their own on the phone ([MvxActivityPresentation]).
+        /// </summary>
+        private static readonly string[] ActivityViewModels =
+        {
+            "SignInViewModel", "AuthorizationViewModel", "AssignReactorViewModel", "CountryCodesViewModel", "ResetKeyViewModel"
+        };
+
+        private readonly UiThread _uiThread;
         private readonly object _lock = new object();
         private readonly List<IMvxViewModel> _stack = new List<IMvxViewModel>();
         private readonly List<KeyValuePair<Func<IMvxViewModel, bool>, TaskCompletionSource<IMvxViewModel>>> _waiters =
             new List<KeyValuePair<Func<IMvxViewModel, bool>, TaskCompletionSource<IMvxViewModel>>>();
+
+        public ConsolePresenter(UiThread uiThread)
+        {
+            _uiThread = uiThread;
+        }
 
         /// <summary>
         /// Raised after a view model has come to the top (shown or uncovered).
@@ -129,7 +143,7 @@ namespace Reactor.AndroidHost
             viewModel.ViewDestroy(true);
             if (uncovered != null)
             {
-                Appear(uncovered);
+                AppearLater(uncovered);
             }
             else if (Current == null)
             {
@@ -141,7 +155,9 @@ namespace Reactor.AndroidHost
 
         /// <summary>
         /// A pop-to hint closes the screens above the newest one of its type, or, when none is
-        /// shown, closes every screen and navigates to that type; other hints change nothing.
+        /// shown or the type has its own activity on the phone, closes every screen and navigates
+        /// to that type (AndroidReactorPresenter restarts an activity with a cleared task); other
+        /// hints change nothing.
         /// </summary>
         public async Task<bool> ChangePresentation(MvxPresentationHint hint)
         {
@@ -151,7 +167,7 @@ namespace Reactor.AndroidHost
                 bool found;
                 lock (_lock)
                 {
-                    int index = _stack.FindLastIndex(vm => vm.GetType() == popTo.ViewModelType);
+                    int index = ActivityViewModels.Contains(popTo.ViewModelType.Name) ? -1 : _stack.FindLastIndex(vm => vm.GetType() == popTo.ViewModelType);
                     found = index >= 0;
                     above = _stack.Skip(found ? index + 1 : 0).Reverse().ToList();
                 }
@@ -165,7 +181,7 @@ namespace Reactor.AndroidHost
                 {
                     if (above.Count > 0)
                     {
-                        Appear(Current);
+                        AppearLater(Current);
                     }
                 }
                 else
@@ -202,6 +218,21 @@ namespace Reactor.AndroidHost
                 .First(m => m.Name == nameof(IMvxNavigationService.Navigate) && m.GetGenericArguments().Length == 1)
                 .MakeGenericMethod(viewModelType);
             return (Task<bool>)navigate.Invoke(Mvx.IoCProvider.Resolve<IMvxNavigationService>(), new object[] { null, CancellationToken.None });
+        }
+
+        /// <summary>
+        /// As on the phone, an uncovered screen resumes on a later turn of the UI thread, after the
+        /// closing caller has taken the closed screen's result.
+        /// </summary>
+        private void AppearLater(IMvxViewModel viewModel)
+        {
+            _uiThread.Post(_ =>
+            {
+                if (Current == viewModel)
+                {
+                    Appear(viewModel);
+                }
+            }, null);
         }
 
         private void Appear(IMvxViewModel viewModel)

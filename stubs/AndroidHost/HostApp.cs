@@ -39,6 +39,11 @@ namespace Reactor.AndroidHost
     public class HostApp
     {
         /// <summary>
+        /// The phone's UI thread: the app starts, and typed lines run, on it.
+        /// </summary>
+        public UiThread UiThread { get; } = new UiThread();
+
+        /// <summary>
         /// The presenter holding the shown screens; set by Start.
         /// </summary>
         public ConsolePresenter Presenter { get; private set; }
@@ -67,7 +72,7 @@ namespace Reactor.AndroidHost
             var dispatcher = new MvxMainThreadDispatcher();
             ioc.RegisterSingleton<IMvxMainThreadDispatcher>(dispatcher);
             ioc.RegisterSingleton<IMvxMainThreadAsyncDispatcher>(dispatcher);
-            Presenter = new ConsolePresenter();
+            Presenter = new ConsolePresenter(UiThread);
             ioc.RegisterSingleton<IMvxViewPresenter>(Presenter);
 
             // Setup.InitializeFirstChance, same order and lifetimes.
@@ -102,12 +107,16 @@ namespace Reactor.AndroidHost
                 HandleDeepLink(deepLinkUrl).GetAwaiter().GetResult();
             }
 
-            // The splash screen starts the app; a dialog shown meanwhile is answered through Execute.
-            var dialogShown = new TaskCompletionSource<bool>();
-            Action<DialogViewModel> onDialog = dialog => dialogShown.TrySetResult(true);
+            // The splash screen starts the app (StartAsync, as MvvmCross's splash does) on the UI thread.
+            var shown = new TaskCompletionSource<bool>();
+            Action<IMvxViewModel> onScreen = viewModel => shown.TrySetResult(true);
+            Action<DialogViewModel> onDialog = dialog => shown.TrySetResult(true);
+            Presenter.ScreenShown += onScreen;
             ConsoleDialogService.DialogShown += onDialog;
-            var start = Task.Run(() => Mvx.IoCProvider.Resolve<IMvxAppStart>().Start());
-            Task.WaitAny(start, dialogShown.Task);
+            Task start = null;
+            UiThread.Run(() => start = Mvx.IoCProvider.Resolve<IMvxAppStart>().StartAsync()).GetAwaiter().GetResult();
+            Task.WaitAny(start, shown.Task);
+            Presenter.ScreenShown -= onScreen;
             ConsoleDialogService.DialogShown -= onDialog;
             if (start.IsFaulted)
             {
@@ -120,7 +129,24 @@ namespace Reactor.AndroidHost
         /// signed-out user is taken to its target at once, otherwise the root screen's menu
         /// (MenuFragment.OnResume) takes the stored link there.
         /// </summary>
-        public async Task HandleDeepLink(string url)
+        public Task HandleDeepLink(string url)
+        {
+            Task handled = null;
+            UiThread.Run(() => handled = HandleDeepLinkOnUiThread(url)).GetAwaiter().GetResult();
+            return handled;
+        }
+
+        /// <summary>
+        /// Runs one typed line on the UI thread; false for quit. Errors are printed.
+        /// </summary>
+        public bool Execute(string line)
+        {
+            bool goOn = true;
+            UiThread.Run(() => goOn = ExecuteOnUiThread(line)).GetAwaiter().GetResult();
+            return goOn;
+        }
+
+        private async Task HandleDeepLinkOnUiThread(string url)
         {
             bool started = Mvx.IoCProvider.TryResolve(out IMvxAppStart appStart) && appStart.IsStarted;
             DeepLinkingService.Url = url;
@@ -140,10 +166,7 @@ namespace Reactor.AndroidHost
             }
         }
 
-        /// <summary>
-        /// Runs one typed line; false for quit. Errors are printed.
-        /// </summary>
-        public bool Execute(string line)
+        private bool ExecuteOnUiThread(string line)
         {
             string[] words = (line ?? string.Empty).Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0)
@@ -178,7 +201,7 @@ namespace Reactor.AndroidHost
                         Back();
                         break;
                     case "link":
-                        Report(HandleDeepLink(rest));
+                        Report(HandleDeepLinkOnUiThread(rest));
                         break;
                     case "offline":
                         Connectivity.SetNetworkAccess(NetworkAccess.None);
