@@ -27,6 +27,17 @@ namespace Reactor.AndroidHost
             "SignInViewModel", "AuthorizationViewModel", "AssignReactorViewModel", "CountryCodesViewModel", "ResetKeyViewModel"
         };
 
+        /// <summary>
+        /// View models shown as dialogs over the screen on top ([MvxDialogFragmentPresentation], and
+        /// the modal set-point pickers): the screen under them is not covered, so it neither
+        /// disappears nor appears again.
+        /// </summary>
+        private static readonly string[] DialogViewModels =
+        {
+            "AccountActionsViewModel", "ChangePumpModeViewModel", "ConfigurationDateViewModel", "ConfigurationDateTimeViewModel",
+            "ConfigurationNumbersViewModel", "ReactorInletParametrsViewModel", "SetPointViewModel", "ChangeDrumLevelViewModel"
+        };
+
         private readonly UiThread _uiThread;
         private readonly object _lock = new object();
         private readonly List<IMvxViewModel> _stack = new List<IMvxViewModel>();
@@ -111,7 +122,7 @@ namespace Reactor.AndroidHost
                 _stack.Add(viewModel);
             }
 
-            if (covered != null)
+            if (covered != null && !IsDialog(viewModel))
             {
                 covered.ViewDisappearing();
                 covered.ViewDisappeared();
@@ -141,7 +152,7 @@ namespace Reactor.AndroidHost
             viewModel.ViewDisappearing();
             viewModel.ViewDisappeared();
             viewModel.ViewDestroy(true);
-            if (uncovered != null)
+            if (uncovered != null && !IsDialog(viewModel))
             {
                 AppearLater(uncovered);
             }
@@ -151,6 +162,27 @@ namespace Reactor.AndroidHost
             }
 
             return Task.FromResult(true);
+        }
+
+        /// <summary>
+        /// Closes every screen, newest first, without showing the ones below again: the app's task
+        /// finishing, so the screens stop their timers.
+        /// </summary>
+        public void CloseAll()
+        {
+            IMvxViewModel[] screens;
+            lock (_lock)
+            {
+                screens = _stack.AsEnumerable().Reverse().ToArray();
+                _stack.Clear();
+            }
+
+            foreach (var viewModel in screens)
+            {
+                viewModel.ViewDisappearing();
+                viewModel.ViewDisappeared();
+                viewModel.ViewDestroy(true);
+            }
         }
 
         /// <summary>
@@ -179,7 +211,7 @@ namespace Reactor.AndroidHost
 
                 if (found)
                 {
-                    if (above.Count > 0)
+                    if (above.Any(viewModel => !IsDialog(viewModel)))
                     {
                         AppearLater(Current);
                     }
@@ -209,6 +241,11 @@ namespace Reactor.AndroidHost
             }
 
             viewModel.ViewDestroy(true);
+        }
+
+        private static bool IsDialog(IMvxViewModel viewModel)
+        {
+            return DialogViewModels.Contains(viewModel.GetType().Name);
         }
 
         private static Task<bool> NavigateTo(Type viewModelType)

@@ -93,6 +93,7 @@ namespace Reactor.AndroidHost
             ioc.RegisterSingleton<IMvxMessenger>(new MvxMessengerHub());
             ioc.RegisterSingleton<IMvxFileStore>(new MvxFileStore());
             ioc.RegisterSingleton<IMvxWebBrowserTask>(new ConsoleWebBrowserTask());
+            ioc.RegisterSingleton<IMvxViewModelLoader>(new MvxViewModelLoader());
             var app = new MvxApp();
             ioc.RegisterSingleton<IMvxApplication>(app);
             ioc.RegisterSingleton<IMvxNavigationService>(new MvxNavigationService());

@@ -6,30 +6,10 @@ namespace Reactor.Common.Commands
     /// <summary>
     /// Command that runs its action on every execute; it can always execute.
     /// </summary>
-    public class ReactorCommand : IMvxCommand
+    public class ReactorCommand : MvxCommand
     {
-        private readonly Action _execute;
-
-        public ReactorCommand(Action execute)
+        public ReactorCommand(Action execute) : base(execute)
         {
-            _execute = execute;
-        }
-
-        // CanExecute never changes, so no handler is kept.
-        public event EventHandler CanExecuteChanged
-        {
-            add { }
-            remove { }
-        }
-
-        public bool CanExecute(object parameter)
-        {
-            return true;
-        }
-
-        public void Execute(object parameter)
-        {
-            _execute();
         }
     }
 }

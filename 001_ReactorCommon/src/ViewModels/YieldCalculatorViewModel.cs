@@ -391,8 +391,8 @@ namespace Reactor.Common.ViewModels
                 // Gallons are cycles times the combined pump volume of both tanks; for example 100
                 // cycles at 0.02 plus 0.02 gallons gives 4 gallons.
                 var gallons = CyclesDeltaValue *
-                              (_reactor.DeviceDataModel.TankA.VolumePump.GetValue(VolumeUnit.Gallon) +
-                               _reactor.DeviceDataModel.TankB.VolumePump.GetValue(VolumeUnit.Gallon));
+                              (_reactor.DeviceDataModel.TankA.VolumePump.GetValue(VolumeUnit.Gallon, false) +
+                               _reactor.DeviceDataModel.TankB.VolumePump.GetValue(VolumeUnit.Gallon, false));
                 var boardFeet = height * width * averageThickness;
                 // Yield is board feet per gallon rounded to one decimal; for example 10 by 4 by 1
                 // is 40 board feet, over 4 gallons gives 10.0.

@@ -147,6 +147,7 @@ namespace Reactor.Tests.Jobs
 
         public async ValueTask DisposeAsync()
         {
+            await Host.UiThread.Run(Host.Presenter.CloseAll);
             await Cloud.DisposeAsync();
             try
             {
