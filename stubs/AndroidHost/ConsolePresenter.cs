@@ -10,6 +10,7 @@ using MvvmCross.Navigation;
 using MvvmCross.Presenters;
 using MvvmCross.ViewModels;
 using Reactor.Common.PresentationHints;
+using Reactor.Common.ViewModels;
 
 namespace Reactor.AndroidHost
 {
@@ -69,6 +70,11 @@ namespace Reactor.AndroidHost
         }
 
         /// <summary>
+        /// The side menu (the phone's drawer in RootActivity): kept aside, never on top of the stack.
+        /// </summary>
+        public IMvxViewModel Menu { get; private set; }
+
+        /// <summary>
         /// The shown view models, bottom first.
         /// </summary>
         public IReadOnlyList<IMvxViewModel> Stack
@@ -113,8 +119,24 @@ namespace Reactor.AndroidHost
             return (T)shown.Task.Result;
         }
 
-        public Task<bool> Show(IMvxViewModel viewModel)
+        public async Task<bool> Show(IMvxViewModel viewModel)
         {
+            if (viewModel is MenuViewModel)
+            {
+                Menu = viewModel;
+                viewModel.ViewCreated();
+                viewModel.ViewAppearing();
+                viewModel.ViewAppeared();
+                return true;
+            }
+
+            // The phone shows the menu's root screens (IRootMenuViewModel: dashboard, reports, settings)
+            // in RootActivity, so RootViewModel (which opens the menu) is shown beneath the first one.
+            if (viewModel is IRootMenuViewModel && !Stack.Any(vm => vm is RootViewModel))
+            {
+                await NavigateTo(typeof(RootViewModel));
+            }
+
             IMvxViewModel covered;
             lock (_lock)
             {
@@ -130,7 +152,7 @@ namespace Reactor.AndroidHost
 
             viewModel.ViewCreated();
             Appear(viewModel);
-            return Task.FromResult(true);
+            return true;
         }
 
         public Task<bool> Close(IMvxViewModel viewModel)
@@ -151,7 +173,7 @@ namespace Reactor.AndroidHost
 
             viewModel.ViewDisappearing();
             viewModel.ViewDisappeared();
-            viewModel.ViewDestroy(true);
+            Destroy(viewModel);
             if (uncovered != null && !IsDialog(viewModel))
             {
                 AppearLater(uncovered);
@@ -181,7 +203,7 @@ namespace Reactor.AndroidHost
             {
                 viewModel.ViewDisappearing();
                 viewModel.ViewDisappeared();
-                viewModel.ViewDestroy(true);
+                Destroy(viewModel);
             }
         }
 
@@ -240,7 +262,22 @@ namespace Reactor.AndroidHost
                 viewModel.ViewDisappeared();
             }
 
+            Destroy(viewModel);
+        }
+
+        /// <summary>
+        /// Destroys a closed screen; the menu goes with its root screen.
+        /// </summary>
+        private void Destroy(IMvxViewModel viewModel)
+        {
             viewModel.ViewDestroy(true);
+            if (viewModel is RootViewModel && Menu != null)
+            {
+                Menu.ViewDisappearing();
+                Menu.ViewDisappeared();
+                Menu.ViewDestroy(true);
+                Menu = null;
+            }
         }
 
         private static bool IsDialog(IMvxViewModel viewModel)

@@ -34,7 +34,8 @@ namespace Reactor.AndroidHost
 {
     /// <summary>
     /// Starts the shared app on a data folder as the phone does, and runs the host's typed lines
-    /// (set, run, answer, back, link, offline, online, show, quit) against the screen on top.
+    /// (set, run, menu, answer, back, link, offline, online, show, quit) against the screen on top
+    /// (menu: against the side menu).
     /// </summary>
     public class HostApp
     {
@@ -189,7 +190,18 @@ namespace Reactor.AndroidHost
                         Set(words[1], words.Length > 2 ? words[2] : string.Empty);
                         break;
                     case "run":
-                        Run(rest);
+                        Run(Presenter.Current, rest);
+                        break;
+                    case "menu":
+                        if (rest == null)
+                        {
+                            Console.WriteLine(Presenter.Menu == null ? "== no menu ==" : ScreenPrinter.Describe(Presenter.Menu));
+                        }
+                        else
+                        {
+                            Run(Presenter.Menu, rest);
+                        }
+
                         break;
                     case "answer":
                         if (!ConsoleDialogService.Answer(rest))
@@ -211,7 +223,7 @@ namespace Reactor.AndroidHost
                         Connectivity.SetNetworkAccess(NetworkAccess.Internet);
                         break;
                     default:
-                        Console.WriteLine("commands: set <Property> <value> | run [<index>] <Command> [arg] | run <List>[<i>].<Command> [arg] | answer <text|index> | back | link <url> | offline | online | show | quit");
+                        Console.WriteLine("commands: set <Property> <value> | run [<index>] <Command> [arg] | run <List>[<i>].<Command> [arg] | menu [<Command> [arg]] | answer <text|index> | back | link <url> | offline | online | show | quit");
                         break;
                 }
             }
@@ -239,7 +251,7 @@ namespace Reactor.AndroidHost
             Console.WriteLine(path + " = " + property.GetValue(owner));
         }
 
-        private void Run(string text)
+        private void Run(IMvxViewModel screen, string text)
         {
             string[] words = text.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
             string path = words[0];
@@ -249,17 +261,17 @@ namespace Reactor.AndroidHost
                 // run <index> <Command> [arg]: the first list on screen whose items have that command.
                 words = words[1].Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
                 argument = words.Length > 1 ? words[1] : null;
-                var list = ScreenPrinter.ShownProperties(Presenter.Current.GetType())
+                var list = ScreenPrinter.ShownProperties(screen.GetType())
                     .Where(p => !ScreenPrinter.IsScalar(p.PropertyType) && typeof(IEnumerable).IsAssignableFrom(p.PropertyType))
-                    .First(p => p.GetValue(Presenter.Current) is IEnumerable items && items.Cast<object>().Any(item => item?.GetType().GetProperty(words[0]) != null));
+                    .First(p => p.GetValue(screen) is IEnumerable items && items.Cast<object>().Any(item => item?.GetType().GetProperty(words[0]) != null));
                 path = list.Name + "[" + index + "]." + words[0];
             }
 
-            object owner = Walk(Presenter.Current, path, out PropertyInfo property);
+            object owner = Walk(screen, path, out PropertyInfo property);
             var command = (ICommand)property.GetValue(owner);
             Type parameterType = command.GetType().GetInterfaces()
                 .FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IMvxCommand<>))?.GetGenericArguments()[0];
-            object parameter = argument == null || parameterType == null ? argument : ToParameter(argument, parameterType);
+            object parameter = argument == null || parameterType == null ? argument : ToParameter(argument, parameterType, screen);
             Console.WriteLine("> " + path + (argument == null ? string.Empty : " " + argument));
             if (command is IMvxAsyncCommand asyncCommand)
             {
@@ -287,7 +299,7 @@ namespace Reactor.AndroidHost
         /// <summary>
         /// A command parameter: a typed value, or the index of an item of a list on screen.
         /// </summary>
-        private object ToParameter(string text, Type type)
+        private object ToParameter(string text, Type type, IMvxViewModel screen)
         {
             if (ScreenPrinter.IsScalar(type))
             {
@@ -295,9 +307,9 @@ namespace Reactor.AndroidHost
             }
 
             int index = int.Parse(text);
-            return ScreenPrinter.ShownProperties(Presenter.Current.GetType())
+            return ScreenPrinter.ShownProperties(screen.GetType())
                 .Where(p => !ScreenPrinter.IsScalar(p.PropertyType))
-                .Select(p => p.GetValue(Presenter.Current) as IEnumerable)
+                .Select(p => p.GetValue(screen) as IEnumerable)
                 .Where(items => items != null)
                 .Select(items => items.Cast<object>().Where(type.IsInstanceOfType).ToList())
                 .First(items => items.Count > index)[index];

@@ -370,7 +370,7 @@ namespace Reactor.Common.ViewModels
 
             if (configuration is MultiSelectReportConfiguration multiSelectConfiguration)
             {
-                // Throws if Result is null, because GetSelectedIndexes calls Any on it.
+                // A null Result (no default, nothing picked yet) opens the picker with nothing selected.
                 var selectedIndexes = GetSelectedIndexes(multiSelectConfiguration.PossibleValues, multiSelectConfiguration.Result);
                 
                 var result = await ShowMultiSelect(configurationViewModel.Name,
@@ -555,7 +555,7 @@ namespace Reactor.Common.ViewModels
         private List<int> GetSelectedIndexes(List<string> list, List<string> selectedList)
         {
             var selectedIndexes = new List<int>();
-            if (selectedList.Any())
+            if (selectedList?.Any() == true)
             { 
                 foreach (string value in selectedList)
                 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Galbenix.Reactor.ViewModels;
-using MvvmCross;
-using MvvmCross.Navigation;
 using Reactor.Common.Enums;
 using Reactor.Common.Infrastructure;
 using Reactor.Common.Resources;
@@ -22,8 +20,7 @@ namespace Reactor.Tests.Jobs
         {
             await using var app = await AppSession.StartAsync();
             app.SignIn();
-            var menu = OpenMenu(app);
-            Tap(app, menu, MenuType.Settings);
+            Tap(app, MenuType.Settings);
             var settings = app.Screen<SettingsViewModel>();
             app.Do("run SettingsCommand 0");
             var languages = app.Screen<ChangeLanguageViewModel>();
@@ -45,7 +42,7 @@ namespace Reactor.Tests.Jobs
         {
             await using var app = await AppSession.StartAsync();
             app.SignIn();
-            Tap(app, OpenMenu(app), MenuType.Settings);
+            Tap(app, MenuType.Settings);
             var settings = app.Screen<SettingsViewModel>();
             app.Do("run SettingsCommand 2");
             var tutorial = app.Screen<TutorialViewModel>();
@@ -62,16 +59,15 @@ namespace Reactor.Tests.Jobs
             var opened = new List<string>();
             Browser.Opened += opened.Add;
             app.SignIn();
-            var menu = OpenMenu(app);
-            Tap(app, menu, MenuType.Settings);
+            var menu = Tap(app, MenuType.Settings);
             app.Screen<SettingsViewModel>();
-            Tap(app, menu, MenuType.Reports);
+            Tap(app, MenuType.Reports);
             app.Screen<ReportsListRootViewModel>();
-            Tap(app, menu, MenuType.Dashboard);
+            Tap(app, MenuType.Dashboard);
             app.Screen<DashboardViewModel>();
 
-            Tap(app, menu, MenuType.Map);
-            Tap(app, menu, MenuType.Company);
+            Tap(app, MenuType.Map);
+            Tap(app, MenuType.Company);
             var web = app.Cloud.Url + "/web";
             var account = "?email=" + AppSession.Email + "&refreshToken=";
             app.Until(() => opened.Count == 2, "two web pages");
@@ -83,20 +79,13 @@ namespace Reactor.Tests.Jobs
         }
 
         /// <summary>
-        /// Shows the root screen, which opens its menu (the phone's drawer).
+        /// Taps a row of the side menu (the drawer of the root screens) through the host's menu line.
         /// </summary>
-        private static MenuViewModel OpenMenu(AppSession app)
+        private static MenuViewModel Tap(AppSession app, MenuType type)
         {
-            app.Host.UiThread.Run(() => Mvx.IoCProvider.Resolve<IMvxNavigationService>().Navigate<RootViewModel>()).GetAwaiter().GetResult();
-            return app.Screen<MenuViewModel>();
-        }
-
-        /// <summary>
-        /// Taps a menu row, as the drawer's list does.
-        /// </summary>
-        private static void Tap(AppSession app, MenuViewModel menu, MenuType type)
-        {
-            app.Host.UiThread.Run(() => menu.MenuCommand.Execute(menu.GetMenuItemViewModelByType(type))).GetAwaiter().GetResult();
+            var menu = (MenuViewModel)app.Host.Presenter.Menu;
+            app.Do("menu MenuCommand " + menu.MenuSource.IndexOf(menu.GetMenuItemViewModelByType(type)));
+            return menu;
         }
     }
 }

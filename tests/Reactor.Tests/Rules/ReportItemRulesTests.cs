@@ -1,12 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Galbenix.Reactor.ViewModels;
 using MvvmCross.IoC;
 using MvvmCross.Navigation;
 using Reactor.Common.Models.Api.Reports;
 using Reactor.Common.Models.Report;
 using Reactor.Common.Models.Report.Configurations;
 using Reactor.Common.Resources;
+using Reactor.Common.ViewModels;
 using Reactor.Common.ViewModels.ReportConfigurations;
+using Reactor.Tests.Jobs;
 using Xunit;
 
 namespace Reactor.Tests.Rules
@@ -42,6 +47,7 @@ namespace Reactor.Tests.Rules
         [InlineData(true, " ", "required")]
         [InlineData(false, "a title longer than ten", "At most 10")]
         [InlineData(false, "", null)]
+        [InlineData(false, null, null)]
         [InlineData(true, "Daily", null)]
         public void Text_is_required_first_then_matched(bool required, string text, string error)
         {
@@ -77,6 +83,26 @@ namespace Reactor.Tests.Rules
             var values = new List<string> { "Temperatures", "Pressures", "Cycles", "Material" };
             picker.Prepare(new ConfigurationMultiSelectViewModel.Parameter("Sections", values, new List<int>(selected), min, max, "Choose 1 or 2"));
             Assert.Equal(valid, picker.Validate());
+        }
+
+        [Fact]
+        public async Task A_multi_select_item_without_a_default_opens_with_nothing_picked()
+        {
+            await using var app = await AppSession.StartAsync();
+            app.Cloud.State.Reports["Reports"][0]["Items"][3]["DefaultValue"] = null;
+            app.SignIn();
+            app.Do("link https://www.connect.example/?menu=Reports");
+            app.Screen<ReportsListRootViewModel>();
+            app.Do("run NewReportCommand");
+            app.Screen<ConfigurationSingleSelectViewModel>();
+            app.Do("run DoneCommand");
+            var form = app.Screen<ReportConfigurationViewModel>();
+            app.Until(() => form.ConfigurationsSource.Any(c => c.ItemId == "sections"), "the report fields");
+            app.Do("run SelectConfigurationCommand " + form.ConfigurationsSource.ToList().FindIndex(c => c.ItemId == "sections"));
+            Assert.Empty(app.Screen<ConfigurationMultiSelectViewModel>().SelectedItemsIndexes);
+            app.Do("run SelectCommand 1", "run DoneCommand");
+            app.Screen<ReportConfigurationViewModel>();
+            Assert.Equal("Pressures", form.ConfigurationsSource.Single(c => c.ItemId == "sections").ResultDisplay);
         }
     }
 }

@@ -91,8 +91,8 @@ namespace Reactor.Common.ViewModels.ReportConfigurations
                 return false;
             }
             // An empty or null pattern skips the pattern check, so any text passes when only
-            // Required is set.
-            if (!string.IsNullOrEmpty(_regularExpression) && !Validators.ValidateRegex(Text, _regularExpression))
+            // Required is set. A null text (no default, nothing typed) is matched as empty.
+            if (!string.IsNullOrEmpty(_regularExpression) && !Validators.ValidateRegex(Text ?? string.Empty, _regularExpression))
             {
                 TextError = _validationMessage;
                 return false;
