@@ -14,7 +14,7 @@ namespace MvvmCross.Plugin.File
     {
         public string NativePath(string path)
         {
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), path);
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create), path);
         }
 
         public bool Exists(string path)
