@@ -21,12 +21,7 @@ namespace Reactor.Tests.Jobs
         {
             await using var app = await AppSession.StartAsync();
             var dashboard = app.SignIn();
-            app.Do("run AddReactorCommand");
-            app.Screen<SelectAddingReactorTypeViewModel>();
-            app.Do("run EnterImeiCommand");
-            app.Screen<AuthorizationViewModel>();
-            app.Answers(StringRes.Assign);
-            app.Do("set IMEI " + Imei, "set Key " + Key, "run ConnectCommand");
+            app.AddByImei(Imei, Key, StringRes.Assign);
 
             // The key was reset for the assignment: the new key is read on the unit.
             app.Screen<ResetKeyViewModel>();

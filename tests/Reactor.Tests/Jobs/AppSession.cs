@@ -132,6 +132,19 @@ namespace Reactor.Tests.Jobs
         }
 
         /// <summary>
+        /// Adds a unit from the dashboard by IMEI and key; the answers go to the dialogs it raises.
+        /// </summary>
+        public void AddByImei(string imei, string key, params string[] answers)
+        {
+            Do("run AddReactorCommand");
+            Screen<SelectAddingReactorTypeViewModel>();
+            Do("run EnterImeiCommand");
+            Screen<AuthorizationViewModel>();
+            Answers(answers);
+            Do("set IMEI " + imei, "set Key " + key, "run ConnectCommand");
+        }
+
+        /// <summary>
         /// Accepts the terms and signs in with the seeded user; returns the dashboard.
         /// </summary>
         public DashboardViewModel SignIn()

@@ -64,12 +64,7 @@ namespace Reactor.Tests.Jobs
         {
             await using var app = await AppSession.StartAsync();
             var dashboard = app.SignIn();
-            app.Do("run AddReactorCommand");
-            app.Screen<SelectAddingReactorTypeViewModel>();
-            app.Do("run EnterImeiCommand");
-            app.Screen<AuthorizationViewModel>();
-            app.Answers("No");
-            app.Do("set IMEI 356938035643841", "set Key 5P9M3K7Q2X4W", "run ConnectCommand");
+            app.AddByImei("356938035643841", "5P9M3K7Q2X4W", "No");
             app.Screen<DashboardViewModel>();
             app.Until(() => dashboard.ReactorsSource.Count == 5, "the added unit");
 

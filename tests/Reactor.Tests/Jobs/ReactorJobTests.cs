@@ -106,11 +106,7 @@ namespace Reactor.Tests.Jobs
             var dashboard = app.SignIn();
             if (key != null)
             {
-                app.Do("run AddReactorCommand");
-                app.Screen<SelectAddingReactorTypeViewModel>();
-                app.Do("run EnterImeiCommand");
-                app.Screen<AuthorizationViewModel>();
-                app.Do("set IMEI " + imei, "set Key " + key, "run ConnectCommand");
+                app.AddByImei(imei, key);
                 app.Screen<DashboardViewModel>();
             }
 
