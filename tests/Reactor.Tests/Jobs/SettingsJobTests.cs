@@ -67,10 +67,11 @@ namespace Reactor.Tests.Jobs
             app.Screen<DashboardViewModel>();
 
             Tap(app, MenuType.Map);
+            app.Until(() => opened.Count == 1, "the map page");
             Tap(app, MenuType.Company);
             var web = app.Cloud.Url + "/web";
             var account = "?email=" + AppSession.Email + "&refreshToken=";
-            app.Until(() => opened.Count == 2, "two web pages");
+            app.Until(() => opened.Count == 2, "the company page");
             Assert.StartsWith(web + "/reactors/map" + account, opened[0]);
             Assert.StartsWith(web + "/company/p-demo-acme/", opened[1]);
             Assert.Equal(MenuType.Dashboard, menu.SelectedMenuItem.MenuType);
