@@ -23,8 +23,8 @@ namespace Reactor.Common.ViewModels
     /// </summary>
     public class ReportsListViewModel : BaseViewModelNew
     {
-        protected readonly ReportService _reportService;
-        protected readonly IDialogService _dialogService;
+        private readonly ReportService _reportService;
+        private readonly IDialogService _dialogService;
         protected readonly IMvxMessenger _messenger;
         private readonly MvxSubscriptionToken _downloadReportToken;
 
