@@ -8,9 +8,9 @@ namespace Reactor.Common.Infrastructure.Attributes
         public string Text { get; set; }
 
         /// <summary>
-        /// With fromResources false the text is used literally; otherwise it is a resource key.
+        /// The text is a resource key unless fromResources is false, which uses it literally.
         /// </summary>
-        public LocalizedString(string text, bool fromResources = false)
+        public LocalizedString(string text, bool fromResources = true)
         {
             Text = fromResources ? LocalizationBinder.GetText(text) : text;
         }
