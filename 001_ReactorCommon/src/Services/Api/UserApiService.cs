@@ -182,6 +182,7 @@ namespace Reactor.Common.Services.Api
                         break;
                     default:
                         getResult.ErrorState = CheckDefaultResponseStatus(responseMessage.ResponseStatus.ResponseType);
+                        getResult.Error = Resources.StringRes.ServiceUnavailable;
                         break;
                 }
 

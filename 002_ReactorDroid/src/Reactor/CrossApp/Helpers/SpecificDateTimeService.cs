@@ -5,19 +5,21 @@ using Reactor.Common.Interfaces;
 namespace Reactor.CrossApp.Helpers
 {
     /// <summary>
-    /// Formats dates in the current culture; an empty format gives the culture's short time, as
-    /// the time picker caption asks for.
+    /// Formats the date in the given format followed by the time in the current culture's short
+    /// time; an empty format gives the time alone, as the time picker caption asks for.
     /// </summary>
     public class SpecificDateTimeService : ISpecificDateTimeService
     {
         public string ToSpecificTimeFormat(DateTime dateTime, string dateFormat)
         {
-            return dateTime.ToString(string.IsNullOrEmpty(dateFormat) ? "t" : dateFormat, CultureInfo.CurrentCulture);
+            var date = string.IsNullOrEmpty(dateFormat) ? string.Empty : dateTime.ToString(dateFormat, CultureInfo.CurrentCulture);
+            return date + dateTime.ToString("t", CultureInfo.CurrentCulture);
         }
 
         public string ToSpecificTimeFormat(DateTimeOffset dateTime, string dateFormat)
         {
-            return dateTime.ToString(string.IsNullOrEmpty(dateFormat) ? "t" : dateFormat, CultureInfo.CurrentCulture);
+            var date = string.IsNullOrEmpty(dateFormat) ? string.Empty : dateTime.ToString(dateFormat, CultureInfo.CurrentCulture);
+            return date + dateTime.ToString("t", CultureInfo.CurrentCulture);
         }
     }
 }
