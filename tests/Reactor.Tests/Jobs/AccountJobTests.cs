@@ -64,6 +64,12 @@ namespace Reactor.Tests.Jobs
             Assert.Equal(new[] { false, true }, changer.Items.Take(2).Select(i => i.Selected));
             // A new process builds the service afresh from the stored settings.
             Assert.Equal("Dev", new EnvironmentService().CurrentEnvironment.Title);
+
+            // Dev's server cannot be reached from here: the sign-in says so under the e-mail.
+            app.Do("back");
+            var signIn = app.Screen<SignInViewModel>();
+            app.Do("set Email " + AppSession.Email, "set Password " + AppSession.Password, "run SignInCommand");
+            app.Until(() => signIn.Email.ErrorText == StringRes.ServiceUnavailable, "the service-unavailable text");
         }
 
         [Fact]

@@ -72,6 +72,7 @@ namespace Reactor.Tests.Jobs
             Menu(app, reactor, ReactorMenuType.Info);
             var info = app.Screen<InfoViewModel>();
             app.Until(() => info.InfoSource.Count > 0, "the info rows");
+            Assert.Equal("gal, °F, psi", info.InfoSource[4].Value);
             app.Do("set InfoSource[0].Value", "run ChangeReactorNameCommand");
             app.Until(() => info.InfoSource[0].Value == "Line 1 E30", "the old name back");
             Assert.Equal("Line 1 E30", Value(app, E30, "StringSystemName"));

@@ -23,6 +23,7 @@ namespace Reactor.Tests.Jobs
             app.Do("link https://www.connect.example/?menu=Reports");
             var list = app.Screen<ReportsListRootViewModel>();
             var form = NewSummaryReport(app);
+            Assert.StartsWith("15 Jan 2025 6:00", form.ConfigurationsSource.Single(c => c.ItemId == "from").ResultDisplay);
 
             // The required reactor is empty: its row is marked and nothing goes to the cloud.
             app.Do("run ConfigurateReportCommand");
