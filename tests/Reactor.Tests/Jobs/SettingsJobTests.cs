@@ -26,6 +26,7 @@ namespace Reactor.Tests.Jobs
             var languages = app.Screen<ChangeLanguageViewModel>();
             app.Do("run ChangeLanguageCommand " + languages.Languages.FindIndex(l => l.Language == GalbenixLanguage.German));
             Assert.Equal("de", StringRes.Culture.Name);
+            Assert.Equal("Sprache ändern", languages.PageTitle);
             app.Until(() => app.Cloud.State.Users[0].Attributes["custom:language"] == "de", "the cloud user's language");
 
             app.Do("back");
