@@ -67,11 +67,12 @@ namespace ReactorCloud
             return Uri.UnescapeDataString(((string)http.Request.Headers["TOKEN"]) ?? string.Empty);
         }
 
-        /// <summary>Applies the body's CurrentCommand (or, for "None", the changed tank levels) to the snapshot.</summary>
+        /// <summary>Applies the body's CurrentCommand (or, for "None", the changed tank levels) to the snapshot, its cycles advanced to now.</summary>
         private static bool Apply(CloudState state, ReactorRecord reactor, JObject body)
         {
             var command = CloudServer.Text(CloudServer.Get(body, "CurrentCommand") as JObject, "JsonKey");
             var data = reactor.Data;
+            reactor.AdvanceCycles();
             switch (command)
             {
                 case null:

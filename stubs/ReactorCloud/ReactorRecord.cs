@@ -10,6 +10,9 @@ namespace ReactorCloud
     /// </summary>
     public class ReactorRecord
     {
+        /// <summary>When the pump cycles last advanced (or were last seen not pumping).</summary>
+        private DateTime _cyclesAdvanced = DateTime.UtcNow;
+
         public string Id { get; set; }
 
         public string Imei { get; set; }
@@ -55,9 +58,31 @@ namespace ReactorCloud
             return value == null || value.Type == JTokenType.Null ? 0 : (double)value;
         }
 
+        /// <summary>
+        /// Advances the pump cycles, one a second since they last advanced, while the unit is
+        /// online, in Spray, with the pump on, as the unit's own count does.
+        /// </summary>
+        public void AdvanceCycles()
+        {
+            var now = DateTime.UtcNow;
+            if (!Online || Text("ControlModePump") != "Spray" || (bool?)Data["StatePump"]?["value"] != true)
+            {
+                _cyclesAdvanced = now;
+                return;
+            }
+
+            var cycles = (long)(now - _cyclesAdvanced).TotalSeconds;
+            _cyclesAdvanced = _cyclesAdvanced.AddSeconds(cycles);
+            foreach (var item in new[] { "CyclesPumpLifetime", "CyclesPumpResettable" })
+            {
+                Data[item]["value"] = (long)Number(item) + cycles;
+            }
+        }
+
         /// <summary>The snapshot as the device reports it now (an online reactor's timestamp is now).</summary>
         public JObject Snapshot()
         {
+            AdvanceCycles();
             if (Online)
             {
                 Data["PROTECTED_LAST_MESSAGE_RECEIVED_TIMESTAMP"] = new JObject

@@ -1,9 +1,11 @@
+using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Galbenix.Reactor.ViewModels;
 using MvvmCross;
 using MvvmCross.ViewModels;
 using Reactor.Common.Enums;
+using Reactor.Common.Infrastructure;
 using Reactor.Common.Interfaces;
 using Reactor.Common.Models.Reactor;
 using Reactor.Common.Resources;
@@ -21,30 +23,17 @@ namespace Reactor.Tests.Jobs
     public class UnitToolsJobTests
     {
         private const string Imei = "356938035643809";
+        private const string SprayingImei = "356938035643817";
 
         [Fact]
         public async Task Yield_over_counted_cycles_is_shown_saved_and_listed_in_history()
         {
             await using var app = await AppSession.StartAsync();
-            var yield = OpenTool<YieldCalculatorViewModel>(app, ReactorMenuType.Yeild);
-            app.Do("run StartStopCalculationCommand");
-            var calculator = Mvx.IoCProvider.Resolve<IYieldCalculatorService>();
-            app.Until(() => calculator.GetReactorLocalInfo(Imei).YieldState == YieldState.Running, "the start count taken");
-            lock (app.Cloud.State.Sync)
-            {
-                app.Cloud.State.FindReactor(Imei).Data["CyclesPumpLifetime"]["value"] = 884310;
-            }
-
-            app.Until(() => yield.CyclesDeltaValueString == "100", "100 counted cycles");
-            app.Do("run StartStopCalculationCommand", "set HeightString 10", "set WidthString 4", "set AverageThicknessString 1", "run CalculateCommand");
-            // 40 board feet over 100 x (0.0104 + 0.0104) gallons.
-            app.Until(() => yield.MaterialYieldString == "19.2", "the yield");
-            app.Until(() => app.Cloud.State.YieldResults.Count == 1, "the yield sent to the cloud");
+            var yield = Tool<YieldCalculatorViewModel>(app, OpenUnit(app, app.SignIn(), SprayingImei), ReactorMenuType.Yeild);
+            var first = YieldRun(app, yield, 1);
             app.Do("run HistoryCommand");
             var history = app.Screen<YieldHistoryViewModel>();
-            var saved = Assert.IsType<YieldCalculationModel>(Assert.Single(history.Items));
-            Assert.Equal(100, saved.Cycles);
-            Assert.Equal(19.2f, saved.MaterialYield);
+            Assert.Equal(first.Cycles, Assert.IsType<YieldCalculationModel>(Assert.Single(history.Items)).Cycles);
         }
 
         [Fact]
@@ -87,6 +76,27 @@ namespace Reactor.Tests.Jobs
             ConsoleEmailService.Composed.TryPeek(out var mail);
             Assert.StartsWith("to: " + ContactService.GALBENIX_CONTACT_EMAIL, mail);
             Assert.Contains(Imei, mail);
+        }
+
+        /// <summary>
+        /// Starts a run, ends it once the unit's cycles are counted and calculates 10 x 4 x 1 board
+        /// feet; checks the saved run against the app's formula and returns it.
+        /// </summary>
+        private static YieldCalculationModel YieldRun(AppSession app, YieldCalculatorViewModel yield, int runs)
+        {
+            var calculator = Mvx.IoCProvider.Resolve<IYieldCalculatorService>();
+            app.Do("run StartStopCalculationCommand");
+            app.Until(() => calculator.GetReactorLocalInfo(SprayingImei) is { YieldState: YieldState.Running } info
+                && info.CycleCountEnd > info.CycleCountStart && yield.CyclesDeltaValueString == (info.CycleCountEnd - info.CycleCountStart).ToString(), "counted cycles");
+            app.Do("run StartStopCalculationCommand", "set HeightString 10", "set WidthString 4", "set AverageThicknessString 1", "run CalculateCommand");
+            app.Until(() => app.Cloud.State.YieldResults.Count == runs, "the yield sent to the cloud");
+            var saved = calculator.GetYieldCalculations(SprayingImei).OrderBy(c => c.CalculationDateTime).Last();
+            var data = Mvx.IoCProvider.Resolve<IDeviceDataManager>().ReadCurrentReactorFromDatabase().DeviceDataModel;
+            var gallons = saved.Cycles * (data.TankA.VolumePump.GetValue(VolumeUnit.Gallon, false) + data.TankB.VolumePump.GetValue(VolumeUnit.Gallon, false));
+            Assert.True(saved.Cycles > 0);
+            Assert.Equal((float)Math.Round(40 / gallons, 1), saved.MaterialYield);
+            app.Until(() => yield.MaterialYieldString == saved.MaterialYield.ToString("0.#"), "the yield shown");
+            return saved;
         }
 
         private static T OpenTool<T>(AppSession app, ReactorMenuType entry) where T : class, IMvxViewModel
