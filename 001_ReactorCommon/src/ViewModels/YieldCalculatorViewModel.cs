@@ -326,7 +326,7 @@ namespace Reactor.Common.ViewModels
 
                     // Device data is fetched first so start and end counts both come from the same
                     // fresh reading and the delta starts at zero.
-                    await GetDeviceData();
+                    await GetDeviceData(true);
                     _localReactorInfo.CycleCountStart = (long)_reactor.DeviceDataModel.CyclesPumpLifetime;
                     _localReactorInfo.CycleCountEnd = (long)_reactor.DeviceDataModel.CyclesPumpLifetime;
                     _localReactorInfo.YieldState = CalculatorState;
@@ -441,11 +441,12 @@ namespace Reactor.Common.ViewModels
                 : 0;
         }
 
-        private async Task GetDeviceData()
+        private async Task GetDeviceData(bool atStart = false)
         {
             // Once the timer is disposed its token is cancelled, so retries and late callbacks
-            // stop fetching.
-            if (_timer.TimerCancellationToken.IsCancellationRequested)
+            // stop fetching; the reading at Start is taken whatever the timer's state.
+            var token = atStart ? default : _timer.TimerCancellationToken;
+            if (token.IsCancellationRequested)
             {
                 return;
             }
@@ -457,7 +458,7 @@ namespace Reactor.Common.ViewModels
             }
 
             var deviceToken = AuthorizationHelper.GetDeviceToken(reactor.IMEI, reactor.DeviceKey);
-            var response = await _deviceDataManager.GetDeviceData(deviceToken, _timer.TimerCancellationToken);
+            var response = await _deviceDataManager.GetDeviceData(deviceToken, token);
 
             // The retry handler sees every response before the state is handled below.
             InvalidResponseHandling.HandleResponseErrorState(response.ErrorState);

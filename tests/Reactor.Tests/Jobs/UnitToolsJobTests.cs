@@ -26,14 +26,24 @@ namespace Reactor.Tests.Jobs
         private const string SprayingImei = "356938035643817";
 
         [Fact]
-        public async Task Yield_over_counted_cycles_is_shown_saved_and_listed_in_history()
+        public async Task Two_yield_runs_each_count_their_own_cycles_and_are_listed_in_history()
         {
             await using var app = await AppSession.StartAsync();
             var yield = Tool<YieldCalculatorViewModel>(app, OpenUnit(app, app.SignIn(), SprayingImei), ReactorMenuType.Yeild);
+            var calculator = Mvx.IoCProvider.Resolve<IYieldCalculatorService>();
             var first = YieldRun(app, yield, 1);
             app.Do("run HistoryCommand");
+            app.Screen<YieldHistoryViewModel>();
+            app.Do("back");
+            app.Screen<YieldCalculatorViewModel>();
+            // The unit pumps on between the runs: the second Start takes a fresh count, past the first run's last one.
+            var lastCount = calculator.GetReactorLocalInfo(SprayingImei).CycleCountEnd;
+            await Task.Delay(1500);
+            var second = YieldRun(app, yield, 2);
+            Assert.True(calculator.GetReactorLocalInfo(SprayingImei).CycleCountStart > lastCount, "the second run counts from its Start");
+            app.Do("run HistoryCommand");
             var history = app.Screen<YieldHistoryViewModel>();
-            Assert.Equal(first.Cycles, Assert.IsType<YieldCalculationModel>(Assert.Single(history.Items)).Cycles);
+            Assert.Equal(new[] { second.Cycles, first.Cycles }, history.Items.Cast<YieldCalculationModel>().Select(i => i.Cycles));
         }
 
         [Fact]
