@@ -33,9 +33,9 @@ namespace ReactorCloud
                     return Results.StatusCode(404);
                 }
 
-                if (!IsValid(state, report, body))
+                if (!IsValid(state, report, body, out var invalidItem))
                 {
-                    return CloudServer.Json(new { Valid = false, FileName = (string)null });
+                    return invalidItem != null ? FieldError(invalidItem) : CloudServer.Json(new { Valid = false, FileName = (string)null });
                 }
 
                 var fileName = ((string)report["ReportID"]) + "_" + DateTime.UtcNow.ToString("yyyyMMdd_HHmmss", CultureInfo.InvariantCulture) + "_" + (state.ReportFiles.Count + 1) + ".csv";
@@ -61,9 +61,10 @@ namespace ReactorCloud
             return value == null || value.Type == JTokenType.Null || (value.Type == JTokenType.String && (string)value == string.Empty) ? null : value;
         }
 
-        /// <summary>Checks the version and every item's value against its type, limits and choices.</summary>
-        private static bool IsValid(CloudState state, JObject report, JObject body)
+        /// <summary>Checks the version and every item's value against its type, limits and choices; <paramref name="invalidItem"/> is the item whose value failed.</summary>
+        private static bool IsValid(CloudState state, JObject report, JObject body, out JObject invalidItem)
         {
+            invalidItem = null;
             if (CloudServer.Text(body, "Version") != (string)state.Reports["Version"])
             {
                 return false;
@@ -84,11 +85,28 @@ namespace ReactorCloud
 
                 if (!IsItemValid(state, item, value))
                 {
+                    invalidItem = item;
                     return false;
                 }
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// A field error, as the app reads it: a body marked "ExpiredSSOSessionException" (the only
+        /// body it takes as an error) with the error type, the item's id and its message.
+        /// </summary>
+        private static IResult FieldError(JObject item)
+        {
+            var range = string.IsNullOrEmpty((string)item["Min"]) ? null : "From " + item["Min"] + " to " + item["Max"];
+            return CloudServer.Json(new JObject
+            {
+                ["__type"] = "ExpiredSSOSessionException",
+                ["errorType"] = "REPORT_ERROR_FIELD_IS_INVALID",
+                ["message"] = (string)item["ValidationMessage"] ?? range ?? "Not a valid value",
+                ["itemID"] = item["ItemID"]
+            });
         }
 
         private static bool IsItemValid(CloudState state, JObject item, JToken value)

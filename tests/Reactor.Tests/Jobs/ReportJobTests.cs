@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Galbenix.Reactor.ViewModels;
 using Reactor.AndroidHost.Services;
 using Reactor.Common.Enums;
+using Reactor.Common.Resources;
 using Reactor.Common.ViewModels;
 using Reactor.Common.ViewModels.ReportConfigurations;
 using Xunit;
@@ -35,6 +36,14 @@ namespace Reactor.Tests.Jobs
             app.Do("run SelectCommand " + picker.ItemsSource.ToList().FindIndex(r => r.Imei == "356938035643809"), "run DoneCommand");
             app.Screen<ReportConfigurationViewModel>();
             Assert.Equal("Line 1 E30", form.ConfigurationsSource.Single(c => c.ItemId == "reactor").ResultDisplay);
+
+            // Days past its range: the cloud names the field, and the dialog is titled with it.
+            SetDays(app, form, 40);
+            app.Do("run ConfigurateReportCommand");
+            app.Until(() => ConsoleDialogService.Pending?.Title == "Days", "the dialog titled Days");
+            app.Do("answer " + StringRes.OK);
+            Assert.Empty(app.Cloud.State.ReportFiles);
+            SetDays(app, form, 7);
             app.Do("run ConfigurateReportCommand");
             app.Screen<ReportsListRootViewModel>();
             Assert.Single(app.Cloud.State.ReportFiles);
@@ -65,6 +74,17 @@ namespace Reactor.Tests.Jobs
             app.Screen<ReportsListViewModel>();
             var form = NewSummaryReport(app);
             Assert.Equal("Line 1 E30", form.ConfigurationsSource.Single(c => c.ItemId == "reactor").ResultDisplay);
+        }
+
+        /// <summary>
+        /// Enters a number of days in the form's Days picker.
+        /// </summary>
+        private static void SetDays(AppSession app, ReportConfigurationViewModel form, int days)
+        {
+            app.Do("run SelectConfigurationCommand " + form.ConfigurationsSource.ToList().FindIndex(c => c.ItemId == "days"));
+            app.Screen<ConfigurationNumbersViewModel>();
+            app.Do("set SelectedNumber " + days, "run DoneCommand");
+            app.Until(() => form.ConfigurationsSource.Single(c => c.ItemId == "days").ResultDisplay == days.ToString(), "the days entered");
         }
 
         /// <summary>
