@@ -84,7 +84,6 @@ namespace ReactorCloud
 
             user.Confirmed = true;
             user.ConfirmationCode = null;
-            user.Profiles.Add(new ProfileRecord { ProfileId = "p-" + CloudState.NewToken(), Role = "NONE_COMPANY_USER" });
             return CloudServer.Json(true);
         }
 

@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Threading.Tasks;
+using Galbenix.Reactor.ViewModels;
 using Reactor.AndroidHost.Services;
 using Reactor.Common.Resources;
 using Reactor.Common.Services;
@@ -34,6 +35,11 @@ namespace Reactor.Tests.Jobs
             Toast(app, StringRes.YourAccountIsActivated);
             Assert.True(app.Cloud.State.FindUser(NewEmail).Confirmed);
             SignInAs(app, NewEmail, NewPassword);
+            app.Do("run CloseCommand");
+            app.Screen<DashboardViewModel>();
+            app.Do("run ShowAccountActionsCommand");
+            var company = app.Screen<AccountActionsViewModel>().ActionsSource.Single(a => a.ActionType == AccountActionType.Company);
+            Assert.Equal(StringRes.CreateCompany, company.Title);
         }
 
         [Fact]
