@@ -271,7 +271,7 @@ namespace Reactor.AndroidHost
             var command = (ICommand)property.GetValue(owner);
             Type parameterType = command.GetType().GetInterfaces()
                 .FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IMvxCommand<>))?.GetGenericArguments()[0];
-            object parameter = argument == null || parameterType == null ? argument : ToParameter(argument, parameterType, screen);
+            object parameter = argument == null || parameterType == null ? argument : ToParameter(argument, parameterType, owner, screen);
             Console.WriteLine("> " + path + (argument == null ? string.Empty : " " + argument));
             if (command is IMvxAsyncCommand asyncCommand)
             {
@@ -297,9 +297,10 @@ namespace Reactor.AndroidHost
         }
 
         /// <summary>
-        /// A command parameter: a typed value, or the index of an item of a list on screen.
+        /// A command parameter: a typed value, or the index of an item of a list of the owners (the
+        /// command's own list item first, then the screen).
         /// </summary>
-        private object ToParameter(string text, Type type, IMvxViewModel screen)
+        private object ToParameter(string text, Type type, params object[] owners)
         {
             if (ScreenPrinter.IsScalar(type))
             {
@@ -307,9 +308,9 @@ namespace Reactor.AndroidHost
             }
 
             int index = int.Parse(text);
-            return ScreenPrinter.ShownProperties(screen.GetType())
-                .Where(p => !ScreenPrinter.IsScalar(p.PropertyType))
-                .Select(p => p.GetValue(screen) as IEnumerable)
+            return owners.SelectMany(owner => ScreenPrinter.ShownProperties(owner.GetType())
+                    .Where(p => !ScreenPrinter.IsScalar(p.PropertyType))
+                    .Select(p => p.GetValue(owner) as IEnumerable))
                 .Where(items => items != null)
                 .Select(items => items.Cast<object>().Where(type.IsInstanceOfType).ToList())
                 .First(items => items.Count > index)[index];

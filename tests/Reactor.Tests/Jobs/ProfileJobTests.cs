@@ -32,15 +32,15 @@ namespace Reactor.Tests.Jobs
         public async Task Edited_first_name_and_phone_reach_the_cloud()
         {
             await using var app = await AppSession.StartAsync();
-            var tab = OpenPersonalInfo(app);
-            Edit(app, tab, 1);
+            OpenPersonalInfo(app, true);
+            app.Do("run PersonalInfoTabsSource[0].EditPersonalInfoCommand 1");
             app.Screen<PersonalInfoEditViewModel>();
             app.Do("set PersonalInfoInput Robin", "run SaveCommand");
             app.Screen<PersonalInfoViewModel>();
             var user = app.Cloud.State.Users[0];
             Assert.Equal("Robin", user.Attributes["custom:firstName"]);
 
-            Edit(app, tab, 3);
+            app.Do("run PersonalInfoTabsSource[0].EditPersonalInfoCommand 3");
             app.Screen<PersonalInfoEditPhoneViewModel>();
             app.Do("run SelectCountryCodeCommand");
             var codes = app.Screen<CountryCodesViewModel>();
@@ -56,15 +56,15 @@ namespace Reactor.Tests.Jobs
         public async Task Blank_first_name_and_letters_in_phone_are_refused()
         {
             await using var app = await AppSession.StartAsync();
-            var tab = OpenPersonalInfo(app);
-            Edit(app, tab, 1);
+            OpenPersonalInfo(app, true);
+            app.Do("run PersonalInfoTabsSource[0].EditPersonalInfoCommand 1");
             var edit = app.Screen<PersonalInfoEditViewModel>();
             app.Do("set PersonalInfoInput  ", "run SaveCommand");
             app.Until(() => edit.PersonalInfoInput.ErrorText == StringRes.RequiredField, "a required-field error");
 
             app.Do("back");
             app.Screen<PersonalInfoViewModel>();
-            Edit(app, tab, 3);
+            app.Do("run PersonalInfoTabsSource[0].EditPersonalInfoCommand 3");
             var phone = app.Screen<PersonalInfoEditPhoneViewModel>();
             app.Do("set PersonalInfoInput 555-01a", "run SaveCommand");
             app.Until(() => phone.PersonalInfoInput.ErrorText == string.Format(StringRes.PhoneShouldBeMaximumDigits, 40), "a phone error");
@@ -92,11 +92,6 @@ namespace Reactor.Tests.Jobs
             app.Until(() => invitations.Description == StringRes.YouHaveInvitationToCompany, "the pending invitation text");
         }
 
-        private static PersonalInfoTabViewModel OpenPersonalInfo(AppSession app)
-        {
-            return (PersonalInfoTabViewModel)OpenPersonalInfo(app, true).PersonalInfoTabsSource[0];
-        }
-
         private static PersonalInfoViewModel OpenPersonalInfo(AppSession app, bool signIn)
         {
             if (signIn)
@@ -111,14 +106,6 @@ namespace Reactor.Tests.Jobs
             var tab = (PersonalInfoTabViewModel)info.PersonalInfoTabsSource[0];
             app.Until(() => tab.PersonalInfoSource.Count == 5, "the personal info rows");
             return info;
-        }
-
-        /// <summary>
-        /// Taps a row of the personal info tab, as its list view does.
-        /// </summary>
-        private static void Edit(AppSession app, PersonalInfoTabViewModel tab, int row)
-        {
-            app.Host.UiThread.Run(() => tab.EditPersonalInfoCommand.Execute(tab.PersonalInfoSource[row])).GetAwaiter().GetResult();
         }
     }
 }
