@@ -12,7 +12,7 @@ namespace Reactor.AndroidHost
 {
     /// <summary>
     /// Writes a screen as its type and title, its public readable properties (objects with their
-    /// scalar properties, lists with their items), and its commands.
+    /// scalar properties, lists with their items, each one level further down), and its commands.
     /// </summary>
     public static class ScreenPrinter
     {
@@ -37,6 +37,7 @@ namespace Reactor.AndroidHost
                     for (int i = 0; i < list.Count; i++)
                     {
                         text.AppendLine("    [" + i + "] " + Scalars(list[i]));
+                        Nested(text, list[i], "        ");
                     }
 
                     var itemCommands = list.Where(item => item != null).SelectMany(item => Commands(item.GetType())).Distinct().ToList();
@@ -48,6 +49,7 @@ namespace Reactor.AndroidHost
                 else
                 {
                     text.AppendLine("  " + property.Name + " = " + Scalars(value));
+                    Nested(text, value, "    ");
                 }
             }
 
@@ -98,6 +100,36 @@ namespace Reactor.AndroidHost
                 .Where(p => IsScalar(p.PropertyType))
                 .Select(p => p.Name + "=" + Format(Read(item, p)));
             return item.GetType().Name + " { " + string.Join(", ", values) + " }";
+        }
+
+        /// <summary>
+        /// The lists and objects of an item (such as a tab's rows or a tank's readings), one line
+        /// each; objects of the base library (such as a Type) are left out.
+        /// </summary>
+        private static void Nested(StringBuilder text, object item, string indent)
+        {
+            if (item == null || IsScalar(item.GetType()))
+            {
+                return;
+            }
+
+            foreach (var property in ShownProperties(item.GetType()).Where(p => !IsScalar(p.PropertyType) && !IsCommand(p.PropertyType)))
+            {
+                object value = Read(item, property);
+                if (value is IEnumerable items && !(value is string))
+                {
+                    var list = items.Cast<object>().ToList();
+                    text.AppendLine(indent + property.Name + ": " + list.Count + " items");
+                    for (int i = 0; i < list.Count; i++)
+                    {
+                        text.AppendLine(indent + "  [" + i + "] " + Scalars(list[i]));
+                    }
+                }
+                else if (value != null && value.GetType().Assembly != typeof(object).Assembly)
+                {
+                    text.AppendLine(indent + property.Name + " = " + Scalars(value));
+                }
+            }
         }
 
         private static string Format(object value)
