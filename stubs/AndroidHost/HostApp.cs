@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Acr.Settings;
 using Galbenix.Reactor.CrossApp.Services;
+using Galbenix.Reactor.ViewModels;
 using MvvmCross;
 using MvvmCross.Base;
 using MvvmCross.Commands;
@@ -23,6 +24,7 @@ using MvvmCross.Presenters;
 using MvvmCross.ViewModels;
 using Reactor.AndroidHost.Services;
 using Reactor.Common;
+using Reactor.Common.Enums;
 using Reactor.Common.Infrastructure;
 using Reactor.Common.Interfaces;
 using Reactor.Common.Services;
@@ -62,6 +64,7 @@ namespace Reactor.AndroidHost
 
             // A phone starts a new process: clear what a previous start in this process left behind.
             typeof(AppSettings).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(DashboardViewModel).GetField("_currentFilterType", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, DashboardFilterType.All);
             DeepLinkingService.Url = null;
             ReactorAppStart.DeepLinkUsed = false;
             SignInViewModel.SetParameters(SignInViewModel.ScreenState.None, null);
@@ -223,7 +226,7 @@ namespace Reactor.AndroidHost
                         Connectivity.SetNetworkAccess(NetworkAccess.Internet);
                         break;
                     default:
-                        Console.WriteLine("commands: set <Property> <value> | run [<index>] <Command> [arg] | run <List>[<i>].<Command> [arg] | menu [<Command> [arg]] | answer <text|index> | back | link <url> | offline | online | show | quit");
+                        Console.WriteLine("commands: set <Property> <value> | run [<index>] <Command> [arg] | run <List>[<i>].<Command> [arg] | run <Method> <arg> | menu [<Command> [arg]] | answer <text|index> | back | link <url> | offline | online | show | quit");
                         break;
                 }
             }
@@ -265,6 +268,17 @@ namespace Reactor.AndroidHost
                     .Where(p => !ScreenPrinter.IsScalar(p.PropertyType) && typeof(IEnumerable).IsAssignableFrom(p.PropertyType))
                     .First(p => p.GetValue(screen) is IEnumerable items && items.Cast<object>().Any(item => item?.GetType().GetProperty(words[0]) != null));
                 path = list.Name + "[" + index + "]." + words[0];
+            }
+
+            // run <Method> <arg>: a public one-argument method of the screen that the views call
+            // (such as a tab bar's or a pager's change), when no command has that name.
+            MethodInfo method = screen.GetType().GetProperty(path, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase) != null ? null
+                : screen.GetType().GetMethods().FirstOrDefault(m => m.Name.Equals(path, StringComparison.OrdinalIgnoreCase) && m.GetParameters().Length == 1);
+            if (method != null)
+            {
+                Console.WriteLine("> " + path + " " + argument);
+                Report(method.Invoke(screen, new[] { ToParameter(argument, method.GetParameters()[0].ParameterType, screen) }) as Task ?? Task.CompletedTask);
+                return;
             }
 
             object owner = Walk(screen, path, out PropertyInfo property);

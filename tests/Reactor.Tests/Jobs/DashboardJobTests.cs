@@ -27,7 +27,7 @@ namespace Reactor.Tests.Jobs
         }
 
         [Fact]
-        public async Task Choosing_a_saved_filter_makes_it_the_default_and_filters_the_list()
+        public async Task Saved_filter_becomes_the_default_and_the_off_tab_narrows_it_to_units_that_are_off()
         {
             await using var app = await AppSession.StartAsync();
             var dashboard = app.SignIn();
@@ -42,6 +42,8 @@ namespace Reactor.Tests.Jobs
             app.Until(() => dashboard.ReactorsSource.Count == 2, "only the Reactor 3 units");
             Assert.True((bool)app.Cloud.State.FindCompany("c-acme").Filters.Single(f => (string)f["id"] == "f-r3")["default"]);
             Assert.All(dashboard.ReactorsSource, r => Assert.Contains(r.Imei, new[] { "356938035643825", "356938035643833" }));
+            app.Do("run ChangeFilter 2");
+            app.Until(() => dashboard.ReactorsSource.Select(r => r.Imei).SequenceEqual(new[] { "356938035643833" }), "only the unit that is off");
         }
 
         [Fact]

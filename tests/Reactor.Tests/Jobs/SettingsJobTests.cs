@@ -38,7 +38,7 @@ namespace Reactor.Tests.Jobs
         }
 
         [Fact]
-        public async Task Tutorial_from_settings_closes_on_its_first_page()
+        public async Task Tutorial_from_settings_is_passed_only_once_its_last_page_shows()
         {
             await using var app = await AppSession.StartAsync();
             app.SignIn();
@@ -50,6 +50,12 @@ namespace Reactor.Tests.Jobs
             app.Do("run CloseCommand");
             Assert.Same(settings, app.Screen<SettingsViewModel>());
             Assert.False(tutorial.LastScreenShown);
+
+            app.Do("run SettingsCommand 2");
+            tutorial = app.Screen<TutorialViewModel>();
+            app.Do("run ScreenChanged 11", "run CloseCommand");
+            Assert.True(tutorial.LastScreenShown);
+            Assert.Same(settings, app.Screen<SettingsViewModel>());
         }
 
         [Fact]
