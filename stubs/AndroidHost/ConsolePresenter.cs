@@ -9,7 +9,9 @@ using MvvmCross;
 using MvvmCross.Navigation;
 using MvvmCross.Presenters;
 using MvvmCross.ViewModels;
+using Reactor.Common.Enums;
 using Reactor.Common.PresentationHints;
+using Reactor.Common.Services;
 using Reactor.Common.ViewModels;
 
 namespace Reactor.AndroidHost
@@ -127,6 +129,7 @@ namespace Reactor.AndroidHost
                 viewModel.ViewCreated();
                 viewModel.ViewAppearing();
                 viewModel.ViewAppeared();
+                _uiThread.Post(_ => ResumeMenu(), null);
                 return true;
             }
 
@@ -278,6 +281,27 @@ namespace Reactor.AndroidHost
                 Menu.ViewDestroy(true);
                 Menu = null;
             }
+        }
+
+        /// <summary>
+        /// What MenuFragment.OnResume does once the content frame shows its screen (a later turn of
+        /// the UI thread): a stored deep link goes to its target, given the selected menu item only
+        /// while that item's screen is the one shown.
+        /// </summary>
+        private async void ResumeMenu()
+        {
+            if (!(Menu is MenuViewModel menu) || string.IsNullOrEmpty(DeepLinkingService.Url))
+            {
+                return;
+            }
+
+            MenuType? menuType = menu.SelectedMenuItem?.MenuType;
+            if (menuType != null && menu.GetMenuItemViewModelByType(menuType.Value).NavigateViewModelType != Current?.GetType())
+            {
+                menuType = null;
+            }
+
+            await DeepLinkingService.Instance.TryNavigateToTarget(menuType);
         }
 
         private static bool IsDialog(IMvxViewModel viewModel)

@@ -149,13 +149,22 @@ namespace Reactor.Tests.Jobs
         /// </summary>
         public DashboardViewModel SignIn()
         {
+            return SignIn<DashboardViewModel>();
+        }
+
+        /// <summary>
+        /// Accepts the terms, signs in with the seeded user and closes the tutorial; returns the
+        /// screen of type T that then shows (where a deep link leads).
+        /// </summary>
+        public T SignIn<T>() where T : class, IMvxViewModel
+        {
             Screen<TermsOfUseViewModel>();
             Do("run ConnectCommand");
             Screen<SignInViewModel>();
             Do("set Email " + Email, "set Password " + Password, "run SignInCommand");
             var first = Host.Presenter.WaitFor<TutorialViewModel>(Timeout).GetAwaiter().GetResult();
             Do("run CloseCommand");
-            return Screen<DashboardViewModel>();
+            return Screen<T>();
         }
 
         public async ValueTask DisposeAsync()

@@ -59,14 +59,14 @@ namespace Reactor.Tests.Jobs
         }
 
         [Fact]
-        public async Task Menu_navigates_and_opens_map_and_company_pages()
+        public async Task Menu_takes_the_first_start_link_then_navigates_and_opens_map_and_company_pages()
         {
-            await using var app = await AppSession.StartAsync();
+            await using var app = await AppSession.StartAsync("https://www.connect.example/menu?menu=Settings");
             var opened = new List<string>();
             Browser.Opened += opened.Add;
-            app.SignIn();
-            var menu = Tap(app, MenuType.Settings);
-            app.Screen<SettingsViewModel>();
+            app.SignIn<SettingsViewModel>();
+            var menu = (MenuViewModel)app.Host.Presenter.Menu;
+            Assert.Equal(MenuType.Settings, menu.SelectedMenuItem.MenuType);
             Tap(app, MenuType.Reports);
             app.Screen<ReportsListRootViewModel>();
             Tap(app, MenuType.Dashboard);
