@@ -39,7 +39,7 @@ namespace Reactor.Tests.Jobs
         }
 
         [Fact]
-        public async Task Tutorial_from_settings_closes_on_its_first_page()
+        public async Task Tutorial_from_settings_is_passed_only_once_its_last_page_shows()
         {
             await using var app = await AppSession.StartAsync();
             app.SignIn();
@@ -51,17 +51,23 @@ namespace Reactor.Tests.Jobs
             app.Do("run CloseCommand");
             Assert.Same(settings, app.Screen<SettingsViewModel>());
             Assert.False(tutorial.LastScreenShown);
+
+            app.Do("run SettingsCommand 2");
+            tutorial = app.Screen<TutorialViewModel>();
+            app.Do("run ScreenChanged 11", "run CloseCommand");
+            Assert.True(tutorial.LastScreenShown);
+            Assert.Same(settings, app.Screen<SettingsViewModel>());
         }
 
         [Fact]
-        public async Task Menu_navigates_and_opens_map_and_company_pages()
+        public async Task Menu_takes_the_first_start_link_then_navigates_and_opens_map_and_company_pages()
         {
-            await using var app = await AppSession.StartAsync();
+            await using var app = await AppSession.StartAsync("https://www.connect.example/menu?menu=Settings");
             var opened = new List<string>();
             Browser.Opened += opened.Add;
-            app.SignIn();
-            var menu = Tap(app, MenuType.Settings);
-            app.Screen<SettingsViewModel>();
+            app.SignIn<SettingsViewModel>();
+            var menu = (MenuViewModel)app.Host.Presenter.Menu;
+            Assert.Equal(MenuType.Settings, menu.SelectedMenuItem.MenuType);
             Tap(app, MenuType.Reports);
             app.Screen<ReportsListRootViewModel>();
             Tap(app, MenuType.Dashboard);
