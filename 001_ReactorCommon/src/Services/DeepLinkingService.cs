@@ -110,6 +110,7 @@ namespace Reactor.Common.Services
                     AppSettings.Instance.CurrentReactorIMEI = launchedParameters.Parameter;
                     Infrastructure.AppSettings.Instance.Save();
                     await _navigationService.ChangePresentation(new PopToPresentationHint<DashboardViewModel>());
+                    _messanger.Publish(new UpdateSelectedMenuItemMessage(this) { MenuType = MenuType.Dashboard });
                     return true;
                 }
                 return false;

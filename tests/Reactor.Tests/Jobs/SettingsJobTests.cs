@@ -84,6 +84,16 @@ namespace Reactor.Tests.Jobs
             Assert.Equal(MenuType.Dashboard, menu.SelectedMenuItem.MenuType);
             Assert.IsType<DashboardViewModel>(app.Current);
             Browser.Opened -= opened.Add;
+
+            Tap(app, MenuType.Reports);
+            app.Screen<ReportsListRootViewModel>();
+            app.Do("link https://www.connect.example/reactor/location?imei=356938035643809");
+            app.Screen<ReactorViewModel>();
+            Assert.Equal(MenuType.Dashboard, menu.SelectedMenuItem.MenuType);
+            app.Do("back");
+            app.Screen<DashboardViewModel>();
+            Tap(app, MenuType.Reports);
+            app.Screen<ReportsListRootViewModel>();
         }
 
         /// <summary>
