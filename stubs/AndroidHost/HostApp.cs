@@ -127,6 +127,10 @@ namespace Reactor.AndroidHost
             {
                 start.GetAwaiter().GetResult();
             }
+
+            // MyGmsSuccessListener.OnSuccess: the push service's token goes to the AWS manager.
+            string token = ((ConsolePushNotificationService)Mvx.IoCProvider.Resolve<PushNotificationServiceAbstract>()).Token;
+            UiThread.Run(() => Mvx.IoCProvider.Resolve<IAwsManager>().RegisterOrUpdateDeviceAttributes(token));
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
-// Stand-in for the Android PushNotificationService: no push service; notifications count as enabled.
+// Stand-in for the Android PushNotificationService: no push service; notifications count as enabled, and
+// the device token is a new GUID.
 using System;
 using System.Threading.Tasks;
 using Reactor.Common.Interfaces;
@@ -15,6 +16,11 @@ namespace Reactor.AndroidHost.Services
             : base(openSettingService, dialogService)
         {
         }
+
+        /// <summary>
+        /// The device token the push service would give this install.
+        /// </summary>
+        public string Token { get; } = Guid.NewGuid().ToString();
 
         public override Task<bool> IsNotificationDisable()
         {

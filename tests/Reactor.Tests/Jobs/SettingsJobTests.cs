@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using Galbenix.Reactor.ViewModels;
 using Reactor.Common.Enums;
@@ -11,7 +14,7 @@ using Xunit;
 namespace Reactor.Tests.Jobs
 {
     /// <summary>
-    /// J19 settings (language, notifications), J20 tutorial, J21 menu and its web shortcuts.
+    /// J19 settings (language, notifications, push registration), J20 tutorial, J21 menu and its web shortcuts.
     /// </summary>
     public class SettingsJobTests
     {
@@ -36,6 +39,34 @@ namespace Reactor.Tests.Jobs
             app.Do("run ChangeNotificationCommand 2", "back");
             Assert.Equal(NotificationType.Vibrate, AppSettings.Instance.NotificationType);
             app.Until(() => app.Current == settings && settings.SettingsSource[1].Value == NotificationType.Vibrate.ToLocalizedString(), "the new style in settings");
+        }
+
+        [Fact]
+        public async Task Push_registration_carries_the_units_then_the_chosen_language()
+        {
+            var console = Console.Out;
+            var output = new StringWriter();
+            var writer = TextWriter.Synchronized(output);
+            Console.SetOut(writer);
+            try
+            {
+                await using var app = await AppSession.StartAsync();
+                var imeis = "Imei=[356938035643809, 356938035643817, 356938035643825, 356938035643833]";
+                // The synchronized writer locks itself while it writes.
+                Func<string, bool> registered = text => { lock (writer) return output.ToString().Split('\n').Any(l => l.StartsWith("[pinpoint]") && l.Contains(imeis) && l.Contains(text)); };
+                app.SignIn();
+                app.Until(() => registered("Language=en"), "the units' registration");
+                Tap(app, MenuType.Settings);
+                app.Screen<SettingsViewModel>();
+                app.Do("run SettingsCommand 0");
+                var languages = app.Screen<ChangeLanguageViewModel>();
+                app.Do("run ChangeLanguageCommand " + languages.Languages.FindIndex(l => l.Language == GalbenixLanguage.German));
+                app.Until(() => registered("Language=de"), "the registration in German");
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
         }
 
         [Fact]
