@@ -23,17 +23,13 @@ namespace Reactor.Tests.Jobs
         {
             await using var app = await AppSession.StartAsync();
             app.SignIn();
-            Tap(app, MenuType.Settings);
-            var settings = app.Screen<SettingsViewModel>();
-            app.Do("run SettingsCommand 0");
-            var languages = app.Screen<ChangeLanguageViewModel>();
-            app.Do("run ChangeLanguageCommand " + languages.Languages.FindIndex(l => l.Language == GalbenixLanguage.German));
+            var languages = ChooseGerman(app);
             Assert.Equal("de", StringRes.Culture.Name);
             Assert.Equal("Sprache ändern", languages.PageTitle);
             app.Until(() => app.Cloud.State.Users[0].Attributes["custom:language"] == "de", "the cloud user's language");
 
             app.Do("back");
-            app.Screen<SettingsViewModel>();
+            var settings = app.Screen<SettingsViewModel>();
             app.Do("run SettingsCommand 1");
             app.Screen<ChangeNotificationSettingsViewModel>();
             app.Do("run ChangeNotificationCommand 2", "back");
@@ -56,11 +52,7 @@ namespace Reactor.Tests.Jobs
                 Func<string, bool> registered = text => { lock (writer) return output.ToString().Split('\n').Any(l => l.StartsWith("[pinpoint]") && l.Contains(imeis) && l.Contains(text)); };
                 app.SignIn();
                 app.Until(() => registered("Language=en"), "the units' registration");
-                Tap(app, MenuType.Settings);
-                app.Screen<SettingsViewModel>();
-                app.Do("run SettingsCommand 0");
-                var languages = app.Screen<ChangeLanguageViewModel>();
-                app.Do("run ChangeLanguageCommand " + languages.Languages.FindIndex(l => l.Language == GalbenixLanguage.German));
+                ChooseGerman(app);
                 app.Until(() => registered("Language=de"), "the registration in German");
             }
             finally
@@ -125,6 +117,19 @@ namespace Reactor.Tests.Jobs
             app.Screen<DashboardViewModel>();
             Tap(app, MenuType.Reports);
             app.Screen<ReportsListRootViewModel>();
+        }
+
+        /// <summary>
+        /// Settings, its language row, then Deutsch; returns the language screen.
+        /// </summary>
+        private static ChangeLanguageViewModel ChooseGerman(AppSession app)
+        {
+            Tap(app, MenuType.Settings);
+            app.Screen<SettingsViewModel>();
+            app.Do("run SettingsCommand 0");
+            var languages = app.Screen<ChangeLanguageViewModel>();
+            app.Do("run ChangeLanguageCommand " + languages.Languages.FindIndex(l => l.Language == GalbenixLanguage.German));
+            return languages;
         }
 
         /// <summary>
