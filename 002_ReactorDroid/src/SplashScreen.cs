@@ -6,6 +6,7 @@ using Android.OS;
 using Android.Widget;
 using AndroidX.Core.Content.Resources;
 using MvvmCross;
+using MvvmCross.Logging;
 using MvvmCross.Platforms.Android.Views;
 using MvvmCross.ViewModels;
 using Reactor.Common;
@@ -117,8 +118,8 @@ namespace Reactor.Droid
                 .IndeterminateDrawable
                 .SetColorFilter(spinnerColor, PorterDuff.Mode.SrcAtop);
             // Started without await, so OnCreate returns at once and the link is handled
-            // asynchronously.
-            HandleDeepLink();
+            // asynchronously; a failure is logged.
+            HandleDeepLink().ContinueWith(t => Mvx.IoCProvider.Resolve<IMvxLog>().Error("SplashScreen.HandleDeepLink " + t.Exception.GetBaseException().Message), TaskContinuationOptions.OnlyOnFaulted);
         }
 
         async Task HandleDeepLink()
@@ -141,7 +142,8 @@ namespace Reactor.Droid
                 // Kept for later navigation even when no navigation happens in this method.
                 DeepLinkingService.Url = data;
 
-                if (appStart.IsStarted
+                if (appStart != null
+                    && appStart.IsStarted
                     && !UserSettingsService.Instance.IsSignIned
                     && !AppSettings.Instance.SkippedSignIn)
                 {

@@ -93,8 +93,8 @@ namespace Reactor.Droid.Adapters
 			var currentPage = Pages[position].Page;
 			var pager = (ViewGroup) layoutInflater.Inflate(Resource.Layout.tutorial_page, container, false);
 			_image = pager.FindViewById<ImageView>(Resource.Id.Image);
-			// Every instantiated image is kept until Dispose, including pages already destroyed,
-			// so the list grows as the user pages back and forth.
+			// Every instantiated image is kept until its page is destroyed or the adapter is
+			// disposed.
 			_imageViewes.Add(_image);
 			var description = pager.FindViewById<TextView>(Resource.Id.tvTutorialDescription);
 			if (AppSettings.Instance.IsTablet)
@@ -121,6 +121,10 @@ namespace Reactor.Droid.Adapters
 			var descriptionWidth = _context.Resources.DisplayMetrics.WidthPixels -
 			                       (((ViewGroup.MarginLayoutParams)description.LayoutParameters).LeftMargin +
 			                        ((ViewGroup.MarginLayoutParams)description.LayoutParameters).RightMargin);
+			if (AppSettings.Instance.IsTablet)
+			{
+				descriptionWidth = description.LayoutParameters.Width;
+			}
 			description.Measure(View.MeasureSpec.MakeMeasureSpec(descriptionWidth, MeasureSpecMode.Exactly),
 				View.MeasureSpec.MakeMeasureSpec(0, MeasureSpecMode.Unspecified));
 			var descriptionHeight = description.MeasuredHeight;
@@ -213,6 +217,7 @@ namespace Reactor.Droid.Adapters
 		public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object view)
 		{
 			((View)view).SetOnTouchListener(null);
+			_imageViewes.Remove(((View)view).FindViewById<ImageView>(Resource.Id.Image));
 			container.RemoveView((View)view);
 		}
 

@@ -123,7 +123,8 @@ namespace Reactor.Droid.Controls
                 _currentValue = value;
 
                 // Once the view has drawn at least once, an animated change starts immediately.
-                // Before that, OnDraw starts it.
+                // Before that, OnDraw starts it. Without animation, the level is cleared so the
+                // next OnDraw places it directly.
                 if (Animated)
                 {
                     _currentValueSet = true;
@@ -132,6 +133,11 @@ namespace Reactor.Droid.Controls
                         var animator = GetCurrentProgressAnimator();
                         animator.Start();
                     }
+                }
+                else
+                {
+                    _currentY = 0;
+                    Invalidate();
                 }
             }
         }
@@ -208,7 +214,8 @@ namespace Reactor.Droid.Controls
                 _lastSetY = bottomSecond;
             }
 
-            var newY = (int)(bottomSecond - ((bottomSecond - topSecond) * CurrentValue / MaxValue));
+            // With MaxValue 0 the target is the bottom, as OnDraw draws no liquid then.
+            var newY = MaxValue == 0 ? bottomSecond : (int)(bottomSecond - ((bottomSecond - topSecond) * CurrentValue / MaxValue));
 
             // ObjectAnimator resolves "yChange" to the exported setYChange setter. Renaming either
             // one stops the animation.

@@ -22,9 +22,9 @@ using Reactor.Droid.Views.Custom;
 namespace Reactor.Droid.Controls
 {
     /// <summary>
-    /// On attach, builds a vertical stack: the top element, the heater panel and the temperature
-    /// panel. A transparent spacer of bottomMargin height follows each one. Taps on the two lower
-    /// panels run the bound commands.
+    /// On the first attach, builds a vertical stack: the top element, the heater panel and the
+    /// temperature panel. A transparent spacer of bottomMargin height follows each one. Taps on
+    /// the two lower panels run the bound commands.
     /// </summary>
     public abstract class BaseTankHoseView<T> : MvxFrameControl
         where T : new()
@@ -90,6 +90,13 @@ namespace Reactor.Droid.Controls
         {
             base.OnAttachedToWindow();
 
+            // The panels are built once; a later attach reuses them and only restores the handlers.
+            if (_heatingLayout != null)
+            {
+                AddEvents();
+                return;
+            }
+
             // ScaledDensity also follows the user's font-size setting, so these margins grow with
             // larger text.
             int rightMargin = (int)(Context.Resources.DisplayMetrics.ScaledDensity * RightMarginInDp);
@@ -140,6 +147,9 @@ namespace Reactor.Droid.Controls
             }
 
             this.AddView(linearLayoutVertical, new LinearLayoutCompat.LayoutParams(LinearLayoutCompat.LayoutParams.WrapContent, LinearLayoutCompat.LayoutParams.WrapContent));
+
+            // Applies an Enabled value set before the panels existed.
+            Enabled = Enabled;
 
             // Handlers can only be attached after the panels exist. They are paired with
             // RemoveEvents on detach.
@@ -192,8 +202,9 @@ namespace Reactor.Droid.Controls
             {
                 base.Enabled = value;
 
-                // Before attach the heater panel does not exist, and only the base state changes.
-                // While disabled, imageAnimating is shown.
+                // Before attach the heater panel does not exist, and only the base state changes;
+                // OnAttachedToWindow applies it once the panel is built. While disabled,
+                // imageAnimating is shown.
                 if (_heatingLayout != null)
                 {
                     _heatingLayout.Enabled = value;

@@ -49,14 +49,18 @@ namespace Reactor.Droid.Controls
             };
 
             // The larger side sets the diameter. For example, 40x24 px gives diameter 40, radius
-            // 20 and centre (20,20), and the view is then asked to become square.
+            // 20 and centre (20,20), and the view is then asked, once per diameter, to become
+            // square.
             int height = Height;
             int width = Width;
             int diameter = height > width ? height : width;
             int radius = diameter / 2; 
 
-            SetHeight(diameter);
-            SetWidth(diameter);
+            if (MinHeight != diameter || MinWidth != diameter)
+            {
+                SetHeight(diameter);
+                SetWidth(diameter);
+            }
             // The outer circle uses the stroke colour, and the inner circle is smaller by the
             // stroke width. At density 2, 1 dp leaves a 2 px ring.
             canvas.DrawCircle(diameter / 2, diameter / 2, radius, strokePaint);

@@ -115,7 +115,8 @@ namespace Reactor.Droid.Controls
             {
                 base.Enabled = value;
 
-                // Null before attach, when only the base state changes.
+                // Null before attach, when only the base state changes; the base class applies it
+                // once the panels are built.
                 if (_hoseView != null)
                 {
                     _hoseView.Enabled = value;

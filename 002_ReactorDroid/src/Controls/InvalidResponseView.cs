@@ -58,6 +58,7 @@ namespace Reactor.Droid.Controls
 
         protected override void OnDetachedFromWindow()
         {
+            base.OnDetachedFromWindow();
             _tryAgainButton.Click -= TryAgainButtonOnClick;
         }
 

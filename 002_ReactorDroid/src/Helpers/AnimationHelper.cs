@@ -50,7 +50,7 @@ namespace Reactor.Droid.Helpers
             }
             else if (v.Visibility == ViewStates.Gone && visibility == ViewStates.Visible)
             {
-                v.Animate().TranslationY(distance).SetDuration(duration).Alpha(1).SetListener(new AnimateListener(v, true)).Start();
+                v.Animate().TranslationY(0).SetDuration(duration).Alpha(1).SetListener(new AnimateListener(v, true)).Start();
             }
         }
 

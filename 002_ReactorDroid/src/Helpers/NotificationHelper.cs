@@ -3,6 +3,8 @@ using Android.Content;
 using Android.Media;
 using Android.Net;
 using Android.OS;
+using MvvmCross;
+using MvvmCross.Logging;
 using Reactor.Common.Enums;
 using Reactor.Common.Services.Db;
 using System;
@@ -17,8 +19,8 @@ namespace Reactor.Droid.Helpers
     {
         public static void ShowNotification(Context context, string contentTitle, string contentText, ActionType actionType, string url = "")
         {
-            // Any failure, including a null launch intent or null system services, is swallowed,
-            // so the notification is silently dropped.
+            // Any failure, including a null launch intent or null system services, is logged, and
+            // the notification is dropped.
             try
             {
                 // The user's notification preference may be changed below to match the device
@@ -151,8 +153,9 @@ namespace Reactor.Droid.Helpers
                     notificationManager.Notify(1001, notify);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Mvx.IoCProvider?.Resolve<IMvxLog>().Error("NotificationHelper.ShowNotification " + ex.Message);
             }
         }
     }

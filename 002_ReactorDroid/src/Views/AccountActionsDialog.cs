@@ -26,7 +26,7 @@ namespace Reactor.Droid.Views
         {
             var dialog = base.OnCreateDialog(savedState);
             // Not cancelable, so back or an outside tap does not dismiss it.
-            dialog.SetCancelable(false);
+            Cancelable = false;
             dialog.Window.RequestFeature(WindowFeatures.NoTitle);
             return dialog;
         }

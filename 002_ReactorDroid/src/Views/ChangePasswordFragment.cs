@@ -30,8 +30,9 @@ namespace Reactor.Droid.Views
 
         public bool OnEditorAction(TextView v, [GeneratedEnum] ImeAction actionId, KeyEvent e)
         {
-            // Enter or Done on the confirm field runs the same ConfirmCommand as the menu action.
-            if (e != null && e.KeyCode == Keycode.Enter || actionId == ImeAction.Done)
+            // Enter or Done on the confirm field runs the same ConfirmCommand as the menu action;
+            // a key event counts only on its key-down, so one press runs it once.
+            if ((e != null && e.KeyCode == Keycode.Enter || actionId == ImeAction.Done) && (e == null || e.Action == KeyEventActions.Down))
             {
                 ViewModel.ConfirmCommand.Execute();
             }

@@ -22,7 +22,7 @@ namespace Reactor.Droid.Views
         {
             Dialog dialog = base.OnCreateDialog(savedState);
             // Not cancelable, so the dialog closes only through the view model's commands.
-            dialog.SetCancelable(false);
+            Cancelable = false;
             dialog.Window.SetBackgroundDrawableResource(Resource.Drawable.round_dialog);
             dialog.Window.RequestFeature(WindowFeatures.NoTitle);
             return dialog;

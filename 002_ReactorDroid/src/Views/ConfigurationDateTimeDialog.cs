@@ -36,7 +36,7 @@ namespace Reactor.Droid.Views
         public override Dialog OnCreateDialog(Bundle savedState)
         {
             Dialog dialog = base.OnCreateDialog(savedState);
-            dialog.SetCancelable(false);
+            Cancelable = false;
             dialog.Window.SetBackgroundDrawableResource(Resource.Drawable.round_dialog);
             dialog.Window.RequestFeature(WindowFeatures.NoTitle);
             return dialog;

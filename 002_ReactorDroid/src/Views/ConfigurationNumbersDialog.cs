@@ -18,7 +18,7 @@ namespace Reactor.Droid.Views
         {
             Dialog dialog = base.OnCreateDialog(savedState);
             // Not cancelable, so the dialog can close only through the view model.
-            dialog.SetCancelable(false);
+            Cancelable = false;
             dialog.Window.SetBackgroundDrawableResource(Resource.Drawable.round_dialog);
             dialog.Window.RequestFeature(WindowFeatures.NoTitle);
             return dialog;

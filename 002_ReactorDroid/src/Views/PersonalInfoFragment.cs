@@ -69,8 +69,8 @@ namespace Reactor.Droid.Views
 				}
 			};
 
-			// The activity's fragment manager is used, not the child one.
-			_pager.Adapter = new MvxFragmentStatePagerAdapter(Activity, Activity.SupportFragmentManager,
+			// The child fragment manager is used, so the pages belong to this fragment.
+			_pager.Adapter = new MvxFragmentStatePagerAdapter(Activity, ChildFragmentManager,
 				items);
 		}
 	}

@@ -131,9 +131,10 @@ namespace Reactor.Droid.Views
 		public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)
 		{
 			base.OnCreateOptionsMenu(menu, inflater);
-			// The menu is kept so later binding updates can recolor the overflow icon; until menu
-			// creation they are ignored and the icon is set by the next property change.
+			// The menu is kept so later binding updates can recolor the overflow icon; updates
+			// before menu creation are applied here.
 			_menu = menu;
+			UpdateToolbar3DotsIcon();
 		}
 
 		public override bool OnOptionsItemSelected(IMenuItem item)

@@ -21,7 +21,7 @@ namespace Reactor.Droid.Views
         public override Dialog OnCreateDialog(Bundle savedState)
         {
             var dialog = base.OnCreateDialog(savedState);
-            dialog.SetCancelable(false);
+            Cancelable = false;
             dialog.Window.RequestFeature(WindowFeatures.NoTitle);
             return dialog;
         }

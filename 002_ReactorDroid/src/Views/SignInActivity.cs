@@ -40,8 +40,8 @@ namespace Reactor.Droid.Views
         public bool OnEditorAction(TextView v, [GeneratedEnum] ImeAction actionId, KeyEvent e)
         {
             // Enter with a key event, or the Done IME action, both submit; && binds tighter than
-            // ||, so Done alone is enough.
-            if (e != null && e.KeyCode == Keycode.Enter || actionId == ImeAction.Done)
+            // ||, so Done alone is enough. A key event counts only on its key-down.
+            if ((e != null && e.KeyCode == Keycode.Enter || actionId == ImeAction.Done) && (e == null || e.Action == KeyEventActions.Down))
             {
                 ViewModel.SignInCommand.Execute();
             }

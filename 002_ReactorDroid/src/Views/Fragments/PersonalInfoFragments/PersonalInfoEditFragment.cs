@@ -54,8 +54,8 @@ namespace Reactor.Droid.Views.Fragments.PersonalInfoFragments
         public bool OnEditorAction(TextView v, Android.Views.InputMethods.ImeAction actionId, KeyEvent e)
         {            
             // Some keyboards send an Enter key event instead of the Done action, so both save; the
-            // event may be null.
-            if ((e != null && e.KeyCode == Keycode.Enter) || actionId == Android.Views.InputMethods.ImeAction.Done)
+            // event may be null, and a key event counts only on its key-down.
+            if (((e != null && e.KeyCode == Keycode.Enter) || actionId == Android.Views.InputMethods.ImeAction.Done) && (e == null || e.Action == KeyEventActions.Down))
             {
                 ViewModel.SaveCommand.Execute();
             }

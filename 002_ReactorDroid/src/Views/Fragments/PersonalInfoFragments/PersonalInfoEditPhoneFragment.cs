@@ -55,8 +55,8 @@ namespace Reactor.Droid.Views.Fragments.PersonalInfoFragments
         public bool OnEditorAction(TextView v, ImeAction actionId, KeyEvent e)
         {            
             // Saves on either a hardware Enter or the Done action; the key event can be null for
-            // soft keyboards.
-            if ((e != null && e.KeyCode == Keycode.Enter) || actionId == Android.Views.InputMethods.ImeAction.Done)
+            // soft keyboards, and counts only on its key-down.
+            if (((e != null && e.KeyCode == Keycode.Enter) || actionId == Android.Views.InputMethods.ImeAction.Done) && (e == null || e.Action == KeyEventActions.Down))
             {
                 ViewModel.SaveCommand.Execute();
             }
