@@ -83,12 +83,6 @@ namespace ReactorCloud
             return value == null || value.Type == JTokenType.Null ? null : value.Type == JTokenType.String ? (string)value : value.ToString(Formatting.None);
         }
 
-        /// <summary>A query value where a '+' was meant literally (the app does not escape e-mails).</summary>
-        internal static string RawQuery(HttpContext http, string name)
-        {
-            return ((string)http.Request.Query[name])?.Replace(' ', '+');
-        }
-
         private void MapRoutes()
         {
             CognitoEndpoints.Map(this);

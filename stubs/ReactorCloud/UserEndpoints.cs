@@ -20,7 +20,7 @@ namespace ReactorCloud
             server.Route("GET", "/user-service/user/is-registered", (http, body) =>
                 !state.IsAppOrUserAuthorized(http.Request.Headers.Authorization)
                     ? Results.StatusCode(401)
-                    : CloudServer.Json(state.FindUser(CloudServer.RawQuery(http, "email")) != null));
+                    : CloudServer.Json(state.FindUser((string)http.Request.Query["email"]) != null));
             server.Route("PUT", "/user-service/user/confirm", (http, body) => Confirm(state, http));
             server.Route("POST", "/user-service/gam-actuator/post-login", (http, body) => WithUser(state, http, user =>
             {
@@ -75,7 +75,7 @@ namespace ReactorCloud
 
         private static IResult Confirm(CloudState state, HttpContext http)
         {
-            var user = state.FindUser(CloudServer.RawQuery(http, "userEmail"));
+            var user = state.FindUser((string)http.Request.Query["userEmail"]);
             var code = (string)http.Request.Query["confirmCode"];
             if (user == null || user.Confirmed || string.IsNullOrEmpty(code) || code != user.ConfirmationCode)
             {

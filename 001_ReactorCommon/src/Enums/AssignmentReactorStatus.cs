@@ -10,7 +10,7 @@ namespace Reactor.Common.Enums
         None,
         [EnumMember(Value = "PENDING_ASSIGNMENT")]
         PendingAssignment,
-        [EnumMember(Value = "ASSIGNED ")]
+        [EnumMember(Value = "ASSIGNED")]
         Assigned,
     }
 }

@@ -87,8 +87,8 @@ namespace Reactor.Common.Extensions
                 MaxSystemPressure = machineData.PressurePumpMax ?? new EmptyPressureItem(),
                 MaxHoseTemperature = machineData.TemperatureHeaterHoseMax ?? new EmptyTemperatureItem(),
                 MaxHeaterABTemperature = machineData.TemperatureHeaterABMax ?? new EmptyTemperatureItem(),
-                ReactorMinPressure = new PressureItem(0, machineData.PressurePumpMax.Units),
-                ReactorMinTemperature = new TemperatureItem(0, machineData.TemperatureHeaterABMax.Units),
+                ReactorMinPressure = new PressureItem(0, (machineData.PressurePumpMax ?? new EmptyPressureItem()).Units),
+                ReactorMinTemperature = new TemperatureItem(0, (machineData.TemperatureHeaterABMax ?? new EmptyTemperatureItem()).Units),
                 EnableAutoPressureBalance = machineData.EnableAutoPressureBalance?.Value ?? false,
 
                 TankA = new Tank
@@ -195,7 +195,7 @@ namespace Reactor.Common.Extensions
                 machineData.TemperatureHeaterA = deviceDataModel.TankA.Temperature;
                 machineData.TemperatureHeaterASetpoint = deviceDataModel.TankA.SetpointTemperature;
                 machineData.MaterialAmountA = deviceDataModel.TankA.MaterialAmount;
-                // Set again by the TankB block below when TankB is present; the last write wins.
+                // The machine's own reading; the TankB block below keeps it.
                 machineData.TemperatureAdjustmentAutoPressureBalance = deviceDataModel.TankA.TemperatureAdjustmentAutoPressureBalance;
             }
 
@@ -207,11 +207,9 @@ namespace Reactor.Common.Extensions
                 machineData.TemperatureHeaterB = deviceDataModel.TankB.Temperature;
                 machineData.TemperatureHeaterBSetpoint = deviceDataModel.TankB.SetpointTemperature;
                 machineData.MaterialAmountB = deviceDataModel.TankB.MaterialAmount;
-                // TankB is written after TankA, so the single
-                // TemperatureAdjustmentAutoPressureBalance field ends up holding TankB's value,
-                // which carries the sign flipped when reading from the machine. When TankB is
-                // null, TankA's value is kept.
-                machineData.TemperatureAdjustmentAutoPressureBalance = deviceDataModel.TankB.TemperatureAdjustmentAutoPressureBalance;
+                // TankB carries the reading with its sign flipped, so TankA's value is kept; only
+                // without it is TankB's value flipped back.
+                machineData.TemperatureAdjustmentAutoPressureBalance ??= new TemperatureItem(-deviceDataModel.TankB.TemperatureAdjustmentAutoPressureBalance.Value, deviceDataModel.TankB.TemperatureAdjustmentAutoPressureBalance.Units);
             }
 
             machineData.CurrentCommand = deviceDataModel.CurrentCommand;
@@ -282,11 +280,11 @@ namespace Reactor.Common.Extensions
                 MaxHeaterABTemperature = deviceDataModel.MaxHeaterABTemperature.ToDBTemperatureItem(deviceDataModel.Id, "MAXHEATERABTEMPERATURE"),
                 TankA = deviceDataModel.TankA.ToDBTank(deviceDataModel.Id, Channel.TankA),
                 TankB = deviceDataModel.TankB.ToDBTank(deviceDataModel.Id, Channel.TankB),
-                TemperaturePumpInletA = deviceDataModel.TemperaturePumpInletA.ToDBTemperatureItem(deviceDataModel.Id, "TEMPERATUREPUMPINLETA"),
-                TemperaturePumpInletB = deviceDataModel.TemperaturePumpInletB.ToDBTemperatureItem(deviceDataModel.Id, "TEMPERATUREPUMPINLETB"),
+                TemperaturePumpInletA = deviceDataModel.TemperaturePumpInletA?.ToDBTemperatureItem(deviceDataModel.Id, "TEMPERATUREPUMPINLETA"),
+                TemperaturePumpInletB = deviceDataModel.TemperaturePumpInletB?.ToDBTemperatureItem(deviceDataModel.Id, "TEMPERATUREPUMPINLETB"),
                 EnableAutoPressureBalance = deviceDataModel.EnableAutoPressureBalance,
-                PressurePumpInletA = deviceDataModel.PressurePumpInletA.ToDBPressureItem(deviceDataModel.Id, "PRESSUREPUMPINLETA"),
-                PressurePumpInletB = deviceDataModel.PressurePumpInletB.ToDBPressureItem(deviceDataModel.Id, "PRESSUREPUMPINLETB")
+                PressurePumpInletA = deviceDataModel.PressurePumpInletA?.ToDBPressureItem(deviceDataModel.Id, "PRESSUREPUMPINLETA"),
+                PressurePumpInletB = deviceDataModel.PressurePumpInletB?.ToDBPressureItem(deviceDataModel.Id, "PRESSUREPUMPINLETB")
             };
         }
 
@@ -434,8 +432,8 @@ namespace Reactor.Common.Extensions
                 CurrentHeaterHose = hoseModel.CurrentHeaterHose.ToDBCurrentItem(imei, "CURRENTHEATERHOSE", Channel.Hose.ToLocalizedString()),
                 CurrentHoseSetpoint = hoseModel.CurrentHoseSetpoint.ToDBCurrentItem(imei, "CURRENTHOSESETPOINT", Channel.Hose.ToLocalizedString()),
                 ControlModeHeaterHose = hoseModel.ControlModeHeaterHose,
-                TemperatureHeaterHoseA = hoseModel.TemperatureHeaterHoseA.ToDBTemperatureItem(imei, "TEMPERATUREHEATERHOSEA"),
-                TemperatureHeaterHoseB = hoseModel.TemperatureHeaterHoseB.ToDBTemperatureItem(imei, "TEMPERATUREHEATERHOSEB")
+                TemperatureHeaterHoseA = hoseModel.TemperatureHeaterHoseA?.ToDBTemperatureItem(imei, "TEMPERATUREHEATERHOSEA"),
+                TemperatureHeaterHoseB = hoseModel.TemperatureHeaterHoseB?.ToDBTemperatureItem(imei, "TEMPERATUREHEATERHOSEB")
             };
         }
 

@@ -60,12 +60,12 @@ namespace Reactor.Common.Extensions
                     foreach (var item in items)
                     {
                         // An alert with the same type and code replaces the old entry; dropping
-                        // the code from a timer's list stops that timer from deleting alerts with
-                        // that code.
+                        // the code from an earlier timer's list stops that timer from deleting
+                        // alerts with that code.
                         var existingItem = this.FirstOrDefault(x => x.AlertType == item.AlertType && x.ErrorCode == item.ErrorCode);
                         if (existingItem != null)
                         {
-                            _timers.FirstOrDefault(x => x.Value.Codes.Contains(item.ErrorCode)).Value.Codes.Remove(item.ErrorCode);
+                            _timers.FirstOrDefault(x => x.Key != serverEventId && x.Key != errorId && x.Value.Codes.Contains(item.ErrorCode)).Value?.Codes.Remove(item.ErrorCode);
                             Remove(existingItem);
                         }
 
@@ -126,11 +126,18 @@ namespace Reactor.Common.Extensions
         }
 
         /// <summary>
-        /// When no dispatcher is registered the action is not run.
+        /// When no dispatcher is registered the action is not run. The action runs under the lock,
+        /// as the timers and the list are changed from the timer threads too.
         /// </summary>
         protected void InvokeOnMainThread(Action action)
         {
-            MvxSingleton<IMvxMainThreadDispatcher>.Instance?.RequestMainThreadAction(action, true);
+            MvxSingleton<IMvxMainThreadDispatcher>.Instance?.RequestMainThreadAction(() =>
+            {
+                lock (_synchronizationObject)
+                {
+                    action();
+                }
+            }, true);
         }
     }
 }

@@ -69,7 +69,7 @@ namespace Reactor.Common.Helpers
             {
                 isValid = false;
             }
-            else if (machineData.TemperatureHeaterBSetpoint == null || machineData.TemperatureHeaterBSetpoint.Units == TemperatureUnit.None)
+            else if (machineData.TemperatureHeaterHoseSetpoint == null || machineData.TemperatureHeaterHoseSetpoint.Units == TemperatureUnit.None)
             {
                 isValid = false;
             }

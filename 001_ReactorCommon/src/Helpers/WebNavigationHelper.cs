@@ -3,6 +3,7 @@ using Newtonsoft.Json;
 using Reactor.Common.Infrastructure;
 using Reactor.Common.Interfaces;
 using Reactor.Common.Services;
+using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
@@ -18,7 +19,7 @@ namespace Reactor.Common.Helpers
             var userRefreshToken = userSettingsService.UserIdentity?.RefreshToken ?? string.Empty;
             var companyPath = string.IsNullOrEmpty(companyProfileId) ? "no-company" : companyProfileId + "/" + companyAction.ToLocalizedString();
 
-            var url = EnvironmentService.Instance.CurrentEnvironment.WebUrl + "/company/" + companyPath + "?email=" + userEmail + "&refreshToken=" + userRefreshToken;
+            var url = EnvironmentService.Instance.CurrentEnvironment.WebUrl + "/company/" + companyPath + "?email=" + Uri.EscapeDataString(userEmail) + "&refreshToken=" + Uri.EscapeDataString(userRefreshToken);
             if (companyAction == WebCompanyAction.SetUpFilter)
             url = url + "&modal=something";
 
@@ -31,7 +32,7 @@ namespace Reactor.Common.Helpers
             var userEmail = userSettingsService.UserIdentity?.Email ?? string.Empty;
             var userRefreshToken = userSettingsService.UserIdentity?.RefreshToken ?? string.Empty;
 
-            var url = EnvironmentService.Instance.CurrentEnvironment.WebUrl + "/personal/companies?email=" + userEmail + "&refreshToken=" + userRefreshToken;
+            var url = EnvironmentService.Instance.CurrentEnvironment.WebUrl + "/personal/companies?email=" + Uri.EscapeDataString(userEmail) + "&refreshToken=" + Uri.EscapeDataString(userRefreshToken);
 
             Mvx.IoCProvider.Resolve<IAnalytics>().LogEvent(AnalyticsEvents.NAVIGATE_COMPANY_LIST, null);
             await Browser.OpenAsync(url, BrowserLaunchMode.External);
@@ -42,7 +43,7 @@ namespace Reactor.Common.Helpers
             var userEmail = userSettingsService.UserIdentity?.Email ?? string.Empty;
             var userRefreshToken = userSettingsService.UserIdentity?.RefreshToken ?? string.Empty;
 
-            var url = EnvironmentService.Instance.CurrentEnvironment.WebUrl + "/personal/invitations?email=" + userEmail + "&refreshToken=" + userRefreshToken;
+            var url = EnvironmentService.Instance.CurrentEnvironment.WebUrl + "/personal/invitations?email=" + Uri.EscapeDataString(userEmail) + "&refreshToken=" + Uri.EscapeDataString(userRefreshToken);
 
             Mvx.IoCProvider.Resolve<IAnalytics>().LogEvent(AnalyticsEvents.NAVIGATE_WEB_INVITATIONS, null);
             await Browser.OpenAsync(url, BrowserLaunchMode.External);
@@ -53,7 +54,7 @@ namespace Reactor.Common.Helpers
             var userEmail = userSettingsService.UserIdentity?.Email ?? string.Empty;
             var userRefreshToken = userSettingsService.UserIdentity?.RefreshToken ?? string.Empty;
 
-            var url = EnvironmentService.Instance.CurrentEnvironment.WebUrl + "/company/create?email=" + userEmail + "&refreshToken=" + userRefreshToken;
+            var url = EnvironmentService.Instance.CurrentEnvironment.WebUrl + "/company/create?email=" + Uri.EscapeDataString(userEmail) + "&refreshToken=" + Uri.EscapeDataString(userRefreshToken);
 
             Mvx.IoCProvider.Resolve<IAnalytics>().LogEvent(AnalyticsEvents.NAVIGATE_CREATE_COMPANY, null);
             await Browser.OpenAsync(url, BrowserLaunchMode.External);
@@ -64,7 +65,7 @@ namespace Reactor.Common.Helpers
             var userEmail = userSettingsService.UserIdentity?.Email ?? string.Empty;
             var userRefreshToken = userSettingsService.UserIdentity?.RefreshToken ?? string.Empty;
 
-            var url = EnvironmentService.Instance.CurrentEnvironment.WebUrl + "/reactors/map?email=" + userEmail + "&refreshToken=" + userRefreshToken;
+            var url = EnvironmentService.Instance.CurrentEnvironment.WebUrl + "/reactors/map?email=" + Uri.EscapeDataString(userEmail) + "&refreshToken=" + Uri.EscapeDataString(userRefreshToken);
             if (!string.IsNullOrEmpty(imei))
             {
                 url += "&imei=" + imei;

@@ -38,8 +38,9 @@ namespace Reactor.Common.Infrastructure
 
                 if(_currentPeriod != newPeriod)
                 {
-                    // A zero delay triggers an immediate poll with the new period.
-                    this.ReStart(0, newPeriod);
+                    // A zero delay triggers an immediate poll with the new period; PeriodTimeSec
+                    // keeps the normal period to return to.
+                    this.Start(0, newPeriod);
                 }
             }
         }

@@ -98,8 +98,8 @@ namespace Reactor.Common.Infrastructure
 
         /// <summary>
         /// Overwrites the items in place, pairing one removed item with one new item. Extra new
-        /// items are then inserted, or leftover old items removed. Finally, a single Replace event
-        /// is raised at the start position.
+        /// items are then inserted after the last overwritten one, or leftover old items removed.
+        /// Finally, a single Replace event is raised at the start position.
         /// </summary>
         public void ReplaceRange(IEnumerable<T> collectionToRemove, IEnumerable<T> collectionToInsert, T insertAfter = null)
         {
@@ -135,16 +135,15 @@ namespace Reactor.Common.Infrastructure
                 if(itemsToRemove.Count <= count)
                     break;
 
-                // Position-based overwrite, which assumes the items to remove sit in one block
-                // starting at startPosition.
-                Items[count + startPosition] = itemsToInsert[count];
+                // Each removed item is overwritten in its own place, wherever it sits.
+                Items[IndexOf(itemsToRemove[count])] = itemsToInsert[count];
             }
 
             if(itemsToInsert.Count > count)
             {
                 // Passes skipEvent so only the final Replace event is raised. The lock is then
                 // released inside the call.
-                InsertRange(startPosition + count, itemsToInsert.Skip(count), true);
+                InsertRange(count > 0 ? IndexOf(itemsToInsert[count - 1]) + 1 : startPosition, itemsToInsert.Skip(count), true);
             }
             else if(itemsToRemove.Count > count)
             {
@@ -161,13 +160,14 @@ namespace Reactor.Common.Infrastructure
 
         public int InsertRange(int startIndex, IEnumerable<T> collection, bool skipEvent = false)
         {
-            var collectionToInsert = collection.ToList();
+            var collectionToInsert = collection.Distinct().Where(item => !Items.Contains(item)).ToList();
 
             if(collectionToInsert.Any())
             {
                 LockSemaphore();
 
-                // Items already in the collection are skipped, but the index still advances.
+                // Items already in the collection were left out above, so the index advances only
+                // with an inserted item.
                 for(int i = startIndex; i < collectionToInsert.Count + startIndex; i++)
                 {
                     if(!Items.Contains(collectionToInsert[i - startIndex]))
@@ -185,15 +185,14 @@ namespace Reactor.Common.Infrastructure
                     ReleaseSemaphore();
                 }
             }
-            // Returns the index just after the inserted block, counting skipped duplicates as
-            // well.
+            // Returns the index just after the inserted block.
             return startIndex + collectionToInsert.Count;
         }
 
         public void AddRange(IEnumerable<T> collection)
         {
-            // The collection is enumerated more than once, so a lazy sequence will be evaluated
-            // again each time.
+            // Only the items not yet in the collection are added and reported.
+            collection = collection.Distinct().Where(item => !Items.Contains(item)).ToList();
             if(collection.Any())
             {
                 LockSemaphore();
@@ -212,15 +211,16 @@ namespace Reactor.Common.Infrastructure
 
         public void RemoveRange(IEnumerable<T> collection, bool skipEvent = false)
         {
-            var collectionTemp = collection.ToList();
+            var collectionTemp = collection.Distinct().Where(Items.Contains).OrderBy(Items.IndexOf).ToList();
 
             if(collectionTemp.Any())
             {
                 LockSemaphore();
 
-                // The event reports the index of the first item in the argument, as it stood
-                // before any removal.
+                // The event reports the index of the first removed item, as it stood before any
+                // removal; items not in one block are reported as a reset.
                 var index = Items.IndexOf(collectionTemp.FirstOrDefault());
+                var inOneBlock = Items.IndexOf(collectionTemp.Last()) - index == collectionTemp.Count - 1;
 
                 foreach(var item in collectionTemp)
                 {
@@ -229,7 +229,7 @@ namespace Reactor.Common.Infrastructure
 
                 if(!skipEvent)
                 {
-                    OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, collectionTemp, index));
+                    OnCollectionChanged(inOneBlock ? new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, collectionTemp, index) : new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
                 }
                 else
                 {

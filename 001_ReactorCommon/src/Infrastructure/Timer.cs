@@ -1,6 +1,8 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using MvvmCross;
+using MvvmCross.Logging;
 
 namespace Reactor.Common.Infrastructure
 {
@@ -26,8 +28,16 @@ namespace Reactor.Common.Infrastructure
                         }
 
                         // Each callback is awaited, so runs never overlap, and the next wait
-                        // begins only after it finishes.
-                        await Task.Run(() => tuple.Item1(tuple.Item2));
+                        // begins only after it finishes. A failed run is logged and the timer
+                        // keeps firing.
+                        try
+                        {
+                            await Task.Run(() => tuple.Item1(tuple.Item2));
+                        }
+                        catch (Exception e)
+                        {
+                            Mvx.IoCProvider.Resolve<IMvxLog>().ErrorException("Timer callback failed", e);
+                        }
 
                         if (!autoReset)
                         {

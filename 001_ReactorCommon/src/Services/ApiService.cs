@@ -100,9 +100,9 @@ namespace Reactor.Common.Services
                             await _realTimeService.UpdateRealTimeOffset();
 
                             // Restarts with needCheckTime false, so a second WrongTimestamp is
-                            // returned instead of recursing again. The restart re-signs with the
-                            // updated offset and gets a fresh budget of 3 attempts.
-                            return await CallApi<TResult>(url, requestType, body, token, needRefreshToken, false);
+                            // returned instead of recursing again. The restart re-signs a signed
+                            // call with the updated offset and gets a fresh budget of 3 attempts.
+                            return await CallApi<TResult>(url, requestType, body, token, needRefreshToken, false, signRequest);
                         }
 
                         break;

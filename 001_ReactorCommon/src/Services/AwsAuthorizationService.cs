@@ -270,7 +270,7 @@ namespace Reactor.Common.Services
         /// Builds the profile from the stored session and the pool attributes. The email parameter
         /// is used as given and not read back from the attributes.
         /// </summary>
-        public async Task<ResponseWrapper<PersonalInfo>> GetPersonalInfo(string email, CancellationToken token)
+        public async Task<ResponseWrapper<PersonalInfo>> GetPersonalInfo(string email, CancellationToken token, bool refreshOnNotAuthorized = true)
         {
             var userForGettingInfo = new CognitoUser(email, AwsGamSettings.UserPoolWebClientId, UserPool, Provider)
             {
@@ -312,13 +312,12 @@ namespace Reactor.Common.Services
             catch (NotAuthorizedException e)
             {
                 // An expired or rejected access token triggers one refresh; on success the whole
-                // call is repeated with the newly saved session. A refresh that succeeds while the
-                // retried call is still rejected would repeat this cycle, because nothing limits
-                // the number of retries.
-                var refreshResult = await RefreshToken(token);
-                if (refreshResult.IsSuccess)
+                // call is repeated once with the newly saved session, and a retried call that is
+                // still rejected returns the error below.
+                var refreshResult = refreshOnNotAuthorized ? await RefreshToken(token) : null;
+                if (refreshResult?.IsSuccess == true)
                 {
-                    return await GetPersonalInfo(email, token);
+                    return await GetPersonalInfo(email, token, false);
                 }
                 // Unlike the other failures, this returns the service's own exception message, not
                 // a localized string.

@@ -48,8 +48,9 @@ namespace Reactor.Common.Services
             else if ((await _cognitoApiService.UpdateToken(CancellationToken.None)).IsSuccess)
             {
                 ResponseWrapper<List<Models.Api.CountryCodeResponseModel>> apiCountryCodes = await _userApiService.GetCountries(culture, token);
-                // A successful response with no countries falls to the error branch. Nothing is
-                // cached then, so the next call tries the API again.
+                // A successful response with no countries falls to the error branch, as the
+                // service being unavailable. Nothing is cached then, so the next call tries the API
+                // again.
                 if (apiCountryCodes.IsSuccess && apiCountryCodes.Result.Any())
                 {
                     var list = apiCountryCodes.Result.Select(c => new CountryCodeModel(c)).ToList();
@@ -65,8 +66,8 @@ namespace Reactor.Common.Services
                 }
                 else
                 {
-                    result.ErrorState = apiCountryCodes.ErrorState;
-                    result.Error = apiCountryCodes.Error;
+                    result.ErrorState = apiCountryCodes.IsSuccess ? ErrorState.ServiceUnavailable : apiCountryCodes.ErrorState;
+                    result.Error = apiCountryCodes.IsSuccess ? StringRes.ServiceUnavailable : apiCountryCodes.Error;
                 }
             }
             else

@@ -68,11 +68,10 @@ namespace Reactor.Common.Services
                                 }
 
                                 // While the name timer runs, the locally saved name replaces the
-                                // server's, which may not yet reflect the rename just sent.
-                                if (_systemNameTimer != null)
+                                // server's, which may not yet reflect the rename just sent; a
+                                // machine not yet stored keeps the server's name.
+                                if (_systemNameTimer != null && _dbService.ReactorExists(AuthorizationHelper.GetImeiFromToken(deviceToken)))
                                 {
-                                    // GetReactorByImei is called without a ReactorExists check, so
-                                    // this path assumes the machine is already stored.
                                     var reactor = _dbService.GetReactorByImei(AuthorizationHelper.GetImeiFromToken(deviceToken));
                                     apiResponse.Result.StringSystemName.Value = reactor.DeviceDataModel.SystemName;
                                 }
@@ -244,13 +243,13 @@ namespace Reactor.Common.Services
                             {
                                 _multiUserTimer?.Dispose();
                                 // Recreating the timer after disposing the old one restarts the
-                                // full window on each new send.
-                                _multiUserTimer = new Infrastructure.Timer(MultiUserTimerCallback, 0, MultiUserDelay, MultiUserDelay);
+                                // full window on each new send. It fires once and then ends.
+                                _multiUserTimer = new Infrastructure.Timer(MultiUserTimerCallback, 0, MultiUserDelay, MultiUserDelay, false);
                             }
                             else
                             {
                                 _systemNameTimer?.Dispose();
-                                _systemNameTimer = new Infrastructure.Timer(MultiUserSystemNameCallback, 0, SystemNameIgnoreDelay, SystemNameIgnoreDelay);
+                                _systemNameTimer = new Infrastructure.Timer(MultiUserSystemNameCallback, 0, SystemNameIgnoreDelay, SystemNameIgnoreDelay, false);
                             }
                         }
                         else
@@ -344,8 +343,7 @@ namespace Reactor.Common.Services
         }
 
         /// <summary>
-        /// Setting the field to null ends the mute window; the Timer object itself is not disposed
-        /// here.
+        /// Setting the field to null ends the mute window; the one-shot Timer then ends itself.
         /// </summary>
         private void MultiUserTimerCallback(object state)
         {

@@ -42,12 +42,16 @@ namespace Reactor.Common.Services
                 {
                     foreach (var report in _reportService.GetFileReports().Where(r => r.StatusType == ReportItemStatusType.InProgress).ToList())
                     {
-                        if (_downloading.Count < DownloadLimit && !_downloading.Any(r => r.FileName == report.FileName))
+                        // _downloading is also changed from the downloads' continuations, so
+                        // every use of it takes its lock.
+                        lock (_downloading)
                         {
-                            _downloading.Add(report);
-                            // Not awaited, so downloads run alongside the loop. _downloading is
-                            // also changed from their continuations.
-                            StartDownload(report);
+                            if (_downloading.Count < DownloadLimit && !_downloading.Any(r => r.FileName == report.FileName))
+                            {
+                                _downloading.Add(report);
+                                // Not awaited, so downloads run alongside the loop.
+                                StartDownload(report);
+                            }
                         }
                     }
                     if (!_downloadsPaused)
@@ -65,7 +69,10 @@ namespace Reactor.Common.Services
             // Always published, even on failure. The entry is removed only after the download
             // ends, which frees a slot for the next scan.
             _messenger.Publish(new DownloadReportMessage(this));
-            _downloading.Remove(report);
+            lock (_downloading)
+            {
+                _downloading.Remove(report);
+            }
         }
         #endregion
     }

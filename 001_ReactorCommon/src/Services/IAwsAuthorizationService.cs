@@ -18,7 +18,7 @@ namespace Reactor.Common.Services
         Task<ResponseWrapper<bool>> SignIn(string email, string password, bool keepSignIn, CancellationToken token);
         Task<ResponseWrapper<bool>> SignUp(SignUpUserModel userModel, CancellationToken token);
         Task<ResponseWrapper<bool>> ResendConfirmationCode(string email, CancellationToken token = default);
-        Task<ResponseWrapper<PersonalInfo>> GetPersonalInfo(string email, CancellationToken token);
+        Task<ResponseWrapper<PersonalInfo>> GetPersonalInfo(string email, CancellationToken token, bool refreshOnNotAuthorized = true);
         Task<ResponseWrapper<bool>> RefreshToken(CancellationToken token);
         Task<ResponseWrapper<bool>> ResetPassword(string email, CancellationToken token = default);
         /// <summary>

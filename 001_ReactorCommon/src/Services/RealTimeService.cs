@@ -63,8 +63,9 @@ namespace Reactor.Common.Services
                 socket.Connect(ipEndPoint);
 
                 socket.Send(ntpData);
-                // A blocking receive with no timeout set. The work runs inside Task.Run so it
-                // stays off the caller's thread.
+                // A blocking receive that gives up after 3 seconds. The work runs inside Task.Run
+                // so it stays off the caller's thread.
+                socket.ReceiveTimeout = 3000;
                 socket.Receive(ntpData);
 
                 socket.Close();

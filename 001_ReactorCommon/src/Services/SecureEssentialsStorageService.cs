@@ -9,18 +9,14 @@ namespace Reactor.Common.Services
     static class SecureEssentialsStorageService
     {
         /// <summary>
-        /// Blank values are not stored; storage failures are ignored, so the caller is not told
-        /// when saving fails.
+        /// Blank values are not stored; a storage failure reaches the caller, so a key that could
+        /// not be kept is not used.
         /// </summary>
         public static async Task Save(string key, String secureInfo)
         {
             if (!string.IsNullOrWhiteSpace(secureInfo))
             {
-                try
-                {
-                    await SecureStorage.SetAsync(key, secureInfo);
-                }
-                catch (Exception) { }
+                await SecureStorage.SetAsync(key, secureInfo);
             }
         }
 
@@ -82,8 +78,8 @@ namespace Reactor.Common.Services
 
             storedData = realmCode.FromByteArray();
 
-            // This call is not awaited, so the key is returned before it is written.
-            Save(key, storedData);
+            // Awaited, so the key is returned only once it is written.
+            await Save(key, storedData);
 
             return new StorageKeyResult { ExistsBefore = false, RealmCode = realmCode };
         }

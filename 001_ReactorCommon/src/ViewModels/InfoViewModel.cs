@@ -145,12 +145,12 @@ namespace Reactor.Common.ViewModels
                 return;
             }
 
+            // Ignores a second tap while a send is in progress, before the finally block below can
+            // clear IsLoading.
+            if (IsLoading) return;
+
             try
             {
-                // Ignores a second tap while a send is in progress. The finally block still clears
-                // IsLoading on this early return.
-                if (IsLoading) return;
-
                 IsLoading = true;
 
                 var model = _reactor.DeviceDataModel;
@@ -173,7 +173,7 @@ namespace Reactor.Common.ViewModels
 
                         await _navigationService.Close(this, new InfoResult
                         {
-                            ReactorName = newName
+                            ReactorName = model.SystemName
                         });
                         break;
 

@@ -49,11 +49,13 @@ namespace Reactor.Common.ViewModels
             _changeLanguageMessageToken = _messenger.Subscribe<ChangeLanguageMessage>(message =>
             {
                 InitMenuSource();
+                SetNotViewedReportCount();
             });
 
             _changeSignInStateMessageToken = _messenger.Subscribe<ChangeSignInStateMessage>(message =>
             {
                 InitMenuSource();
+                SetNotViewedReportCount();
             });
 
             _updateMenuReportCountMessageToken = _messenger.Subscribe<UpdateMenuReportCountMessage>(message =>

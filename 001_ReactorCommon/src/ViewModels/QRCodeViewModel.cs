@@ -115,9 +115,9 @@ namespace Reactor.Common.ViewModels
                         IsPaused = false;
                         break;
 
-                    // Unlike the other error cases, scanning stays paused after this dialog.
                     case ErrorState.InternalServerError:
                         await _dialogService.ShowAsync(new DialogViewModel(StringRes.Alert, StringRes.InternalServerError, StringRes.TryAgain, "", "", false));
+                        IsPaused = false;
                         break;
 
                     // Covers NotFound, which includes unparsable codes and codes for another IMEI.

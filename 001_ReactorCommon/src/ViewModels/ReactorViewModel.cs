@@ -679,7 +679,7 @@ namespace Reactor.Common.ViewModels
                         : AnalyticsEvents.TURN_PUMP_OFF;
                     _analyticsService.LogEvent(analyticsEvent);
                 }
-                else if ((result.HasValue) && (!result.Value))
+                else
                 {
                     ReStartTimer();
                     RaisePropertyChanged(() => IsPumpWorks);
@@ -706,7 +706,7 @@ namespace Reactor.Common.ViewModels
                     _analyticsService.LogEvent(analyticsEvent);
                     SaveCurrentDeviceDataModel(SetpointCommand.StateSystemPower);
                 }
-                else if ((result.HasValue) && (!result.Value))
+                else
                 {
                     ReStartTimer();
                     RaisePropertyChanged(() => IsReactorActive);

@@ -81,6 +81,7 @@ namespace Reactor.Common.ViewModels
             catch (Exception e)
             {
                 Console.WriteLine(e);
+                Password.ErrorText = StringRes.ServiceUnavailable;
             }
             finally
             {

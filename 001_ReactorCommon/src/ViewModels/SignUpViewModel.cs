@@ -71,8 +71,12 @@ namespace Reactor.Common.ViewModels
         public override async Task Initialize()
         {
             IsLoading = true;
-            // This replaces any country code restored from the cache with the default one.
-            await InitDefaultCountryCode();
+            // A country code restored from the cache is kept; only without one is the default
+            // loaded.
+            if (SelectedCountryCodeModel == null)
+            {
+                await InitDefaultCountryCode();
+            }
             IsLoading = false;
 
             await base.Initialize();
@@ -187,9 +191,10 @@ namespace Reactor.Common.ViewModels
         {
             // The spinner only appears if loading takes longer than 500 ms, which avoids a flash
             // on fast responses.
+            var loadingCancellation = new CancellationTokenSource();
             var loadingTask = Task.Run(async () =>
             {
-                await Task.Delay(500);
+                await Task.Delay(500, loadingCancellation.Token);
                 IsLoading = true;
             });
 
@@ -221,9 +226,10 @@ namespace Reactor.Common.ViewModels
             }
             finally
             {
-                // Waits for the delayed task so it cannot set IsLoading to true after the line
-                // below clears it. This blocks the calling thread for up to 500 ms.
-                Task.WaitAll(loadingTask);
+                // The delay is cancelled and its task awaited, so it cannot set IsLoading to true
+                // after the line below clears it.
+                loadingCancellation.Cancel();
+                await Task.WhenAny(loadingTask);
                 IsLoading = false;
             }
         }

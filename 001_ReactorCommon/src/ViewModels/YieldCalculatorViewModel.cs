@@ -176,9 +176,8 @@ namespace Reactor.Common.ViewModels
                 SetProperty(ref _heightString, value);
                 // Editing any input hides the last result until the next calculation.
                 CalculationFinished = false; // this is to avoid showing old MaterialYield result
-                // Uses the current culture here, while the calculation parses with a comma turned
-                // into a dot, so stored and computed values can differ by locale.
-                if (float.TryParse(value, out var height))
+                // Parsed as the calculation parses it, with a comma turned into a dot.
+                if (float.TryParse(value?.Replace(',', '.'), NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out var height))
                 {
                     _localReactorInfo.Height = height;
                     _calculatorService.UpdateReactorLocalInfo(_localReactorInfo);
@@ -205,7 +204,7 @@ namespace Reactor.Common.ViewModels
             {
                 SetProperty(ref _widthString, value);
                 CalculationFinished = false; // this is to avoid showing old MaterialYield result
-                if (float.TryParse(value, out var width))
+                if (float.TryParse(value?.Replace(',', '.'), NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out var width))
                 {
                     _localReactorInfo.Width = width;
                     _calculatorService.UpdateReactorLocalInfo(_localReactorInfo);
@@ -232,7 +231,7 @@ namespace Reactor.Common.ViewModels
             {
                 SetProperty(ref _averageThicknessString, value);
                 CalculationFinished = false; // this is to avoid showing old MaterialYield result
-                if (float.TryParse(value, out var averageThickness))
+                if (float.TryParse(value?.Replace(',', '.'), NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out var averageThickness))
                 {
                     _localReactorInfo.AverageThickness = averageThickness;
                     _calculatorService.UpdateReactorLocalInfo(_localReactorInfo);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Galbenix.Reactor.ViewModels;
@@ -5,6 +6,8 @@ using Reactor.AndroidHost.Services;
 using Reactor.Common.Resources;
 using Reactor.Common.Services;
 using Reactor.Common.ViewModels;
+using ReactorCloud;
+using Xamarin.Essentials;
 using Xunit;
 
 namespace Reactor.Tests.Jobs
@@ -15,7 +18,7 @@ namespace Reactor.Tests.Jobs
     /// </summary>
     public class AccountJobTests
     {
-        private const string NewEmail = "new.user@reactor.example";
+        private const string NewEmail = "new.user+spray@reactor.example";
         private const string NewPassword = "N3wPassword";
         private static readonly string[] TypeNewPassword = { "set Password " + NewPassword, "set ConfirmPassword " + NewPassword };
 
@@ -38,8 +41,17 @@ namespace Reactor.Tests.Jobs
             app.Do("run CloseCommand");
             app.Screen<DashboardViewModel>();
             app.Do("run ShowAccountActionsCommand");
-            var company = app.Screen<AccountActionsViewModel>().ActionsSource.Single(a => a.ActionType == AccountActionType.Company);
+            var actions = app.Screen<AccountActionsViewModel>();
+            var company = actions.ActionsSource.Single(a => a.ActionType == AccountActionType.Company);
             Assert.Equal(StringRes.CreateCompany, company.Title);
+
+            // The company page gets the e-mail escaped, its '+' kept.
+            var opened = new List<string>();
+            Browser.Opened += opened.Add;
+            app.Do("run SelectActionTypeCommand " + actions.ActionsSource.IndexOf(company));
+            app.Until(() => opened.Count == 1, "the create-company page");
+            Browser.Opened -= opened.Add;
+            Assert.Contains("/company/create?email=new.user%2Bspray%40reactor.example&", opened[0]);
         }
 
         [Fact]
@@ -115,7 +127,8 @@ namespace Reactor.Tests.Jobs
             app.Do("set Email " + NewEmail, "set LastName Lee", "set Phone 12a", "run ProceedCommand");
             Assert.Equal(StringRes.RequiredField, signUp.FirstName.ErrorText);
             Assert.Equal(string.Format(StringRes.PhoneShouldBeMaximumDigits, 40), signUp.Phone.ErrorText);
-            app.Do("set Email " + AppSession.Email, "set FirstName Ann", "set Phone 12", "run ProceedCommand");
+            app.Cloud.State.Users.Add(new UserRecord { Id = "u-taken", Email = "taken+spray@reactor.example", Confirmed = true });
+            app.Do("set Email taken+spray@reactor.example", "set FirstName Ann", "set Phone 12", "run ProceedCommand");
             app.Until(() => signUp.Email.ErrorText == StringRes.UserAlreadyExists, "the existing-email error");
             app.Do("set Email " + NewEmail, "run ProceedCommand");
             var step2 = app.Screen<SignUpStep2ViewModel>();

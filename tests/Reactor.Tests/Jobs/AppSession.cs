@@ -38,12 +38,13 @@ namespace Reactor.Tests.Jobs
         public IMvxViewModel Current => Host.Presenter.Current;
 
         /// <summary>
-        /// Starts the cloud and the app; the app shows its first screen (or a dialog) on return.
+        /// Starts the cloud and the app (on a device of the given culture); the app shows its first
+        /// screen (or a dialog) on return.
         /// </summary>
-        public static async Task<AppSession> StartAsync(string deepLink = null)
+        public static async Task<AppSession> StartAsync(string deepLink = null, string culture = "en-US")
         {
-            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("en-US");
-            CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("en-US");
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo(culture);
+            CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo(culture);
             var cloud = await CloudServer.StartAsync("http://127.0.0.1:0");
             var session = new AppSession(Path.Combine(Path.GetTempPath(), "reactor-test-" + Guid.NewGuid().ToString("N")), cloud);
             session.Start(deepLink);

@@ -46,6 +46,12 @@ namespace Reactor.Tests.Jobs
             var codes = app.Screen<CountryCodesViewModel>();
             app.Do("run SelectCountryCodeCommand " + codes.CountryCodesSource.ToList().FindIndex(c => c.CodeModel.CountryCode == "DE"), "back");
             app.Until(() => app.Current is PersonalInfoEditPhoneViewModel, "back on the phone editor");
+
+            // Opened again and left without a choice, the picker keeps Germany.
+            app.Do("run SelectCountryCodeCommand");
+            app.Screen<CountryCodesViewModel>();
+            app.Do("back");
+            app.Until(() => app.Current is PersonalInfoEditPhoneViewModel, "back on the phone editor");
             app.Do("set PersonalInfoInput 15123456", "run SaveCommand");
             app.Screen<PersonalInfoViewModel>();
             Assert.Equal("+49-15123456", user.Attributes["custom:phone"]);

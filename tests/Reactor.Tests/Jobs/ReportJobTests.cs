@@ -51,6 +51,21 @@ namespace Reactor.Tests.Jobs
 
             // DownloadReportService fetches it on its next 10 s round.
             app.Until(() => list.ReportsSource.Count == 1 && list.ReportsSource[0].StatusType == ReportItemStatusType.Success, "the report downloaded");
+
+            // A new language rebuilds the side menu, whose Reports row still counts the report.
+            var menu = (MenuViewModel)app.Host.Presenter.Menu;
+            app.Until(() => menu.GetMenuItemViewModelByType(MenuType.Reports).NotViewedReportCount == 1, "the menu's count");
+            app.Do("menu MenuCommand " + menu.MenuSource.IndexOf(menu.GetMenuItemViewModelByType(MenuType.Settings)));
+            app.Screen<SettingsViewModel>();
+            app.Do("run SettingsCommand 0");
+            var languages = app.Screen<ChangeLanguageViewModel>();
+            app.Do("run ChangeLanguageCommand " + languages.Languages.FindIndex(l => l.Language == GalbenixLanguage.German));
+            Assert.Equal(1, menu.GetMenuItemViewModelByType(MenuType.Reports).NotViewedReportCount);
+            app.Do("back");
+            app.Screen<SettingsViewModel>();
+            app.Do("menu MenuCommand " + menu.MenuSource.IndexOf(menu.GetMenuItemViewModelByType(MenuType.Reports)));
+            list = app.Screen<ReportsListRootViewModel>();
+            app.Until(() => list.ReportsSource.Count == 1, "the report listed");
             app.Do("run SelectReportCommand 0");
             Assert.True(ConsoleDocumentPickerService.Opened.TryPeek(out var path));
             Assert.StartsWith(app.DataFolder, path);
@@ -63,9 +78,10 @@ namespace Reactor.Tests.Jobs
         }
 
         [Fact]
-        public async Task Reports_from_a_unit_preselect_that_unit()
+        public async Task Reports_from_a_unit_preselect_that_unit_and_send_its_dates_on_a_finnish_phone()
         {
-            await using var app = await AppSession.StartAsync();
+            // fi-FI writes times as 6.00; the report's From still goes out as 2025-01-15 6:00.
+            await using var app = await AppSession.StartAsync(culture: "fi-FI");
             var dashboard = app.SignIn();
             app.Until(() => !dashboard.IsLoading && dashboard.ReactorsSource.Any(r => r.Imei == "356938035643809"), "the unit");
             app.Do("run ReactorsSource[" + dashboard.ReactorsSource.ToList().FindIndex(r => r.Imei == "356938035643809") + "].ClickCommand");
@@ -75,6 +91,9 @@ namespace Reactor.Tests.Jobs
             app.Screen<ReportsListViewModel>();
             var form = NewSummaryReport(app);
             Assert.Equal("Line 1 E30", form.ConfigurationsSource.Single(c => c.ItemId == "reactor").ResultDisplay);
+            app.Do("run ConfigurateReportCommand");
+            app.Screen<ReportsListViewModel>();
+            Assert.Equal("2025-01-15 6:00", (string)Assert.Single(app.Cloud.State.ReportFiles).Value["parameters"]["from"]);
         }
 
         /// <summary>

@@ -100,7 +100,7 @@ namespace Reactor.Tests.Jobs
             app.Until(() => opened.Count == 1, "the map page");
             Tap(app, MenuType.Company);
             var web = app.Cloud.Url + "/web";
-            var account = "?email=" + AppSession.Email + "&refreshToken=";
+            var account = "?email=" + Uri.EscapeDataString(AppSession.Email) + "&refreshToken=";
             app.Until(() => opened.Count == 2, "the company page");
             Assert.StartsWith(web + "/reactors/map" + account, opened[0]);
             Assert.StartsWith(web + "/company/p-demo-acme/", opened[1]);

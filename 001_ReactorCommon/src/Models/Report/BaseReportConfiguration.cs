@@ -69,7 +69,7 @@ namespace Reactor.Common.Models.Report
         {
             if (!string.IsNullOrEmpty(DefaultValue))
             {
-                Result = DateTime.ParseExact(DefaultValue, "yyyy-MM-dd", null);
+                Result = DateTime.ParseExact(DefaultValue, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
             }
 
             if (!string.IsNullOrEmpty(reportConfigurationApi.Min))
@@ -79,7 +79,7 @@ namespace Reactor.Common.Models.Report
 
             if (!string.IsNullOrEmpty(reportConfigurationApi.Max))
             {
-                Max = DateTime.ParseExact(reportConfigurationApi.Max, "yyyy-MM-dd", null);
+                Max = DateTime.ParseExact(reportConfigurationApi.Max, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 
@@ -94,7 +94,7 @@ namespace Reactor.Common.Models.Report
         /// </summary>
         public override string DisplayResult => !Result.HasValue ? string.Empty : Result.Value.ToString("dd MMM yyyy");
 
-        public override object ObjectResult => Result?.ToString("yyyy-MM-dd");
+        public override object ObjectResult => Result?.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -107,17 +107,17 @@ namespace Reactor.Common.Models.Report
         {
             if (!string.IsNullOrEmpty(DefaultValue))
             {
-                Result = DateTime.ParseExact(DefaultValue, "yyyy-MM-dd H:mm", null);
+                Result = DateTime.ParseExact(DefaultValue, "yyyy-MM-dd H:mm", System.Globalization.CultureInfo.InvariantCulture);
             }
 
             if (!string.IsNullOrEmpty(reportConfigurationApi.Min))
             {
-                Min = DateTime.ParseExact(reportConfigurationApi.Min, "yyyy-MM-dd", null);
+                Min = DateTime.ParseExact(reportConfigurationApi.Min, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
             }
 
             if (!string.IsNullOrEmpty(reportConfigurationApi.Max))
             {
-                Max = DateTime.ParseExact(reportConfigurationApi.Max, "yyyy-MM-dd", null);
+                Max = DateTime.ParseExact(reportConfigurationApi.Max, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 
@@ -137,7 +137,7 @@ namespace Reactor.Common.Models.Report
         /// Sent back in the same "yyyy-MM-dd H:mm" form the default is parsed from, with the hour
         /// not zero-padded.
         /// </summary>
-        public override object ObjectResult => Result?.ToString("yyyy-MM-dd H:mm");
+        public override object ObjectResult => Result?.ToString("yyyy-MM-dd H:mm", System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public class EmailReportConfiguration : BaseReportConfiguration
@@ -145,7 +145,7 @@ namespace Reactor.Common.Models.Report
         public EmailReportConfiguration(ReportConfigurationApi reportConfigurationApi) : base(reportConfigurationApi)
         {
             // The default is lower-cased. Text the user types later is stored as given.
-            Result = DefaultValue?.ToLower();
+            Result = DefaultValue?.ToLowerInvariant();
             ValidationMessage = reportConfigurationApi.ValidationMessage;
         }
 

@@ -105,9 +105,17 @@ namespace Reactor.Common.Services.Api
                     configurationsDataWrapper.Error = reportResult.ResponseStatus.CustomError;
                     if (!String.IsNullOrEmpty(reportResult.ResponseStatus.CustomError))
                     {
-                        // This deserialization is not guarded, unlike the one in ValidateReport.
-                        // Error text that is not valid JSON throws out of this method.
-                        var customError = JsonConvert.DeserializeObject<ApiResonseCustomError>(reportResult.ResponseStatus.CustomError);
+                        // Error text that is not valid JSON falls back to a NotFound custom error
+                        // with empty fields, as in ValidateReport.
+                        ApiResonseCustomError customError;
+                        try
+                        {
+                            customError = JsonConvert.DeserializeObject<ApiResonseCustomError>(reportResult.ResponseStatus.CustomError);
+                        }
+                        catch (Exception)
+                        {
+                            customError = new ApiResonseCustomError { ErrorType = CustomErrorType.NotFound, Message = "", ItemID = "" };
+                        }
                         configurationsDataWrapper.CustomError = customError;
                         configurationsDataWrapper.ErrorState = ErrorState.CustomError;
                     }

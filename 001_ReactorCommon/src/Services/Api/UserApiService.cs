@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -22,13 +23,11 @@ namespace Reactor.Common.Services.Api
     {
         /// <summary>
         /// Used before login, so the request goes through the anonymous call with the app-level
-        /// bearer token instead of a user token. The email is concatenated into the query without
-        /// escaping.
+        /// bearer token instead of a user token. The email is escaped into the query.
         /// </summary>
         public async Task<ResponseWrapper<bool>> IsEmailRegistered(string email, CancellationToken token)
         {
-            // Characters such as '+' or '&' in the email change the query the server receives.
-            var uri = CurrentEnvironment.UserDataUrl + "/user-service/user/is-registered?email=" + email;
+            var uri = CurrentEnvironment.UserDataUrl + "/user-service/user/is-registered?email=" + Uri.EscapeDataString(email);
             var customHeaders = new Dictionary<string, string>
             {
                 {HttpRequestHeader.Authorization.ToString(), "Bearer " + AppSettings.Instance.AppAccessToken}
@@ -62,12 +61,12 @@ namespace Reactor.Common.Services.Api
         }
 
         /// <summary>
-        /// Confirms a registration code with a PUT and an empty body. Code and email are placed in
-        /// the query string unescaped.
+        /// Confirms a registration code with a PUT and an empty body. Code and email are escaped
+        /// into the query string.
         /// </summary>
         public async Task<ResponseWrapper<bool>> ConfirmRegister(string email, string code, CancellationToken token)
         {
-            var uri = CurrentEnvironment.UserDataUrl + "/user-service/user/confirm?confirmCode=" + code + "&" + "userEmail=" + email;
+            var uri = CurrentEnvironment.UserDataUrl + "/user-service/user/confirm?confirmCode=" + Uri.EscapeDataString(code) + "&" + "userEmail=" + Uri.EscapeDataString(email);
             using (var apiService = CreateApiService())
             {
                 var responseMessage = await apiService.CallApi<bool>(uri, RequestType.PUT, string.Empty, token, false, true, true);

@@ -64,6 +64,7 @@ namespace Reactor.Common.Services.Db
 
         private void MigrateToEssentialsIfNeeded()
         {
+            var keyMoved = true;
             try
             {
                 var account = AccountStore.Create().FindAccountsForService(AppName).FirstOrDefault();
@@ -71,16 +72,19 @@ namespace Reactor.Common.Services.Db
                 if (account != null)
                 {
                     // The key is saved before the account is deleted. If the save throws, the
-                    // catch runs before the delete, so the old account is kept.
+                    // error reaches the caller before the delete, so the old account is kept and
+                    // no new key replaces it.
+                    keyMoved = false;
                     SecureEssentialsStorageService.Save(EncryptionKey,
                         account.Properties[EncryptionKey]).GetAwaiter().GetResult();
+                    keyMoved = true;
 
                     // Once the account is deleted, later launches find no account and skip this
                     // step.
                     AccountStore.Create().Delete(account, AppName);
                 }
             }
-            catch
+            catch when (keyMoved)
             {
                 // It's single execution migration
             }
@@ -151,7 +155,7 @@ namespace Reactor.Common.Services.Db
         {
             using (var realmConnection = ConfiguredRealm)
             {
-                return realmConnection.Find<DBReactor>(imei).ToReactorModel();
+                return realmConnection.Find<DBReactor>(imei)?.ToReactorModel();
             }
         }
 
@@ -682,8 +686,9 @@ namespace Reactor.Common.Services.Db
                 using (var realmConnection = _dbService.ConfiguredRealm)
                 {
                     var model = realmConnection.Find<DBFileReport>(fileName);
-                    // The report is looked up by its file name, which is its key.
-                    return model.ToModel();
+                    // The report is looked up by its file name, which is its key; a name not stored
+                    // gives null.
+                    return model?.ToModel();
                 }
             }
 

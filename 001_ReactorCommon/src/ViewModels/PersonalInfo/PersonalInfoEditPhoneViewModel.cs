@@ -95,14 +95,15 @@ namespace Reactor.Common.ViewModels.PersonalInfo
 
             var code = UserSettingsService.Instance.PersonalInfo.Country;
             var list = countryCodeQuery.Result;
-            // Matches the account's country code ignoring case; with no match the first list entry
-            // is used, and an empty list makes First throw.
+            // A country already chosen stays. Otherwise the account's country code is matched
+            // ignoring case; with no match the first list entry is used, and an empty list makes
+            // First throw.
             var currentAccountCountry = list.FirstOrDefault(c =>
                 c.CountryCode.Equals(
                     code,
                     StringComparison.OrdinalIgnoreCase));
 
-            SelectedCountryCodeModel = currentAccountCountry ?? list.First();
+            SelectedCountryCodeModel = SelectedCountryCodeModel ?? currentAccountCountry ?? list.First();
             // Strips the stored "+code-" prefix so the input holds only the local part.
             PersonalInfoInput.Text = RemoveCodeFromPhone();
 
@@ -132,9 +133,10 @@ namespace Reactor.Common.ViewModels.PersonalInfo
         {
             // The loading indicator only appears if loading takes longer than 500 ms, so quick
             // reloads do not flash it.
+            var loadingCancellation = new CancellationTokenSource();
             var loadingTask = Task.Run(async () =>
            {
-               await Task.Delay(500);
+               await Task.Delay(500, loadingCancellation.Token);
                IsLoading = true;
            });
             try
@@ -152,9 +154,10 @@ namespace Reactor.Common.ViewModels.PersonalInfo
             }
             finally
             {
-                // Waiting for the delay task ensures it cannot set IsLoading back to true after it
-                // is cleared here.
-                Task.WaitAll(loadingTask);
+                // The delay is cancelled and its task awaited, so it cannot set IsLoading back to
+                // true after it is cleared here.
+                loadingCancellation.Cancel();
+                await Task.WhenAny(loadingTask);
                 IsLoading = false;
             }
         }

@@ -42,10 +42,10 @@ namespace Galbenix.Reactor.ViewModels
 
         private static DashboardFilterType _currentFilterType;
         /// <summary>
-        /// Shared by all instances and created only once. ViewDisappeared disposes it, so later
-        /// instances reuse the disposed timer and rely on ReStart to run it again.
+        /// Each instance polls through its own timer. ViewDisappeared disposes it, and ReStart
+        /// runs it again.
         /// </summary>
-        private static DashboardTimer _timer;
+        private DashboardTimer _timer;
 
         private bool _isFirstInit;
         /// <summary>
@@ -581,8 +581,8 @@ namespace Galbenix.Reactor.ViewModels
             _analytics.SetUserParameter("user_has_account", UserSettingsService.Instance.IsSignIned.ToString()); 
             await FirstInitialize();
 
-            // If a unit was open last time, reopen it. The timer is restarted only in the other
-            // branch, when no unit is being opened.
+            // If a unit was open last time, reopen it. The timer is restarted only when no unit is
+            // being opened.
             if (!string.IsNullOrEmpty(AppSettings.Instance.CurrentReactorIMEI))
             {
                 var currentReactorViewModel = ReactorsSource.FirstOrDefault(r => r.Imei == AppSettings.Instance.CurrentReactorIMEI);
@@ -594,9 +594,11 @@ namespace Galbenix.Reactor.ViewModels
                 }
                 else
                 {
-                    // The stored unit is no longer in the list, so it is forgotten.
+                    // The stored unit is no longer in the list, so it is forgotten and the
+                    // dashboard polls again.
                     AppSettings.Instance.CurrentReactorIMEI = string.Empty;
                     AppSettings.Instance.Save();
+                    ReStartTimer(DelayTimeSec);
                 }
             }
             else
