@@ -170,10 +170,7 @@ namespace Reactor.Common.Infrastructure
                 // with an inserted item.
                 for(int i = startIndex; i < collectionToInsert.Count + startIndex; i++)
                 {
-                    if(!Items.Contains(collectionToInsert[i - startIndex]))
-                    {
-                        Items.Insert(i, collectionToInsert[i - startIndex]);
-                    }
+                    Items.Insert(i, collectionToInsert[i - startIndex]);
                 }
 
                 if(!skipEvent)
@@ -199,10 +196,7 @@ namespace Reactor.Common.Infrastructure
 
                 foreach(var item in collection)
                 {
-                    if(!Items.Contains(item))
-                    {
-                        Items.Add(item);
-                    }
+                    Items.Add(item);
                 }
 
                 OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, collection.ToList()));

@@ -314,8 +314,7 @@ namespace Reactor.Common.Services
                 // An expired or rejected access token triggers one refresh; on success the whole
                 // call is repeated once with the newly saved session, and a retried call that is
                 // still rejected returns the error below.
-                var refreshResult = refreshOnNotAuthorized ? await RefreshToken(token) : null;
-                if (refreshResult?.IsSuccess == true)
+                if (refreshOnNotAuthorized && (await RefreshToken(token)).IsSuccess)
                 {
                     return await GetPersonalInfo(email, token, false);
                 }

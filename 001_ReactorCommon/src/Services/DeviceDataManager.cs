@@ -70,9 +70,8 @@ namespace Reactor.Common.Services
                                 // While the name timer runs, the locally saved name replaces the
                                 // server's, which may not yet reflect the rename just sent; a
                                 // machine not yet stored keeps the server's name.
-                                if (_systemNameTimer != null && _dbService.ReactorExists(AuthorizationHelper.GetImeiFromToken(deviceToken)))
+                                if (_systemNameTimer != null && _dbService.GetReactorByImei(AuthorizationHelper.GetImeiFromToken(deviceToken)) is ReactorModel reactor)
                                 {
-                                    var reactor = _dbService.GetReactorByImei(AuthorizationHelper.GetImeiFromToken(deviceToken));
                                     apiResponse.Result.StringSystemName.Value = reactor.DeviceDataModel.SystemName;
                                 }
                                 deviceDataModelWrapper.Result = apiResponse.Result.ToDeviceDataModel();

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using MvvmCross.ViewModels;
 using Reactor.AndroidHost;
 using Reactor.AndroidHost.Services;
+using Reactor.Common.Enums;
 using Reactor.Common.Services;
 using Reactor.Common.ViewModels;
 using Galbenix.Reactor.ViewModels;
@@ -143,6 +144,29 @@ namespace Reactor.Tests.Jobs
             Screen<AuthorizationViewModel>();
             Answers(answers);
             Do("set IMEI " + imei, "set Key " + key, "run ConnectCommand");
+        }
+
+        /// <summary>
+        /// Taps a row of the side menu (the drawer of the root screens) through the host's menu line.
+        /// </summary>
+        public MenuViewModel Tap(MenuType type)
+        {
+            var menu = (MenuViewModel)Host.Presenter.Menu;
+            Do("menu MenuCommand " + menu.MenuSource.IndexOf(menu.GetMenuItemViewModelByType(type)));
+            return menu;
+        }
+
+        /// <summary>
+        /// Settings, its language row, then Deutsch; returns the language screen.
+        /// </summary>
+        public ChangeLanguageViewModel ChooseGerman()
+        {
+            Tap(MenuType.Settings);
+            Screen<SettingsViewModel>();
+            Do("run SettingsCommand 0");
+            var languages = Screen<ChangeLanguageViewModel>();
+            Do("run ChangeLanguageCommand " + languages.Languages.FindIndex(l => l.Language == GalbenixLanguage.German));
+            return languages;
         }
 
         /// <summary>

@@ -55,15 +55,11 @@ namespace Reactor.Tests.Jobs
             // A new language rebuilds the side menu, whose Reports row still counts the report.
             var menu = (MenuViewModel)app.Host.Presenter.Menu;
             app.Until(() => menu.GetMenuItemViewModelByType(MenuType.Reports).NotViewedReportCount == 1, "the menu's count");
-            app.Do("menu MenuCommand " + menu.MenuSource.IndexOf(menu.GetMenuItemViewModelByType(MenuType.Settings)));
-            app.Screen<SettingsViewModel>();
-            app.Do("run SettingsCommand 0");
-            var languages = app.Screen<ChangeLanguageViewModel>();
-            app.Do("run ChangeLanguageCommand " + languages.Languages.FindIndex(l => l.Language == GalbenixLanguage.German));
+            app.ChooseGerman();
             Assert.Equal(1, menu.GetMenuItemViewModelByType(MenuType.Reports).NotViewedReportCount);
             app.Do("back");
             app.Screen<SettingsViewModel>();
-            app.Do("menu MenuCommand " + menu.MenuSource.IndexOf(menu.GetMenuItemViewModelByType(MenuType.Reports)));
+            app.Tap(MenuType.Reports);
             list = app.Screen<ReportsListRootViewModel>();
             app.Until(() => list.ReportsSource.Count == 1, "the report listed");
             app.Do("run SelectReportCommand 0");

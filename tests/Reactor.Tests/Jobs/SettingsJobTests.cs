@@ -23,7 +23,7 @@ namespace Reactor.Tests.Jobs
         {
             await using var app = await AppSession.StartAsync();
             app.SignIn();
-            var languages = ChooseGerman(app);
+            var languages = app.ChooseGerman();
             Assert.Equal("de", StringRes.Culture.Name);
             Assert.Equal("Sprache ändern", languages.PageTitle);
             app.Until(() => app.Cloud.State.Users[0].Attributes["custom:language"] == "de", "the cloud user's language");
@@ -52,7 +52,7 @@ namespace Reactor.Tests.Jobs
                 Func<string, bool> registered = text => { lock (writer) return output.ToString().Split('\n').Any(l => l.StartsWith("[pinpoint]") && l.Contains(imeis) && l.Contains(text)); };
                 app.SignIn();
                 app.Until(() => registered("Language=en"), "the units' registration");
-                ChooseGerman(app);
+                app.ChooseGerman();
                 app.Until(() => registered("Language=de"), "the registration in German");
             }
             finally
@@ -66,7 +66,7 @@ namespace Reactor.Tests.Jobs
         {
             await using var app = await AppSession.StartAsync();
             app.SignIn();
-            Tap(app, MenuType.Settings);
+            app.Tap(MenuType.Settings);
             var settings = app.Screen<SettingsViewModel>();
             app.Do("run SettingsCommand 2");
             var tutorial = app.Screen<TutorialViewModel>();
@@ -91,14 +91,14 @@ namespace Reactor.Tests.Jobs
             app.SignIn<SettingsViewModel>();
             var menu = (MenuViewModel)app.Host.Presenter.Menu;
             Assert.Equal(MenuType.Settings, menu.SelectedMenuItem.MenuType);
-            Tap(app, MenuType.Reports);
+            app.Tap(MenuType.Reports);
             app.Screen<ReportsListRootViewModel>();
-            Tap(app, MenuType.Dashboard);
+            app.Tap(MenuType.Dashboard);
             app.Screen<DashboardViewModel>();
 
-            Tap(app, MenuType.Map);
+            app.Tap(MenuType.Map);
             app.Until(() => opened.Count == 1, "the map page");
-            Tap(app, MenuType.Company);
+            app.Tap(MenuType.Company);
             var web = app.Cloud.Url + "/web";
             var account = "?email=" + Uri.EscapeDataString(AppSession.Email) + "&refreshToken=";
             app.Until(() => opened.Count == 2, "the company page");
@@ -108,38 +108,15 @@ namespace Reactor.Tests.Jobs
             Assert.IsType<DashboardViewModel>(app.Current);
             Browser.Opened -= opened.Add;
 
-            Tap(app, MenuType.Reports);
+            app.Tap(MenuType.Reports);
             app.Screen<ReportsListRootViewModel>();
             app.Do("link https://www.connect.example/reactor/location?imei=356938035643809");
             app.Screen<ReactorViewModel>();
             Assert.Equal(MenuType.Dashboard, menu.SelectedMenuItem.MenuType);
             app.Do("back");
             app.Screen<DashboardViewModel>();
-            Tap(app, MenuType.Reports);
+            app.Tap(MenuType.Reports);
             app.Screen<ReportsListRootViewModel>();
-        }
-
-        /// <summary>
-        /// Settings, its language row, then Deutsch; returns the language screen.
-        /// </summary>
-        private static ChangeLanguageViewModel ChooseGerman(AppSession app)
-        {
-            Tap(app, MenuType.Settings);
-            app.Screen<SettingsViewModel>();
-            app.Do("run SettingsCommand 0");
-            var languages = app.Screen<ChangeLanguageViewModel>();
-            app.Do("run ChangeLanguageCommand " + languages.Languages.FindIndex(l => l.Language == GalbenixLanguage.German));
-            return languages;
-        }
-
-        /// <summary>
-        /// Taps a row of the side menu (the drawer of the root screens) through the host's menu line.
-        /// </summary>
-        private static MenuViewModel Tap(AppSession app, MenuType type)
-        {
-            var menu = (MenuViewModel)app.Host.Presenter.Menu;
-            app.Do("menu MenuCommand " + menu.MenuSource.IndexOf(menu.GetMenuItemViewModelByType(type)));
-            return menu;
         }
     }
 }

@@ -78,10 +78,7 @@ namespace Galbenix.Reactor.ViewModels
             _filterService = filterService;
             _analytics = analytics;
 
-            if (_timer == null)
-            {
-                _timer = new DashboardTimer(UpdateDataTimerCallBack, PeriodTimeSec, DelayTimeSec);
-            }
+            _timer = new DashboardTimer(UpdateDataTimerCallBack, PeriodTimeSec, DelayTimeSec);
 
             // On an error state, retrying runs the full first-load path again, with _isFirstInit
             // set.
