@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
-using Xamarin.AuthX;
+using Xamarin.Auth;
 
 namespace Reactor.Common.Services
 {

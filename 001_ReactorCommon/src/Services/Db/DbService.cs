@@ -14,7 +14,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Xamarin.AuthX;
+using Xamarin.Auth;
 
 namespace Reactor.Common.Services.Db
 {

@@ -1,11 +1,11 @@
-// Stand-in for Xamarin.AuthX (not served here): accounts per service in accountstore.json under the personal folder.
+// Stand-in for Xamarin.Auth (not served here): accounts per service in accountstore.json under the personal folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
 
-namespace Xamarin.AuthX
+namespace Xamarin.Auth
 {
     /// <summary>
     /// Keeps accounts by service and username in a JSON file; saving a username again replaces it.

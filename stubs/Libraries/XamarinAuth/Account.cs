@@ -1,7 +1,7 @@
-// Stand-in for Xamarin.AuthX (not served here): an account record kept by AccountStore.
+// Stand-in for Xamarin.Auth (not served here): an account record kept by AccountStore.
 using System.Collections.Generic;
 
-namespace Xamarin.AuthX
+namespace Xamarin.Auth
 {
     /// <summary>
     /// A named account with string properties, saved per service by <see cref="AccountStore"/>.
