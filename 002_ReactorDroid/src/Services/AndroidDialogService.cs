@@ -24,7 +24,7 @@ namespace Reactor.Droid.Services
     {
         private readonly IMvxAndroidCurrentTopActivity _mvxAndroidCurrentTopActivity;
         private TaskCompletionSource<bool?> _tcs;
-        private TaskCompletionSource<DialogResult?> _tcs2;
+        private TaskCompletionSource<DialogResult?> _neutralTcs;
 
         public AndroidDialogService()
         {
@@ -97,17 +97,17 @@ namespace Reactor.Droid.Services
         {
             // Same flow as ShowAsync, but with a three-way result. With no activity the result is
             // Cancel.
-            _tcs2 = new TaskCompletionSource<DialogResult?>();
+            _neutralTcs = new TaskCompletionSource<DialogResult?>();
             var activity = TopActivity;
 
             if (activity == null)
             {
-                if (!_tcs2.Task.IsCompleted)
+                if (!_neutralTcs.Task.IsCompleted)
                 {
-                    _tcs2.SetResult(DialogResult.Cancel);
+                    _neutralTcs.SetResult(DialogResult.Cancel);
                 }
                 
-                return _tcs2.Task;
+                return _neutralTcs.Task;
             }
             
 
@@ -120,9 +120,9 @@ namespace Reactor.Droid.Services
                 {
                     builder.SetNegativeButton(settings.CancelButton.ToUpper(), (s, a) =>
                     {
-                        if (!_tcs2.Task.IsCompleted)
+                        if (!_neutralTcs.Task.IsCompleted)
                         {
-                            _tcs2.SetResult(DialogResult.Cancel);
+                            _neutralTcs.SetResult(DialogResult.Cancel);
                         }
                     });
                 }
@@ -131,18 +131,18 @@ namespace Reactor.Droid.Services
                 {
                     builder.SetNeutralButton(settings.NeutralButton.ToUpper(), (s, a) =>
                     {
-                        if (!_tcs2.Task.IsCompleted)
+                        if (!_neutralTcs.Task.IsCompleted)
                         {
-                            _tcs2.SetResult(DialogResult.Neutral);
+                            _neutralTcs.SetResult(DialogResult.Neutral);
                         }
                     });
                 }
 
                 builder.SetPositiveButton(settings.OkButton.ToUpper(), (s, a) =>
                 {
-                    if (!_tcs2.Task.IsCompleted)
+                    if (!_neutralTcs.Task.IsCompleted)
                     {
-                        _tcs2.SetResult(DialogResult.Ok);
+                        _neutralTcs.SetResult(DialogResult.Ok);
                     }
                 });
 
@@ -156,7 +156,7 @@ namespace Reactor.Droid.Services
                 dialog.Show();
             });
 
-            return _tcs2.Task;
+            return _neutralTcs.Task;
         }
 
         private void ConfigDialogBuilder(AlertDialog.Builder builder, DialogViewModel viewModel)
@@ -177,7 +177,7 @@ namespace Reactor.Droid.Services
             if (keyCode == Keycode.Back)
             {
                 _tcs?.TrySetResult(false);
-                _tcs2?.TrySetResult(DialogResult.Cancel);
+                _neutralTcs?.TrySetResult(DialogResult.Cancel);
                 dialog.Dismiss();
                 return true;
             }
@@ -191,7 +191,7 @@ namespace Reactor.Droid.Services
         public void OnCancel(IDialogInterface dialog)
         {
             _tcs?.TrySetResult(false);
-            _tcs2?.TrySetResult(DialogResult.Cancel);
+            _neutralTcs?.TrySetResult(DialogResult.Cancel);
         }
 
         public void ShowToast(string toastMessage, ToastMessageType toastType, bool longDuration = false)

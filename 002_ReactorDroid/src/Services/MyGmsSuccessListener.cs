@@ -11,14 +11,14 @@ namespace Reactor.Droid.Services
     {
         public void OnSuccess(Java.Lang.Object result)
         {
-            var tractingLicenseKey = result.ToString();
+            var registrationId = result.ToString();
             // A null result would throw on ToString before this check is reached; an empty string
             // is ignored.
-            if (!string.IsNullOrEmpty(tractingLicenseKey))
+            if (!string.IsNullOrEmpty(registrationId))
             {
                 Mvx.IoCProvider
                .Resolve<IAwsManager>()
-               .RegisterOrUpdateDeviceAttributes(tractingLicenseKey);
+               .RegisterOrUpdateDeviceAttributes(registrationId);
             }
             
         }
