@@ -134,8 +134,8 @@ namespace Reactor.Droid
 
             // Takes the country part of the device locale; it may be empty when the locale has no
             // country, and then CountryCode is empty too.
-            string locale = ApplicationContext.Resources.Configuration.Locale.Country;
-            AppSettings.Instance.CountryCode = locale.ToUpper();
+            string country = ApplicationContext.Resources.Configuration.Locale.Country;
+            AppSettings.Instance.CountryCode = country.ToUpper();
 
             InitCrashlytics();
         }
