@@ -91,12 +91,12 @@ namespace Reactor.Droid.Adapters
 		{
 			var layoutInflater = LayoutInflater.From(_context);
 			var currentPage = Pages[position].Page;
-			var pager = (ViewGroup) layoutInflater.Inflate(Resource.Layout.tutorial_page, container, false);
-			_image = pager.FindViewById<ImageView>(Resource.Id.Image);
+			var pageView = (ViewGroup) layoutInflater.Inflate(Resource.Layout.tutorial_page, container, false);
+			_image = pageView.FindViewById<ImageView>(Resource.Id.Image);
 			// Every instantiated image is kept until its page is destroyed or the adapter is
 			// disposed.
 			_imageViewes.Add(_image);
-			var description = pager.FindViewById<TextView>(Resource.Id.tvTutorialDescription);
+			var description = pageView.FindViewById<TextView>(Resource.Id.tvTutorialDescription);
 			if (AppSettings.Instance.IsTablet)
 			{
 				var textViewLayoutParams = description.LayoutParameters;
@@ -104,13 +104,13 @@ namespace Reactor.Droid.Adapters
 				description.LayoutParameters = textViewLayoutParams;
 			}
 
-			var button = pager.FindViewById<Button>(Resource.Id.tutorialButton);
+			var button = pageView.FindViewById<Button>(Resource.Id.tutorialButton);
 			button.Text = StringRes.NewReport;
 			button.Visibility = currentPage == TutorialEnum.Icon6 ? ViewStates.Visible : ViewStates.Gone;
 
-			var fab = pager.FindViewById<FloatingActionButton>(Resource.Id.tutorialFab);
+			var fab = pageView.FindViewById<FloatingActionButton>(Resource.Id.tutorialFab);
 			fab.Visibility = currentPage == TutorialEnum.Icon2 ? ViewStates.Visible : ViewStates.Gone;
-			var descriptionTarget = pager.FindViewById<TextView>(Resource.Id.tvDescriptionTarget);
+			var descriptionTarget = pageView.FindViewById<TextView>(Resource.Id.tvDescriptionTarget);
 			descriptionTarget.Text = Pages.First(x => x.Page == currentPage).TargetDescription;
 			descriptionTarget.Visibility = Pages.First(x => x.Page == currentPage).TargetDescriptionVisible ? ViewStates.Visible : ViewStates.Gone;
 			var pageHeight = _context.Resources.DisplayMetrics.HeightPixels;
@@ -209,9 +209,9 @@ namespace Reactor.Droid.Adapters
 
 			// The adapter itself is each page's touch listener, so it handles the vertical drag
 			// for every page.
-			pager.SetOnTouchListener(this);
-			container.AddView(pager);
-			return pager;
+			pageView.SetOnTouchListener(this);
+			container.AddView(pageView);
+			return pageView;
 		}
 
 		public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object view)
