@@ -45,7 +45,7 @@ namespace Reactor.Droid.Views
 		private bool _yieldCalculatorIsRunning;
 		private IMenu _menu;
 		private MenuBottomSheetDialog<ReactorItemActionSheetViewModel> _dialog;
-		private FloatingActionButton _noControlLayout;
+		private FloatingActionButton _noControlsButton;
 
 		protected override int LayoutResource => Resource.Layout.fragment_reactor;
 		protected override int? MenuResource => Resource.Menu.menu_reactor;
@@ -63,7 +63,7 @@ namespace Reactor.Droid.Views
 			_pumpButton = view.FindViewById<SwitchCompat>(Resource.Id.pumpButton);
 			InitEventList(view);
 
-			_noControlLayout = view.FindViewById<FloatingActionButton>(Resource.Id.floatingButtonNoControls);
+			_noControlsButton = view.FindViewById<FloatingActionButton>(Resource.Id.floatingButtonNoControls);
 			return view;
 		}
 
@@ -112,13 +112,13 @@ namespace Reactor.Droid.Views
 			base.OnStart();
 			// The handler is attached in OnStart and detached in OnStop so that it is never added
 			// twice across restarts.
-			_noControlLayout.Click += AssignReactor;
+			_noControlsButton.Click += AssignReactor;
 		}
 
 		public override void OnStop()
 		{
 			base.OnStop();
-			_noControlLayout.Click -= AssignReactor;
+			_noControlsButton.Click -= AssignReactor;
 		}
 
 		public bool IsPumpWorks
@@ -187,8 +187,8 @@ namespace Reactor.Droid.Views
 		{
 			// The icon turns red when an event is active or the yield calculator is running, and
 			// black otherwise.
-			var color = IsActiveEvent || YieldCalculatorIsRunning;
-			_menu?.FindItem(Resource.Id.menuButton)?.SetIcon(color ? Resource.Drawable.more_vert_red : Resource.Drawable.more_vert_black);
+			var isHighlighted = IsActiveEvent || YieldCalculatorIsRunning;
+			_menu?.FindItem(Resource.Id.menuButton)?.SetIcon(isHighlighted ? Resource.Drawable.more_vert_red : Resource.Drawable.more_vert_black);
 		}
 
 		public void OnSwiped(RecyclerView.ViewHolder viewHolder, int direction, int position)
