@@ -47,11 +47,11 @@ namespace Reactor.Droid.Views
 			base.OnCreateView(inflater, container, savedInstanceState);
 			// The layout is inflated through MvvmCross with no parent, so its bindings use this
 			// fragment's context; the base result is discarded.
-			var ignore = this.BindingInflate(Resource.Layout.fragment_menu, null);
+			var view = this.BindingInflate(Resource.Layout.fragment_menu, null);
 
 			Bind();
 
-			return ignore;
+			return view;
 		}
 
 		public override async void OnResume()
