@@ -114,8 +114,7 @@ namespace Reactor.Droid.Views
 		{
 			var width = isHydraulic ? WidthForHydraulic : WidthForNonHydraulic;
 
-			// The height of -2 is WRAP_CONTENT.
-			Dialog.Window.SetLayout((int) (Context.Resources.DisplayMetrics.ScaledDensity * width), -2);
+			Dialog.Window.SetLayout((int) (Context.Resources.DisplayMetrics.ScaledDensity * width), ViewGroup.LayoutParams.WrapContent);
 		}
 
 		public PumpMode CurrentPumpMode
