@@ -138,12 +138,12 @@ namespace Reactor.Droid.Views
 					: Resource.Drawable.ic_park_icon);
 
 				Color placeholderColor = new Color(ResourcesCompat.GetColor(Resources, Resource.Color.placeholder_color, null));
-				Color actionBackgroundColor = new Color(ResourcesCompat.GetColor(Resources, Resource.Color.secondaryText, null));
+				Color selectedColor = new Color(ResourcesCompat.GetColor(Resources, Resource.Color.secondaryText, null));
 
-				_sprayTextView?.SetTextColor(value == PumpMode.Spray ? actionBackgroundColor : placeholderColor);
-				_jogTextView?.SetTextColor(value == PumpMode.Jog ? actionBackgroundColor : placeholderColor);
+				_sprayTextView?.SetTextColor(value == PumpMode.Spray ? selectedColor : placeholderColor);
+				_jogTextView?.SetTextColor(value == PumpMode.Jog ? selectedColor : placeholderColor);
 				_parkTextView?.SetTextColor(value == PumpMode.Calibrate || value == PumpMode.Park
-					? actionBackgroundColor
+					? selectedColor
 					: placeholderColor);
 			}
 		}
