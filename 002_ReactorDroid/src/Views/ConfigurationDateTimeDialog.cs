@@ -30,8 +30,8 @@ namespace Reactor.Droid.Views
         private DatePicker _datePicker;
         private View _datePickerContainer;
         private TimePicker _timePicker;
-        private TabLayout.Tab _dateTabLayout;
-        private TabLayout.Tab _timeTabLayout;
+        private TabLayout.Tab _dateTab;
+        private TabLayout.Tab _timeTab;
 
         public override Dialog OnCreateDialog(Bundle savedState)
         {
@@ -70,8 +70,8 @@ namespace Reactor.Droid.Views
 
             // Tabs exist only after SetupWithViewPager; until then these fields are null and the
             // updates below skip their SetText.
-            _dateTabLayout = tabLayout.GetTabAt(0);
-            _timeTabLayout = tabLayout.GetTabAt(1);
+            _dateTab = tabLayout.GetTabAt(0);
+            _timeTab = tabLayout.GetTabAt(1);
 
             // Fills both tab titles from the view model; the month is already one-based here.
             UpdateDateTabLayout(ViewModel.SelectedDateTime.Year, ViewModel.SelectedDateTime.Month, ViewModel.SelectedDateTime.Day);
@@ -136,7 +136,7 @@ namespace Reactor.Droid.Views
 
         private void UpdateDateTabLayout(int year, int monthOfYear, int dayOfMonth)
         {
-            _dateTabLayout?.SetText(new DateTime(year, monthOfYear, dayOfMonth).ToString("dd MMM yyyy"));
+            _dateTab?.SetText(new DateTime(year, monthOfYear, dayOfMonth).ToString("dd MMM yyyy"));
             // Every date change writes straight into the view model, keeping the current hour and
             // minute.
             ViewModel.SelectedDateTime = new DateTime(year, monthOfYear, dayOfMonth, ViewModel.SelectedDateTime.Hour, ViewModel.SelectedDateTime.Minute, 0);
@@ -144,7 +144,7 @@ namespace Reactor.Droid.Views
 
         private void UpdateTimeTabLayout(int hour, int minute)
         {
-            _timeTabLayout?.SetText(DateTimeHelper.GetStringTime(hour, minute));
+            _timeTab?.SetText(DateTimeHelper.GetStringTime(hour, minute));
             // Every time change writes into the view model, keeping the current date.
             ViewModel.SelectedDateTime = new DateTime(ViewModel.SelectedDateTime.Year, ViewModel.SelectedDateTime.Month, ViewModel.SelectedDateTime.Day, hour, minute, 0);
         }
