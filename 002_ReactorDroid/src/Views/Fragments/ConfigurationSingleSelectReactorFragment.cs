@@ -54,7 +54,7 @@ namespace Reactor.Droid.Views.Fragments
         {
             if (item.ItemId == Resource.Id.action_done)
             {
-                ((BaseConfigurationSelectReactorViewModel)ViewModel).DoneCommand.Execute();
+                ViewModel.DoneCommand.Execute();
             }
 
             return base.OnOptionsItemSelected(item);
