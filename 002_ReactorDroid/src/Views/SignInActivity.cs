@@ -30,10 +30,10 @@ namespace Reactor.Droid.Views
             FindViewById<EditText>(Resource.Id.username_edit_text).AfterTextChanged += (sender, args) =>
             {
                 if (!(sender is EditText editText)) return;
-                string s = args.Editable.ToString();
+                string text = args.Editable.ToString();
                 // Runs after every edit, so whitespace cannot survive in the username, including
                 // pasted text.
-                EditTextHelper.RemoveWhiteSpace(editText, s);
+                EditTextHelper.RemoveWhiteSpace(editText, text);
             };
         }
 
