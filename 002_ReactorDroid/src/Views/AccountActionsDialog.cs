@@ -37,8 +37,7 @@ namespace Reactor.Droid.Views
             // instead of the default window frame.
             Dialog.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
             base.OnCreateView(inflater, container, savedInstanceState);
-            var view = this.BindingInflate(Resource.Layout.dialog_account_actions, null);
-            return view;
+            return this.BindingInflate(Resource.Layout.dialog_account_actions, null);
         }
 
         public override void OnStart()

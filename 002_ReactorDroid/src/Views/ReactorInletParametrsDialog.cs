@@ -31,8 +31,7 @@ namespace Reactor.Droid.Views
             // Transparent window background lets the inflated layout draw its own shape.
             Dialog.Window.SetBackgroundDrawable(new ColorDrawable(Color.Transparent));
             base.OnCreateView(inflater, container, savedInstanceState);
-            var view = this.BindingInflate(Resource.Layout.dialog_reactor_inlet_params, null);
-            return view;
+            return this.BindingInflate(Resource.Layout.dialog_reactor_inlet_params, null);
         }
 
         public override void OnStart()
