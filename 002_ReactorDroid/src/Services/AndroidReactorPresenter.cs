@@ -142,13 +142,13 @@ namespace Reactor.Droid.Services
                 //Procura o viewModel desejado na BackStack
                 for (int i = 0; i < activity.SupportFragmentManager.BackStackEntryCount; i++)
                 {
-                    var backValue = activity.SupportFragmentManager.GetBackStackEntryAt(i);
+                    var backStackEntry = activity.SupportFragmentManager.GetBackStackEntryAt(i);
                     // Back-stack entries are matched by view type full name, compared
                     // case-insensitively. The first match from the bottom of the stack wins.
-                    if (viewType.FullName.ToLower() == backValue.Name.ToLower())
+                    if (viewType.FullName.ToLower() == backStackEntry.Name.ToLower())
                     {
                         viewModelFound = true;
-                        backNameFound = backValue.Name;
+                        backNameFound = backStackEntry.Name;
                         break;
                     }
                 }
