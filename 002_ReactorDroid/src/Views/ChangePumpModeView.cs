@@ -114,8 +114,7 @@ namespace Reactor.Droid.Views
 		{
 			var width = isHydraulic ? WidthForHydraulic : WidthForNonHydraulic;
 
-			// The height of -2 is WRAP_CONTENT.
-			Dialog.Window.SetLayout((int) (Context.Resources.DisplayMetrics.ScaledDensity * width), -2);
+			Dialog.Window.SetLayout((int) (Context.Resources.DisplayMetrics.ScaledDensity * width), ViewGroup.LayoutParams.WrapContent);
 		}
 
 		public PumpMode CurrentPumpMode
@@ -139,12 +138,12 @@ namespace Reactor.Droid.Views
 					: Resource.Drawable.ic_park_icon);
 
 				Color placeholderColor = new Color(ResourcesCompat.GetColor(Resources, Resource.Color.placeholder_color, null));
-				Color actionBackgroundColor = new Color(ResourcesCompat.GetColor(Resources, Resource.Color.secondaryText, null));
+				Color selectedColor = new Color(ResourcesCompat.GetColor(Resources, Resource.Color.secondaryText, null));
 
-				_sprayTextView?.SetTextColor(value == PumpMode.Spray ? actionBackgroundColor : placeholderColor);
-				_jogTextView?.SetTextColor(value == PumpMode.Jog ? actionBackgroundColor : placeholderColor);
+				_sprayTextView?.SetTextColor(value == PumpMode.Spray ? selectedColor : placeholderColor);
+				_jogTextView?.SetTextColor(value == PumpMode.Jog ? selectedColor : placeholderColor);
 				_parkTextView?.SetTextColor(value == PumpMode.Calibrate || value == PumpMode.Park
-					? actionBackgroundColor
+					? selectedColor
 					: placeholderColor);
 			}
 		}
