@@ -25,14 +25,12 @@ namespace Reactor.Common.Models.Reactor
 			}
 
 			// A present number is copied into a new item, so the caller's instance is not shared.
-			var convertedTemperature = temperatureItem.ValueExists ?
+			return temperatureItem.ValueExists ?
 				new TemperatureItem(temperatureItem.Value, temperatureItem.Units)
 				{
 					StringValue = temperatureItem.StringValue
 				}
 				: temperatureItem;
-			
-			return convertedTemperature;
 		}
 	}
 }
