@@ -339,9 +339,9 @@ namespace Reactor.Common.Services.Db
                                                     .First(x => x.IMEI == model.IMEI);
                         realmConnection.Remove(first);
                     }
-                    var m = model.ToDbYieldCalculation();
-                    m.Id = nextIndex;
-                    realmConnection.Add(m, false);
+                    var dbCalculation = model.ToDbYieldCalculation();
+                    dbCalculation.Id = nextIndex;
+                    realmConnection.Add(dbCalculation, false);
                 });
             }
         }
@@ -447,8 +447,8 @@ namespace Reactor.Common.Services.Db
                     {
                         // The event's primary key is the device token joined with the error code.
                         // This lookup depends on that format being used when events are stored.
-                        var itemToChange = deviceToken + alert.ErrorCode;
-                        var changingEvent = realmConnection.Find<DBReactorEvent>(itemToChange);
+                        var eventKey = deviceToken + alert.ErrorCode;
+                        var changingEvent = realmConnection.Find<DBReactorEvent>(eventKey);
                         if (changingEvent != null)
                         {
                             realmConnection.Write(() =>
@@ -512,11 +512,11 @@ namespace Reactor.Common.Services.Db
             {
                 using (var realmConnection = _dbService.ConfiguredRealm)
                 {
-                    var resultQueryable = realmConnection.All<DBCountryCodeModel>().Where(c => c.Culture == culture).ToList();
+                    var dbCountryCodes = realmConnection.All<DBCountryCodeModel>().Where(c => c.Culture == culture).ToList();
                     // An unknown culture returns an empty list, not null.
-                    if (resultQueryable.Any())
+                    if (dbCountryCodes.Any())
                     {
-                        return resultQueryable.Select(c => c.ToModel()).ToList();
+                        return dbCountryCodes.Select(c => c.ToModel()).ToList();
                     }
                 }
 
