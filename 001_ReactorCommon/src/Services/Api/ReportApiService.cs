@@ -72,7 +72,7 @@ namespace Reactor.Common.Services.Api
         /// </summary>
         public async Task<ReportCustomErrorResponseWrapper<ReportApiModel>> CreateReport(FileReport fileReport, CancellationToken token)
         {
-            var configurationsDataWrapper = new ReportCustomErrorResponseWrapper<ReportApiModel>(ErrorState.ServiceUnavailable);
+            var reportDataWrapper = new ReportCustomErrorResponseWrapper<ReportApiModel>(ErrorState.ServiceUnavailable);
 
             var uri = CurrentEnvironment.DeviceDataUrl + "/report/" + fileReport.ReportId + "/" + fileReport.FileName;
             // ToDictionary throws ArgumentException if two configurations share an Id, and it
@@ -93,16 +93,16 @@ namespace Reactor.Common.Services.Api
                 var reportResult = await apiService.CallApi<byte[]>(uri, RequestType.POST, content, token, true, true, true);
                 if (reportResult.ResponseStatus.ResponseType == ResponseType.Success)
                 {
-                    configurationsDataWrapper.Result = new ReportApiModel();
-                    configurationsDataWrapper.Result.Body = reportResult.Result;
-                    configurationsDataWrapper.ErrorState = ErrorState.Success;
+                    reportDataWrapper.Result = new ReportApiModel();
+                    reportDataWrapper.Result.Body = reportResult.Result;
+                    reportDataWrapper.ErrorState = ErrorState.Success;
                 }
                 else
                 {
                     // The default mapping is set first. Below, it is replaced with CustomError
                     // only when the server sent error text.
-                    configurationsDataWrapper.ErrorState = CheckDefaultResponseStatus(reportResult.ResponseStatus.ResponseType);
-                    configurationsDataWrapper.Error = reportResult.ResponseStatus.CustomError;
+                    reportDataWrapper.ErrorState = CheckDefaultResponseStatus(reportResult.ResponseStatus.ResponseType);
+                    reportDataWrapper.Error = reportResult.ResponseStatus.CustomError;
                     if (!String.IsNullOrEmpty(reportResult.ResponseStatus.CustomError))
                     {
                         // Error text that is not valid JSON falls back to a NotFound custom error
@@ -116,12 +116,12 @@ namespace Reactor.Common.Services.Api
                         {
                             customError = new ApiResonseCustomError { ErrorType = CustomErrorType.NotFound, Message = "", ItemID = "" };
                         }
-                        configurationsDataWrapper.CustomError = customError;
-                        configurationsDataWrapper.ErrorState = ErrorState.CustomError;
+                        reportDataWrapper.CustomError = customError;
+                        reportDataWrapper.ErrorState = ErrorState.CustomError;
                     }
                 }
 
-                return configurationsDataWrapper;
+                return reportDataWrapper;
             }
         }
 
