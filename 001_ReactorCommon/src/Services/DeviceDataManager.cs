@@ -115,7 +115,7 @@ namespace Reactor.Common.Services
 
         public async Task<ResponseWrapper<List<LeaderBoardEntryHeader>>> GetLeaderBoard(IEnumerable<ReactorModel> reactors, CancellationToken token)
         {
-            var dashboardDataWrapper = new ResponseWrapper<List<LeaderBoardEntryHeader>>(ErrorState.ServiceUnavailable);
+            var leaderBoardWrapper = new ResponseWrapper<List<LeaderBoardEntryHeader>>(ErrorState.ServiceUnavailable);
             
             var url = CurrentEnvironment.DeviceDataUrl + "/leaderboard?lang=" + ThreeLetterLanguage;
 
@@ -135,32 +135,32 @@ namespace Reactor.Common.Services
                     case ResponseType.Success:
                         if (apiResponse.Result != null)
                         {
-                            dashboardDataWrapper.Result = apiResponse.Result.Select(r => new LeaderBoardEntryHeader(r.Name, r.Entries)).ToList();
-                            dashboardDataWrapper.ErrorState = ErrorState.Success;
+                            leaderBoardWrapper.Result = apiResponse.Result.Select(r => new LeaderBoardEntryHeader(r.Name, r.Entries)).ToList();
+                            leaderBoardWrapper.ErrorState = ErrorState.Success;
                         }
                         else
                         {
-                            dashboardDataWrapper.ErrorState = ErrorState.DataInvalid;
+                            leaderBoardWrapper.ErrorState = ErrorState.DataInvalid;
                         }
                         break;
                     case ResponseType.Custom:
-                        dashboardDataWrapper.ErrorState = ErrorState.CustomError;
+                        leaderBoardWrapper.ErrorState = ErrorState.CustomError;
                         break;
                     case ResponseType.InvalidToken:
-                        dashboardDataWrapper.ErrorState = ErrorState.InvalidToken;
+                        leaderBoardWrapper.ErrorState = ErrorState.InvalidToken;
                         break;
                     default:
-                        dashboardDataWrapper.ErrorState = CheckDefaultResponseStatus(apiResponse.ResponseStatus.ResponseType);
+                        leaderBoardWrapper.ErrorState = CheckDefaultResponseStatus(apiResponse.ResponseStatus.ResponseType);
                         break;
                 }
 
                 // Only the null-result case logs, since no other branch sets DataInvalid.
-                if (dashboardDataWrapper.ErrorState == ErrorState.DataInvalid)
+                if (leaderBoardWrapper.ErrorState == ErrorState.DataInvalid)
                 {
                     LogDataInvalidException(AnalyticsEvents.DATA_INVALID_EXCEPTION_LEADER_BOARD, apiResponse.ResponseStatus?.CustomError);
                 }
 
-                return dashboardDataWrapper;
+                return leaderBoardWrapper;
             }
         }
 

@@ -36,7 +36,7 @@ namespace Reactor.Common.Services {
         /// </summary>
         public async Task<ResponseWrapper<bool>> CompleteYieldCalculation(YieldCalculationModel model,
             CancellationToken token) {
-            var dashboardDataWrapper = new ResponseWrapper<bool>(ErrorState.ServiceUnavailable);
+            var resultWrapper = new ResponseWrapper<bool>(ErrorState.ServiceUnavailable);
 
             var url = CurrentEnvironment.DeviceDataUrl + "/yield-calculator";
             // Language, UTC offset and client id are added to the model's request so the server
@@ -50,24 +50,24 @@ namespace Reactor.Common.Services {
                     false, true, true);
                 switch (response.ResponseStatus.ResponseType) {
                     case ResponseType.Success:
-                        dashboardDataWrapper.Result = true;
-                        dashboardDataWrapper.ErrorState = ErrorState.Success;
+                        resultWrapper.Result = true;
+                        resultWrapper.ErrorState = ErrorState.Success;
                         break;
                     // Custom and InvalidToken responses are both reported as DataInvalid, not as
                     // an authorization error.
                     case ResponseType.Custom:
-                        dashboardDataWrapper.ErrorState = ErrorState.DataInvalid;
+                        resultWrapper.ErrorState = ErrorState.DataInvalid;
                         break;
                     case ResponseType.InvalidToken:
-                        dashboardDataWrapper.ErrorState = ErrorState.DataInvalid;
+                        resultWrapper.ErrorState = ErrorState.DataInvalid;
                         break;
                     default:
                         // Any other response type is mapped by the shared base-class check.
-                        dashboardDataWrapper.ErrorState = CheckDefaultResponseStatus(response.ResponseStatus.ResponseType);
+                        resultWrapper.ErrorState = CheckDefaultResponseStatus(response.ResponseStatus.ResponseType);
                         break;
                 }
 
-                return dashboardDataWrapper;
+                return resultWrapper;
             }
         }
     }
