@@ -147,12 +147,12 @@ namespace Reactor.Common.Services
 
         public async Task<ResponseWrapper<List<ReactorDetailsModel>>> GetCompanyReactors(CancellationToken token, List<string> extraImeisList = null)
         {
-            var companyFilteredReactorsResponse = await _reactorApiService.GetCompanyReactors(extraImeisList, token);
-            ResponseWrapper<List<ReactorDetailsModel>> result = new ResponseWrapper<List<ReactorDetailsModel>>(companyFilteredReactorsResponse.ErrorState);
+            var companyReactorsResponse = await _reactorApiService.GetCompanyReactors(extraImeisList, token);
+            ResponseWrapper<List<ReactorDetailsModel>> result = new ResponseWrapper<List<ReactorDetailsModel>>(companyReactorsResponse.ErrorState);
 
-            if (companyFilteredReactorsResponse.IsSuccess)
+            if (companyReactorsResponse.IsSuccess)
             {
-                result.Result = companyFilteredReactorsResponse.Result.Content.Select(r => new ReactorDetailsModel(r)).ToList();
+                result.Result = companyReactorsResponse.Result.Content.Select(r => new ReactorDetailsModel(r)).ToList();
             }
 
             return result;
