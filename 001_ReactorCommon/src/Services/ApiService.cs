@@ -156,12 +156,12 @@ namespace Reactor.Common.Services
                 {
                     case ResponseType.TokenExpired:
                     case ResponseType.InvalidToken:
-                        var reauthorizeUserresponse =
+                        var tokenResponse =
                             await Mvx.IoCProvider.Resolve<ICognitoApiService>().UpdateToken(token);
-                        if (reauthorizeUserresponse.IsSuccess)
+                        if (tokenResponse.IsSuccess)
                         {
                             Headers[System.Net.HttpRequestHeader.Authorization.ToString()] =
-                                $"Bearer {reauthorizeUserresponse.Result.AccessToken}";
+                                $"Bearer {tokenResponse.Result.AccessToken}";
                             res = await CallApiWorker<TResult>(url, requestType, body,
                                 token);
                         }

@@ -133,9 +133,9 @@ namespace Reactor.Common.Services
             // values. Example: "x/account/login?userName=a&code=5" gives [x/account/login,
             // userName, a, code, 5], so pairs are read from index 1. A trailing key with no value
             // is skipped. A repeated key keeps its last value.
-            var jsonStringArray = url.Split(new char[] { '?', '&', '=' }, StringSplitOptions.RemoveEmptyEntries);
-            for (int i = 1; i + 1 < jsonStringArray.Length; i += 2)
-                dictionaryParameter[jsonStringArray[i]] = jsonStringArray[i + 1];
+            var urlParts = url.Split(new char[] { '?', '&', '=' }, StringSplitOptions.RemoveEmptyEntries);
+            for (int i = 1; i + 1 < urlParts.Length; i += 2)
+                dictionaryParameter[urlParts[i]] = urlParts[i + 1];
 
             // Checks are substring tests over the whole URL, including its query, so their order
             // decides which type wins when several match.

@@ -100,13 +100,13 @@ namespace Reactor.Common.Services
             using (Stream stream = assembly.GetManifestResourceStream(resourceName))
             using (StreamReader reader = new StreamReader(stream))
             {
-                var result = reader.ReadToEnd();
+                var json = reader.ReadToEnd();
 
                 // Malformed JSON yields an empty list, so the service comes up with
                 // HasAnyEnvironment false instead of throwing.
                 try
                 {
-                    return JsonConvert.DeserializeObject<List<EnvironmentModel>>(result);
+                    return JsonConvert.DeserializeObject<List<EnvironmentModel>>(json);
                 }
                 catch (Exception e)
                 {

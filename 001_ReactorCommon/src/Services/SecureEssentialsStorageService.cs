@@ -39,12 +39,12 @@ namespace Reactor.Common.Services
         static byte[] GenerateRealmKey()
         {
             // A 64-byte random key, which is the key length Realm encryption requires.
-            byte[] b = new byte[64];
+            byte[] realmKey = new byte[64];
             using (var rng = RandomNumberGenerator.Create())
             {
-                rng.GetBytes(b);
+                rng.GetBytes(realmKey);
             }
-            return b;
+            return realmKey;
         }
 
         /// <summary>
