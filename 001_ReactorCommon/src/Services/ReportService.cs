@@ -177,12 +177,10 @@ namespace Reactor.Common.Services
             RemoveDeletedReactorIfNecessary();
 
             // Result is always the shared cache, even on error, when it is empty.
-            var res = new ResponseWrapper<List<Report>>(reactorDetailsResult.ErrorState)
+            return new ResponseWrapper<List<Report>>(reactorDetailsResult.ErrorState)
             {
                 Result = _cachedReports
             };
-
-            return res;
         }
 
         private bool IsNeededToUpdateReport(string reportVersion)
