@@ -38,7 +38,7 @@ namespace Reactor.Common.Services
                 AppSettings.Instance.LastNotificationCheckIsOn = DateTime.Now;
                 AppSettings.Instance.Save();
             }
-            else if (lastNotificationCheckIsOn.Value.AddDays(30) < DateTime.Now)
+            else if (lastNotificationCheckIsOn.Value.AddDays(Constants.COUNT_DAY_NOTIFY_ENABLE_NOTIFICATION) < DateTime.Now)
             {
                 if (await IsNotificationDisable())
                 {
