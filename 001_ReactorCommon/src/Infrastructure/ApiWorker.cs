@@ -56,9 +56,9 @@ namespace Reactor.Common.Infrastructure
         {
             if(exception is WebException wex && wex.Response != null)
                 return wex;
-            if(exception is JsonSerializationException jse && jse is JsonSerializationException)
+            if(exception is JsonSerializationException jse)
                 return jse;
-            if(exception is JsonReaderException re && re is JsonReaderException)
+            if(exception is JsonReaderException re)
                 return re;
             return new Exception("service_erorr");
 
@@ -210,13 +210,11 @@ namespace Reactor.Common.Infrastructure
                 }
                 catch (Exception ex)
                 {
-                    Exception exc = null;
                     Console.WriteLine("WORKER ERRROR {0}", ex.Message);
                     // Aborting releases the connection so that a keep-alive socket is not reused
                     // after a failure.
                     request.Abort();
-                    exc = TryReadExceptionMessage(ex);
-                    tcs.TrySetException(exc);
+                    tcs.TrySetException(TryReadExceptionMessage(ex));
                 }
             });
             return await tcs.Task;
@@ -230,11 +228,11 @@ namespace Reactor.Common.Infrastructure
         {
             HttpWebRequest request = CreateWebRequest(url, requestType);
 
-            var postStr = Encoding.UTF8.GetBytes(json);
+            var bodyBytes = Encoding.UTF8.GetBytes(json);
 
             // ContentLength is set even for GET. Any content-length header in the Headers
             // dictionary has already been applied and is overwritten here.
-            request.ContentLength = postStr.Length;
+            request.ContentLength = bodyBytes.Length;
 
             var tcs = new TaskCompletionSource<ApiResponseWithHeaders<T>>();
 
@@ -242,7 +240,7 @@ namespace Reactor.Common.Infrastructure
             {
                 if(requestType != RequestType.GET)
                 {
-                    await request.GetRequestStream().WriteAsync(postStr, 0, postStr.Length);
+                    await request.GetRequestStream().WriteAsync(bodyBytes, 0, bodyBytes.Length);
                 }
             }
             catch(Exception ex)
