@@ -205,25 +205,25 @@ namespace Reactor.Common.Infrastructure
 
         public void RemoveRange(IEnumerable<T> collection, bool skipEvent = false)
         {
-            var collectionTemp = collection.Distinct().Where(Items.Contains).OrderBy(Items.IndexOf).ToList();
+            var itemsToRemove = collection.Distinct().Where(Items.Contains).OrderBy(Items.IndexOf).ToList();
 
-            if(collectionTemp.Any())
+            if(itemsToRemove.Any())
             {
                 LockSemaphore();
 
                 // The event reports the index of the first removed item, as it stood before any
                 // removal; items not in one block are reported as a reset.
-                var index = Items.IndexOf(collectionTemp.FirstOrDefault());
-                var inOneBlock = Items.IndexOf(collectionTemp.Last()) - index == collectionTemp.Count - 1;
+                var index = Items.IndexOf(itemsToRemove.FirstOrDefault());
+                var inOneBlock = Items.IndexOf(itemsToRemove.Last()) - index == itemsToRemove.Count - 1;
 
-                foreach(var item in collectionTemp)
+                foreach(var item in itemsToRemove)
                 {
                     Items.Remove(item);
                 }
 
                 if(!skipEvent)
                 {
-                    OnCollectionChanged(inOneBlock ? new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, collectionTemp, index) : new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+                    OnCollectionChanged(inOneBlock ? new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, itemsToRemove, index) : new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
                 }
                 else
                 {
