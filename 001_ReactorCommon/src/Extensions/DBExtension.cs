@@ -294,8 +294,8 @@ namespace Reactor.Common.Extensions
             {
                 IMEI = reactorModel.IMEI,
                 DeviceKey = reactorModel.DeviceKey,
-                LastConnectedTime = (DateTimeOffset)reactorModel.LastConnectedTime,
-                LoginTime = (DateTimeOffset)reactorModel.LoginTime,
+                LastConnectedTime = reactorModel.LastConnectedTime,
+                LoginTime = reactorModel.LoginTime,
                 DBDeviceData = reactorModel.DeviceDataModel.ToDBDeviceData(),
                 IsAddedAutomatically = reactorModel.IsAddedAutomatically
             };
@@ -772,7 +772,7 @@ namespace Reactor.Common.Extensions
 
         public static FileReport ToModel(this DBFileReport entity)
         {
-            var model = new FileReport
+            return new FileReport
             {
                 FileName = entity.FileName,
                 ReportId = entity.ReportId,
@@ -785,28 +785,26 @@ namespace Reactor.Common.Extensions
                 ErrorMessage = entity.ErrorMessage,
                 Configurations = entity.Configurations.Select(c => c.ToModel()).ToList()
             };
-            return model;
         }
 
         /// <summary>
         /// Configurations are not copied here; each is converted separately with ToDbModel, given
         /// this report as its parent.
         /// </summary>
-        public static DBFileReport ToDbModel(this FileReport entity)
+        public static DBFileReport ToDbModel(this FileReport model)
         {
-            var model = new DBFileReport
+            return new DBFileReport
             {
-                FileName = entity.FileName,
-                ReportId = entity.ReportId,
-                ReportName = entity.ReportName,
-                ReportVersion = entity.ReportVersion,
-                ThreeLetterLanguage = entity.ThreeLetterLanguage,
-                CreatedDate = entity.CreatedDate?.ToDateTimeOffset(),
-                StatusTypeInt = (int)entity.StatusType,
-                IsViewed = entity.IsViewed,
-                ErrorMessage = entity.ErrorMessage
+                FileName = model.FileName,
+                ReportId = model.ReportId,
+                ReportName = model.ReportName,
+                ReportVersion = model.ReportVersion,
+                ThreeLetterLanguage = model.ThreeLetterLanguage,
+                CreatedDate = model.CreatedDate?.ToDateTimeOffset(),
+                StatusTypeInt = (int)model.StatusType,
+                IsViewed = model.IsViewed,
+                ErrorMessage = model.ErrorMessage
             };
-            return model;
         }
 
         public static FileReportConfifuration ToModel(this DBFileReportConfifuration entity)
@@ -821,18 +819,17 @@ namespace Reactor.Common.Extensions
             };
         }
 
-        public static DBFileReportConfifuration ToDbModel(this FileReportConfifuration entity, DBFileReport fileReport)
+        public static DBFileReportConfifuration ToDbModel(this FileReportConfifuration model, DBFileReport fileReport)
         {
-            var dbEntity = new DBFileReportConfifuration
+            return new DBFileReportConfifuration
             {
-                ConfigurationTypeInt = (int)entity.ConfigurationType,
-                Id = entity.Id,
-                Name = entity.Name,
-                Result = JsonConvert.SerializeObject(entity.Result),
-                DisplayResult = entity.DisplayResult,
+                ConfigurationTypeInt = (int)model.ConfigurationType,
+                Id = model.Id,
+                Name = model.Name,
+                Result = JsonConvert.SerializeObject(model.Result),
+                DisplayResult = model.DisplayResult,
                 Report = fileReport
             };
-            return dbEntity;
         }
     }
 }
