@@ -25,10 +25,10 @@ namespace Reactor.Common.Extensions
             if (string.IsNullOrEmpty(text))
                 return string.Empty;
 
-            var charSet = StringInfo.ParseCombiningCharacters(text);
+            var textElementStarts = StringInfo.ParseCombiningCharacters(text);
 
-            if (charSet.Length > length)
-                text = text.Substring(0, charSet[length]);
+            if (textElementStarts.Length > length)
+                text = text.Substring(0, textElementStarts[length]);
 
             return text;
         }
