@@ -33,14 +33,14 @@ namespace Reactor.Common.Helpers
             // "de") and picks the matching supported language, with English as the default.
             var languages = Enum.GetValues(typeof(GalbenixLanguage)).Cast<GalbenixLanguage>().ToList();
 
-            var defultLang = GalbenixLanguage.English;
+            var defaultLanguage = GalbenixLanguage.English;
             var parent = FindParentCulture(CultureInfo.CurrentCulture);
             if (languages.Any(x => x.Name() == parent.Name))
             {
-                defultLang = languages.First(x => x.Name() == parent.Name);
+                defaultLanguage = languages.First(x => x.Name() == parent.Name);
             }
 
-            return defultLang.Name();
+            return defaultLanguage.Name();
         }
 
         /// <summary>
