@@ -34,7 +34,7 @@ namespace Reactor.Common.ViewModels
         private string _imeiValidationText;
         private string _keyValidationText;
 
-        private ICommand _reactorCommand;
+        private ICommand _connectCommand;
 
         private int _currectCountOfTaps = 0;
         #endregion
@@ -98,12 +98,12 @@ namespace Reactor.Common.ViewModels
 
         public ICommand ConnectCommand
         {
-            get => _reactorCommand ?? (_reactorCommand = new ReactorCommand(async () =>
+            get => _connectCommand ?? (_connectCommand = new ReactorCommand(async () =>
             {
                 // The check returns true when it is fine to go on; false stops here before any
                 // validation.
-                bool isOffline = await CheckIfCalculationNotStarted();
-                if (!isOffline)
+                bool calculationNotStarted = await CheckIfCalculationNotStarted();
+                if (!calculationNotStarted)
                 {
                     return;
                 }
