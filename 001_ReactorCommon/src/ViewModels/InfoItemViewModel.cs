@@ -13,7 +13,7 @@ namespace Reactor.Common.ViewModels
         {
         }
 
-        public InfoItemViewModel(InfoSectionType settingType, string value, int sectionNumber = 0) : base(settingType,
+        public InfoItemViewModel(InfoSectionType sectionType, string value, int sectionNumber = 0) : base(sectionType,
             value, sectionNumber)
         {
         }

@@ -28,7 +28,7 @@ namespace Reactor.Common.ViewModels
         /// <summary>
         /// Items made with this constructor are disabled, so their Selected always reads false.
         /// </summary>
-        public NotificationItemViewModel(NotificationType settingType, string value, int sectionNumber) : base(settingType, value, sectionNumber)
+        public NotificationItemViewModel(NotificationType sectionType, string value, int sectionNumber) : base(sectionType, value, sectionNumber)
         {
             IsEnable = false;
         }
