@@ -41,20 +41,20 @@ namespace Reactor.Common.ViewModels
         {
             // Any other parameter type leaves an empty, unrequired input and the previous field
             // type, so Save would resend the stored values.
-            if (parameter is Parameter repositoriesTabParameter)
+            if (parameter is Parameter editParameter)
             {
                 // The input is replaced, not updated, so the view must be told about the new
                 // instance.
-                PersonalInfoInput = new ValidTextInput(repositoriesTabParameter.Model.Title, repositoriesTabParameter.Model.MaxLength)
+                PersonalInfoInput = new ValidTextInput(editParameter.Model.Title, editParameter.Model.MaxLength)
                 {
-                    Text = repositoriesTabParameter.Model.Value
+                    Text = editParameter.Model.Value
                 };
                 RaisePropertyChanged(nameof(PersonalInfoInput));
 
                 // Required and the field type are only set here; Validate and
                 // GetEditedPersonalInfo depend on them.
-                _required = repositoriesTabParameter.Model.Required;
-                _personalInfoType = repositoriesTabParameter.Model.PersonalInfoType;                
+                _required = editParameter.Model.Required;
+                _personalInfoType = editParameter.Model.PersonalInfoType;                
             }
         }
 

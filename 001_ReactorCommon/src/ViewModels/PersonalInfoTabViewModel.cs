@@ -137,17 +137,17 @@ namespace Reactor.Common.ViewModels
 
         private void UpdatePersonalInfo()
         {
-            var userSettingsWrapper = UserSettingsService.Instance.PersonalInfo;
+            var personalInfo = UserSettingsService.Instance.PersonalInfo;
 
             // Order sets the display order. The bool argument is Required and the next one
             // IsEditable; the last number is the input's maximum length.
             var innerPersonalInfoItems = new List<BasePersonalInfoItemViewModel>
             {
-                new PersonalInfoItemViewModel(StringRes.Email, userSettingsWrapper.Email, PersonalInfoType.Email, true, false),
-                new PersonalInfoItemViewModel(StringRes.FirstName, userSettingsWrapper.FirstName, PersonalInfoType.FirstName, true, true, 100),
-                new PersonalInfoItemViewModel(StringRes.LastName, userSettingsWrapper.LastName, PersonalInfoType.LastName, true, true, 100),
-                new PersonalInfoItemViewModel(StringRes.Phone, userSettingsWrapper.Phone, PersonalInfoType.Phone, false, true, 40),
-                new BooleanPersonalInfoItemViewModel(StringRes.ReceiveGalbenixNews, userSettingsWrapper.IsEmailSubscription, PersonalInfoType.ReceiveEmail)
+                new PersonalInfoItemViewModel(StringRes.Email, personalInfo.Email, PersonalInfoType.Email, true, false),
+                new PersonalInfoItemViewModel(StringRes.FirstName, personalInfo.FirstName, PersonalInfoType.FirstName, true, true, 100),
+                new PersonalInfoItemViewModel(StringRes.LastName, personalInfo.LastName, PersonalInfoType.LastName, true, true, 100),
+                new PersonalInfoItemViewModel(StringRes.Phone, personalInfo.Phone, PersonalInfoType.Phone, false, true, 40),
+                new BooleanPersonalInfoItemViewModel(StringRes.ReceiveGalbenixNews, personalInfo.IsEmailSubscription, PersonalInfoType.ReceiveEmail)
             };
 
             // ReplaceWith raises collection changes that bound views must get on the UI thread.
