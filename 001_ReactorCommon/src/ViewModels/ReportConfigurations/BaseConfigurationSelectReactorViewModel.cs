@@ -133,7 +133,7 @@ namespace Reactor.Common.ViewModels.ReportConfigurations
         {
         }
 
-        protected virtual void Select(ReactorSelectItem obj)
+        protected virtual void Select(ReactorSelectItem selectedItem)
         {
         }
 
