@@ -43,13 +43,13 @@ namespace Reactor.Common.ViewModels
 
             // Blocks on the async check, so this runs synchronously while the view appears.
             var isNotificationDisable = _pushNotificationService.IsNotificationDisable().Result;
-            var settings = isNotificationDisable ? StringRes.Off : StringRes.On;
+            var notificationState = isNotificationDisable ? StringRes.Off : StringRes.On;
 
             // The first row shows the system on or off state. The style rows are enabled only
             // while notifications are on, and the saved style is marked selected.
             var typeList = new List<NotificationItemViewModel>
             {
-                new NotificationItemViewModel(NotificationType.Off, StringRes.NotificationSettings, settings, 0),
+                new NotificationItemViewModel(NotificationType.Off, StringRes.NotificationSettings, notificationState, 0),
                 new NotificationItemViewModel (NotificationType.Sound, 1, !isNotificationDisable, AppSettings.Instance.NotificationType == NotificationType.Sound),
                 new NotificationItemViewModel (NotificationType.Vibrate, 1, !isNotificationDisable, AppSettings.Instance.NotificationType == NotificationType.Vibrate),
                 new NotificationItemViewModel (NotificationType.Mute, 1, !isNotificationDisable, AppSettings.Instance.NotificationType == NotificationType.Mute)
