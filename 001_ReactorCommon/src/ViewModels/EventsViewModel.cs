@@ -115,9 +115,7 @@ namespace Reactor.Common.ViewModels
             // throws, unlike in GetDeviceData, which checks for it.
             var deviceToken = AuthorizationHelper.GetDeviceToken(reactorModel.IMEI, reactorModel.DeviceKey);
 
-            var alerts = _eventService.GetAlertsFromDatabase(deviceToken).OrderByDescending(x => x.Date).ToList();
-
-            Alerts = alerts;
+            Alerts = _eventService.GetAlertsFromDatabase(deviceToken).OrderByDescending(x => x.Date).ToList();
 
             _eventService.SetReadEvents(Alerts, deviceToken);
         }
