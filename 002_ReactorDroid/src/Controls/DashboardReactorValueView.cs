@@ -21,7 +21,7 @@ namespace Reactor.Droid.Controls
         private string _unit;
         private TextView _valueTextView;
         private TextView _unitTextView;
-        private ReactorItemViewModel.HighlightedType _сellType;
+        private ReactorItemViewModel.HighlightedType _cellType;
 
         public DashboardReactorValueView(Context context, IAttributeSet attrs) : base(context, attrs)
         {
@@ -65,13 +65,13 @@ namespace Reactor.Droid.Controls
 
         public ReactorItemViewModel.HighlightedType CellType
         {
-            get => _сellType;
+            get => _cellType;
             set
             {
-                _сellType = value;
+                _cellType = value;
                 // Only None uses the plain background and dashboard_value_color. Every other
                 // highlight type shares the highlighted background and bunting text.
-                if (_сellType == ReactorItemViewModel.HighlightedType.None)
+                if (_cellType == ReactorItemViewModel.HighlightedType.None)
                 {
                     SetBackgroundResource(Resource.Drawable.background_dashboard_value);
                     _valueTextView.SetTextColor(AXResource.GetColorStateList(Resources, Resource.Color.dashboard_value_color, null));
