@@ -37,13 +37,13 @@ namespace Reactor.Droid.Controls
                 try
                 {
                     // get input stream
-                    var ims = Context.Assets.Open(_countryCode + ".png");
+                    var stream = Context.Assets.Open(_countryCode + ".png");
                     // load image as Drawable
-                    var d = Drawable.CreateFromStream(ims, null);
+                    var drawable = Drawable.CreateFromStream(stream, null);
                     // set image to ImageView
-                    this.SetImageDrawable(d);
+                    this.SetImageDrawable(drawable);
                     // The stream is closed only after the drawable has been decoded from it.
-                    ims.Close();
+                    stream.Close();
                 }
                 catch (Java.IO.IOException)
                 {
