@@ -25,24 +25,24 @@ namespace Reactor.Droid.Helpers
             {
                 // The user's notification preference may be changed below to match the device
                 // ringer mode.
-                var notification = new DbService().Settings.NotificationType;
+                var notificationType = new DbService().Settings.NotificationType;
 
                 var alertSound = RingtoneManager.GetDefaultUri(RingtoneType.Notification);
 
-                PendingIntent pIntent = null;
+                PendingIntent pendingIntent = null;
                 switch (actionType)
                 {
                     case ActionType.OpenApp:
                         var intent = context.PackageManager.GetLaunchIntentForPackage(context.PackageName);
                         intent.AddFlags(ActivityFlags.ClearTop);
-                        pIntent = PendingIntent.GetActivity(context, 0, intent, PendingIntentFlags.UpdateCurrent);
+                        pendingIntent = PendingIntent.GetActivity(context, 0, intent, PendingIntentFlags.UpdateCurrent);
                         break;
                     case ActionType.Url:
-                        var uri = new Intent(Intent.ActionView);
-                        uri.SetData(Android.Net.Uri.Parse(url));
+                        var viewIntent = new Intent(Intent.ActionView);
+                        viewIntent.SetData(Android.Net.Uri.Parse(url));
                         // Flag 0 makes this PendingIntent mutable on older APIs. Request code 0 is
                         // shared with OpenApp.
-                        pIntent = PendingIntent.GetActivity(context, 0, uri, 0);
+                        pendingIntent = PendingIntent.GetActivity(context, 0, viewIntent, 0);
                         break;
                 }
 
@@ -59,13 +59,13 @@ namespace Reactor.Droid.Helpers
                         case RingerMode.Vibrate:
                             // In vibrate mode Default becomes Sound, which in this code means
                             // vibration without a tone.
-                            if (notification == Common.Enums.NotificationType.Default)
+                            if (notificationType == Common.Enums.NotificationType.Default)
                             {
-                                notification = Common.Enums.NotificationType.Sound;
+                                notificationType = Common.Enums.NotificationType.Sound;
                             }
                             break;
                         case RingerMode.Silent:
-                            notification = Common.Enums.NotificationType.Silent;
+                            notificationType = Common.Enums.NotificationType.Silent;
                             break;
                         case RingerMode.Normal:
                             break;
@@ -77,7 +77,7 @@ namespace Reactor.Droid.Helpers
                     // cannot be changed once it is created, so a shared ID would keep the first
                     // sound setting.
                     var channelId = "AWSNotificationChannel";
-                    channelId += notification.ToString();
+                    channelId += notificationType.ToString();
 
                     NotificationChannel channel = new NotificationChannel(channelId, "AWSNotification", NotificationImportance.Default);
 
@@ -86,9 +86,9 @@ namespace Reactor.Droid.Helpers
                     .SetContentText(contentText)
                     .SetSmallIcon(Resource.Drawable.ic_notification);
 
-                    mNotificationBuilder.SetContentIntent(pIntent);
+                    mNotificationBuilder.SetContentIntent(pendingIntent);
 
-                    if (notification == Common.Enums.NotificationType.Default)
+                    if (notificationType == Common.Enums.NotificationType.Default)
                     {
                         AudioAttributes audioAttributes = new AudioAttributes.Builder()
                         .SetContentType(AudioContentType.Sonification)
@@ -101,14 +101,14 @@ namespace Reactor.Droid.Helpers
                         channel.EnableVibration(true);
                     }
 
-                    if (notification == Common.Enums.NotificationType.Sound)
+                    if (notificationType == Common.Enums.NotificationType.Sound)
                     {
                         channel.SetSound(null, null);
                         channel.SetVibrationPattern(new long[] { 1000, 1000 });
                         channel.EnableVibration(true);
                     }
 
-                    if (notification == Common.Enums.NotificationType.Silent)
+                    if (notificationType == Common.Enums.NotificationType.Silent)
                     {
                         channel.SetSound(null, null);
                         channel.EnableVibration(false);
@@ -130,9 +130,9 @@ namespace Reactor.Droid.Helpers
                     .SetContentText(contentText)
                     .SetSmallIcon(Resource.Drawable.ic_notification);
 
-                    builder.SetContentIntent(pIntent);
+                    builder.SetContentIntent(pendingIntent);
 
-                    if (notification == Common.Enums.NotificationType.Default)
+                    if (notificationType == Common.Enums.NotificationType.Default)
                     {
                         // On older APIs Sound gets vibration only, and Silent sets neither sound
                         // nor vibration.
@@ -140,7 +140,7 @@ namespace Reactor.Droid.Helpers
                         .SetSound(alertSound);
                     }
 
-                    if (notification == Common.Enums.NotificationType.Sound)
+                    if (notificationType == Common.Enums.NotificationType.Sound)
                     {
                         builder.SetVibrate(new long[] { 1000, 1000, 1000, 1000, 1000 });
                     }
