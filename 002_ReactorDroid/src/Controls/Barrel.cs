@@ -71,8 +71,7 @@ namespace Reactor.Droid.Controls
                 _onDrawInvoked = true;
                 if (_currentValueSet)
                 {
-                    var animator = GetCurrentProgressAnimator();
-                    animator.Start();
+                    GetCurrentProgressAnimator().Start();
                 }
             }
 
@@ -82,12 +81,12 @@ namespace Reactor.Droid.Controls
             float marginH = 7;
             int dH = (int)(canvas.Height / marginH);
             int topFirst = dH;
-            int bottomFirst = (int)canvas.Height - dH;
-            int rightFirst = 2;
-            int leftFirst = (int)canvas.Width - 2;
+            int bottomFirst = canvas.Height - dH;
+            int leftFirst = 2;
+            int rightFirst = canvas.Width - 2;
             int marginEdge = 10;
-            int leftSecond = rightFirst + marginEdge;
-            int rightSecond = leftFirst - marginEdge;
+            int leftSecond = leftFirst + marginEdge;
+            int rightSecond = rightFirst - marginEdge;
             int bottomSecond = bottomFirst - marginEdge;
             int topSecond = topFirst + marginEdge;
 
@@ -106,7 +105,7 @@ namespace Reactor.Droid.Controls
                 DrawInner(leftSecond, _currentY, rightSecond, bottomSecond, dH, canvas);
             }
 
-            DrawOuter(rightFirst, topFirst, leftFirst, bottomFirst, dH, canvas);
+            DrawOuter(leftFirst, topFirst, rightFirst, bottomFirst, dH, canvas);
         }
 
         public double CurrentValue
@@ -130,8 +129,7 @@ namespace Reactor.Droid.Controls
                     _currentValueSet = true;
                     if (_onDrawInvoked)
                     {
-                        var animator = GetCurrentProgressAnimator();
-                        animator.Start();
+                        GetCurrentProgressAnimator().Start();
                     }
                 }
                 else
