@@ -36,7 +36,7 @@ namespace Reactor.Droid.Controls
         /// Width divided by this ratio gives the heater panel height, following the proportions in
         /// the comments, e.g. 110 / 50 = 2.2.
         /// </summary>
-        private float _heatingScale
+        private float HeatingScale
         {
             get
             {
@@ -54,7 +54,7 @@ namespace Reactor.Droid.Controls
         /// <summary>
         /// Width divided by this ratio gives the temperature panel height, e.g. 95 / 50 = 1.9.
         /// </summary>
-        private float _temperatureScale
+        private float TemperatureScale
         {
             get
             {
@@ -122,22 +122,22 @@ namespace Reactor.Droid.Controls
             // BindingInflate lets bindings in the heater layout resolve against this control's
             // binding context.
             _heatingLayout = this.BindingInflate(Resource.Layout.view_hose_heating, null) as ViewGroup;
-            _heatingLayout.LayoutParameters = new LinearLayoutCompat.LayoutParams(tankWidth, (int)(tankWidth / _heatingScale));
+            _heatingLayout.LayoutParameters = new LinearLayoutCompat.LayoutParams(tankWidth, (int)(tankWidth / HeatingScale));
 
             _temperatureLayoutView = new TemperatureLayoutView(Context, null)
             {
-                LayoutParameters = new LinearLayoutCompat.LayoutParams(tankWidth, (int)(tankWidth / _temperatureScale)),
+                LayoutParameters = new LinearLayoutCompat.LayoutParams(tankWidth, (int)(tankWidth / TemperatureScale)),
                 Enabled = _temperatureEnabled
             };
 
-            List<View> GroupsViews = new List<View>
+            List<View> groupViews = new List<View>
             {
                 topElement,
                 _heatingLayout,
                 _temperatureLayoutView
             };
 
-            foreach (View groupView in GroupsViews)
+            foreach (View groupView in groupViews)
             {
                 linearLayoutVertical.AddView(groupView);
                 linearLayoutVertical.AddView(new View(Context)
