@@ -23,9 +23,9 @@ namespace Galbenix.Reactor.CrossApp.Services
         public void Initialize(string algorithm, string keyedalgorithm)
         {
             _canonicalRequestHashAlgorithm =
-                global::System.Security.Cryptography.HashAlgorithm.Create(algorithm);
+                HashAlgorithm.Create(algorithm);
             _keyedRequestHashAlgorithm =
-                global::System.Security.Cryptography.KeyedHashAlgorithm.Create(keyedalgorithm);
+                KeyedHashAlgorithm.Create(keyedalgorithm);
         }
 
         public byte[] ComputeHash(byte[] bytes)
