@@ -41,8 +41,7 @@ namespace Reactor.Droid.Helpers
         {
             get
             {
-                var mvxAndroidCurrentTopActivity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>();
-                return mvxAndroidCurrentTopActivity.Activity;
+                return Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity;
             }
         }
     }

@@ -27,12 +27,10 @@ namespace Reactor.Droid.Helpers
 
         public static AlphaAnimation CreateFadeInAnimation(int duration = 300)
         {
-            var animateFadeIn = new AlphaAnimation(0f, 1f)
+            return new AlphaAnimation(0f, 1f)
             {
                 Duration = duration
             };
-
-            return animateFadeIn;
         }
 
         /// <summary>
