@@ -9,7 +9,7 @@ namespace Reactor.Droid.Helpers
         {
             // API 24 and above need the options overload. Older versions only have the legacy
             // call.
-            if ((int)Build.VERSION.SdkInt >= 24)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.N)
             {
                 return Html.FromHtml(html, Android.Text.FromHtmlOptions.ModeCompact);
             }

@@ -50,7 +50,7 @@ namespace Reactor.Droid.Helpers
 
                 // Android 8 (API 26) and above require channels. Sound and vibration there are set
                 // on the channel, not on the builder.
-                if (((int)Build.VERSION.SdkInt) >= 26)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
                 {
                     var audioManager = context.GetSystemService(Context.AudioService) as AudioManager;
 

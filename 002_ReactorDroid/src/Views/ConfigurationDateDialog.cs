@@ -60,7 +60,7 @@ namespace Reactor.Droid.Views
                 _datePicker.MinDate = DateTimeHelper.GetTotalMillisecondsFromDate(ViewModel.Min.Value);
 
             // On API 19 the spinner style is replaced with the calendar view.
-            if ((int) Build.VERSION.SdkInt == 19)
+            if (Build.VERSION.SdkInt == BuildVersionCodes.Kitkat)
             {
                 _datePicker.SpinnersShown = false;
                 _datePicker.CalendarViewShown = true;

@@ -55,8 +55,8 @@ namespace Reactor.Droid.Views
             {
                 // API 24 added Hour and Minute; older versions need the CurrentHour and
                 // CurrentMinute properties.
-                int hour = (int)Build.VERSION.SdkInt >= 24 ? _timePicker.Hour : (int)_timePicker.CurrentHour;
-                int minute = (int)Build.VERSION.SdkInt >= 24 ? _timePicker.Minute : (int)_timePicker.CurrentMinute;
+                int hour = Build.VERSION.SdkInt >= BuildVersionCodes.N ? _timePicker.Hour : (int)_timePicker.CurrentHour;
+                int minute = Build.VERSION.SdkInt >= BuildVersionCodes.N ? _timePicker.Minute : (int)_timePicker.CurrentMinute;
 
                 ViewModel.SelectedDateTime = new DateTime(_datePicker.Year, _datePicker.Month + 1, _datePicker.DayOfMonth, hour, minute, 0);
                 ViewModel.DoneCommand.Execute();
@@ -92,7 +92,7 @@ namespace Reactor.Droid.Views
             if (ViewModel.Min.HasValue)
                 _datePicker.MinDate = DateTimeHelper.GetTotalMillisecondsFromDate(ViewModel.Min.Value);
 
-            if ((int)Build.VERSION.SdkInt == 19)
+            if (Build.VERSION.SdkInt == BuildVersionCodes.Kitkat)
             {
                 _datePicker.SpinnersShown = false;
                 _datePicker.CalendarViewShown = true;
@@ -110,7 +110,7 @@ namespace Reactor.Droid.Views
             int hour = ViewModel.SelectedDateTime.Hour;
             int minute = ViewModel.SelectedDateTime.Minute;
 
-            if ((int) Build.VERSION.SdkInt >= 24)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.N)
             {
                 _timePicker.Hour = hour;
                 _timePicker.Minute = minute;
@@ -197,7 +197,7 @@ namespace Reactor.Droid.Views
 
             // Tablets get 45% of the screen width; on API 19 this is then overridden to 80%.
             if (AppSettings.Instance.IsTablet) SetWidthDialogForTablet(Dialog, 0.45);
-            if ((int) Build.VERSION.SdkInt == 19) SetWidthDialogForTablet(Dialog, 0.8);
+            if (Build.VERSION.SdkInt == BuildVersionCodes.Kitkat) SetWidthDialogForTablet(Dialog, 0.8);
         }
 
         private void SetWidthDialogForTablet(Dialog dialog, double widthPercents)
