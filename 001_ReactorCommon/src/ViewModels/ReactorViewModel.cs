@@ -123,12 +123,12 @@ namespace Reactor.Common.ViewModels
         {
             get
             {
-                double val = Reactor?.DeviceDataModel?.MaterialUsage?.GetValue(Enums.VolumeUnit.Liter) ?? 0.0;
+                double usageLiters = Reactor?.DeviceDataModel?.MaterialUsage?.GetValue(Enums.VolumeUnit.Liter) ?? 0.0;
                 // Usage is capped at 230000 liters before unit conversion, so values above the cap
                 // all display as the converted cap.
-                if (val > 230000.0)
-                    val = 230000.0;
-                VolumeItem material = new VolumeItem(val, Enums.VolumeUnit.Liter);
+                if (usageLiters > Constants.MAX_MATERIAL_USAGE_LITERS)
+                    usageLiters = Constants.MAX_MATERIAL_USAGE_LITERS;
+                VolumeItem material = new VolumeItem(usageLiters, Enums.VolumeUnit.Liter);
                 double value = UnitConverter.ConvertFromDeviceVolume(material, Reactor?.DeviceDataModel?.UnitsVolume ?? default(Enums.VolumeUnit));
                 // Rounded to a whole number, for example 12.6 gallons displays as "13" followed by
                 // the unit.
@@ -353,10 +353,10 @@ namespace Reactor.Common.ViewModels
                             {
                                 if (await RemoveUserControlAndTryUseReadKeyFromCompany(CancellationToken.None))
                                 {
-                                    ReactorModel removedReactor = _deviceDataManager.FindReactorInDatabase(_imei);
-                                    if (removedReactor != null)
+                                    ReactorModel reconnectedReactor = _deviceDataManager.FindReactorInDatabase(_imei);
+                                    if (reconnectedReactor != null)
                                     {
-                                        Reactor = removedReactor;
+                                        Reactor = reconnectedReactor;
                                         RaiseNeededPropertyChanged();
                                         HasUserControl = false;
                                     }
@@ -379,10 +379,10 @@ namespace Reactor.Common.ViewModels
                                     if (isRestartSuccessful)
                                     {
                                         stopwatch.Stop();
-                                        ReactorModel removedReactor = _deviceDataManager.FindReactorInDatabase(_imei);
-                                        if (removedReactor != null)
+                                        ReactorModel reconnectedReactor = _deviceDataManager.FindReactorInDatabase(_imei);
+                                        if (reconnectedReactor != null)
                                         {
-                                            Reactor = removedReactor;
+                                            Reactor = reconnectedReactor;
                                             RaiseNeededPropertyChanged();
                                         }
                                     }
@@ -423,9 +423,9 @@ namespace Reactor.Common.ViewModels
 
         private async Task<bool> SendDeviceData(ReactorModel reactorModel, SetpointCommand setpointCommand)
         {
-            DeviceDataModel newDeviceDataModel = reactorModel.DeviceDataModel;
-            newDeviceDataModel.CurrentCommand.SetValue(setpointCommand);
-            var response = await _deviceDataManager.SendDeviceData(AuthorizationHelper.GetDeviceToken(reactorModel.IMEI, reactorModel.DeviceKey), newDeviceDataModel);
+            DeviceDataModel deviceDataModel = reactorModel.DeviceDataModel;
+            deviceDataModel.CurrentCommand.SetValue(setpointCommand);
+            var response = await _deviceDataManager.SendDeviceData(AuthorizationHelper.GetDeviceToken(reactorModel.IMEI, reactorModel.DeviceKey), deviceDataModel);
             switch (response.ErrorState)
             {
                 case ErrorState.Success:
@@ -1040,10 +1040,10 @@ namespace Reactor.Common.ViewModels
             base.ViewAppearing();
 
             // A cached reactor is shown at once, before the first network poll.
-            ReactorModel findReactorInDatabase = _deviceDataManager.FindReactorInDatabase(_imei);
-            if (findReactorInDatabase != null)
+            ReactorModel cachedReactor = _deviceDataManager.FindReactorInDatabase(_imei);
+            if (cachedReactor != null)
             {
-                Reactor = findReactorInDatabase;
+                Reactor = cachedReactor;
                 PageTitle = Reactor.DeviceDataModel.SystemName;
                 HasUserControl = Reactor.HasUserControl;
             }
@@ -1054,8 +1054,7 @@ namespace Reactor.Common.ViewModels
             });
 
             // If the reactor was not connected today, the screen closes and no polling starts.
-            bool isNeedToRestart = await CheckIfNeedSelectReactor();
-            if (isNeedToRestart)
+            if (await CheckIfNeedSelectReactor())
             {
                 return;
             }
