@@ -31,7 +31,7 @@ namespace Reactor.Common.ViewModels
         private readonly IAnalytics _analytics;
         private readonly IDialogService _dialogService;
         private MvxCommand<ReportConfigurationItemViewModel> _selectConfigurationCommand;
-        private MvxCommand _сonfigurateReportCommand;
+        private MvxCommand _configurateReportCommand;
         private List<Models.Report.Report> _reports;
         private Models.Report.Report _selectedReport;
         /// <summary>
@@ -122,7 +122,7 @@ namespace Reactor.Common.ViewModels
         }
 
         public ICommand ConfigurateReportCommand
-=> _сonfigurateReportCommand = _сonfigurateReportCommand ?? new MvxCommand(ConfigurateReport);
+=> _configurateReportCommand = _configurateReportCommand ?? new MvxCommand(ConfigurateReport);
 
         public ICommand SelectConfigurationCommand
        => _selectConfigurationCommand = _selectConfigurationCommand ?? new MvxCommand<ReportConfigurationItemViewModel>(SelectConfiguration);
@@ -220,35 +220,35 @@ namespace Reactor.Common.ViewModels
                 if (ValidateRequiredConfirations())
                 {
                     IsLoading = true;
-                    var report = await ReportService.Instance.ValidateReport(_selectedReport.Id, CurrentConfigurations);
+                    var validationResponse = await ReportService.Instance.ValidateReport(_selectedReport.Id, CurrentConfigurations);
                     
                     // Called before the switch so network and server errors are shown through the
                     // shared handler, whatever the branch below does.
-                    InvalidResponseHandling.HandleResponseErrorState(report.ErrorState, false);
+                    InvalidResponseHandling.HandleResponseErrorState(validationResponse.ErrorState, false);
                     
-                    switch (report.ErrorState)
+                    switch (validationResponse.ErrorState)
                     {
                         case ErrorState.Success:
-                            if (report.Result.Valid)
+                            if (validationResponse.Result.Valid)
                             {
                                 await NavigationService.Close(this);
                             }
                             else
-                                await _dialogService.ShowAsync(new DialogViewModel(StringRes.Failed, report.Error, StringRes.OK, "", ""));
+                                await _dialogService.ShowAsync(new DialogViewModel(StringRes.Failed, validationResponse.Error, StringRes.OK, "", ""));
                             break;
                         case ErrorState.CustomError:
 
                             // A field-level error is titled with that field's display name. Any
                             // other custom error reloads the screen after the dialog, which
                             // discards the values entered.
-                            if (report.CustomError.ErrorType == CustomErrorType.FieldIsInvalid)
+                            if (validationResponse.CustomError.ErrorType == CustomErrorType.FieldIsInvalid)
                             {
-                                var itemName = CurrentConfigurations?.FirstOrDefault(c => c.ItemId == report.CustomError.ItemID)?.DisplayName;
-                                await _dialogService.ShowAsync(new DialogViewModel(itemName, report.CustomError.Message, StringRes.OK, "", ""));
+                                var itemName = CurrentConfigurations?.FirstOrDefault(c => c.ItemId == validationResponse.CustomError.ItemID)?.DisplayName;
+                                await _dialogService.ShowAsync(new DialogViewModel(itemName, validationResponse.CustomError.Message, StringRes.OK, "", ""));
                             }
                             else
                             {
-                                await _dialogService.ShowAsync(new DialogViewModel(StringRes.Failed, report.CustomError.Message, StringRes.OK, "", ""));
+                                await _dialogService.ShowAsync(new DialogViewModel(StringRes.Failed, validationResponse.CustomError.Message, StringRes.OK, "", ""));
                                 await Initialize();
                             }
                             break;
@@ -265,7 +265,7 @@ namespace Reactor.Common.ViewModels
 
         /// <summary>
         /// Marks each row valid or invalid as a side effect and returns true only when no required
-        /// field is empty. Returns false when no report is selected.
+        /// field is empty. Returns false when no validationResponse is selected.
         /// </summary>
         private bool ValidateRequiredConfirations()
         {
@@ -492,16 +492,15 @@ namespace Reactor.Common.ViewModels
 
             if (configuration is MultiReactorsReportConfiguration multiReactorReportConfiguration)
             {
-                // Despite its name, this holds IMEIs, which the picker uses to mark current
-                // choices.
-                List<string> selectedReactorsDisplayNames = multiReactorReportConfiguration.SelectedReactors
+                // The picker uses these IMEIs to mark current choices.
+                List<string> selectedReactorsImeis = multiReactorReportConfiguration.SelectedReactors
                                                                 .Select(r => r.Imei)
                                                                 .ToList();
 
                 var selectedReactorsToList = await NavigationService.Navigate<
                                                                     ConfigurationMultiSelectReactorsViewModel, object, object>(
                     new ConfigurationMultiSelectReactorsViewModel.Parameter(configurationViewModel.Name,
-                                                                            selectedReactorsDisplayNames,
+                                                                            selectedReactorsImeis,
                                                                             multiReactorReportConfiguration.MinCount,
                                                                             multiReactorReportConfiguration.MaxCount,
                                                                             multiReactorReportConfiguration.ValidationMessage));
@@ -529,16 +528,14 @@ namespace Reactor.Common.ViewModels
 
         private async Task<object> ShowSingleSelect(string title, List<string> list, int? selectedIndex)
         {
-            var result = await NavigationService.Navigate<ConfigurationSingleSelectViewModel, object, object>(new ConfigurationSingleSelectViewModel
+            return await NavigationService.Navigate<ConfigurationSingleSelectViewModel, object, object>(new ConfigurationSingleSelectViewModel
                     .Parameter(title, list, selectedIndex));
-            return result;
         }
 
         private async Task<object> ShowMultiSelect(string title, List<string> list, List<int> selectedIndexes, int? minCount, int? maxCount, string validationMessage = "")
         {
-            var result = await NavigationService.Navigate<ConfigurationMultiSelectViewModel, object, object>(new ConfigurationMultiSelectViewModel
+            return await NavigationService.Navigate<ConfigurationMultiSelectViewModel, object, object>(new ConfigurationMultiSelectViewModel
                                                                             .Parameter(title, list, selectedIndexes, minCount, maxCount, validationMessage));
-            return result;
         }
 
         /// <summary>
