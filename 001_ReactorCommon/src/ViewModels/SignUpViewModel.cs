@@ -46,9 +46,9 @@ namespace Reactor.Common.ViewModels
         /// The trailing asterisk marks required fields; Phone has none and may stay empty.
         /// </summary>
         public ValidTextInput Email { get; set; } = new ValidTextInput(StringRes.Email.ToUpper() + "*");
-        public ValidTextInput FirstName { get; set; } = new ValidTextInput(StringRes.FirstName.ToUpper() + "*", 100);
-        public ValidTextInput LastName { get; set; } = new ValidTextInput(StringRes.LastName.ToUpper() + "*", 100);
-        public ValidTextInput Phone { get; set; } = new ValidTextInput(StringRes.Phone.ToUpper(), 40);
+        public ValidTextInput FirstName { get; set; } = new ValidTextInput(StringRes.FirstName.ToUpper() + "*", Constants.FirstLastNameMaxLength);
+        public ValidTextInput LastName { get; set; } = new ValidTextInput(StringRes.LastName.ToUpper() + "*", Constants.FirstLastNameMaxLength);
+        public ValidTextInput Phone { get; set; } = new ValidTextInput(StringRes.Phone.ToUpper(), Constants.PhoneMaxLength);
 
         public SignUpViewModel(IDialogService dialogService,
             IUserApiService userApiService,
@@ -88,8 +88,7 @@ namespace Reactor.Common.ViewModels
 
             // A null selection is stored as the JSON text "null", so ReloadFromBundle reads it
             // back as null.
-            var valueString = JsonConvert.SerializeObject(_selectedCountryCodeModel);
-            bundle.Data["_selectedCountryCodeModel"] = valueString;
+            bundle.Data["_selectedCountryCodeModel"] = JsonConvert.SerializeObject(_selectedCountryCodeModel);
         }
 
         protected override void ReloadFromBundle(IMvxBundle state)
@@ -98,8 +97,7 @@ namespace Reactor.Common.ViewModels
 
             // Indexing throws if the key is absent, so this relies on SaveStateToBundle having
             // written it.
-            var valueString = state.Data["_selectedCountryCodeModel"];
-            _selectedCountryCodeModel = JsonConvert.DeserializeObject<CountryCodeModel>(valueString);
+            _selectedCountryCodeModel = JsonConvert.DeserializeObject<CountryCodeModel>(state.Data["_selectedCountryCodeModel"]);
         }
 
         public ICommand SkipCommand => _skipCommand ?? (_skipCommand = new MvxCommand(async () => await Skip()));
@@ -214,7 +212,7 @@ namespace Reactor.Common.ViewModels
                         new CountryCodesViewModel.Parameter(SelectedCountryCodeModel)) as CountryCodesViewModel.Result;
 
                     // A null result, such as dismissing the picker, keeps the current selection.
-                    if (result != null && result != null)
+                    if (result != null)
                     {
                         SelectedCountryCodeModel = result.SelectedCountryCode;
                     }
@@ -356,14 +354,14 @@ namespace Reactor.Common.ViewModels
             {
                 // The 40-character limit applies to the full "+code-number" text. For example,
                 // code 44 uses 4 characters, leaving 36 for the number.
-                var isValidLength = Validators.ValidateMaxLength($"+{SelectedCountryCodeModel.PhoneCode}-{phoneWithoutCode}", 40);
+                var isValidLength = Validators.ValidateMaxLength($"+{SelectedCountryCodeModel.PhoneCode}-{phoneWithoutCode}", Constants.PhoneMaxLength);
                 var isValidPhone = Validators.ValidateFormatPhoneWithoutCode(phoneWithoutCode);
 
                 isValid = isValidLength && isValidPhone;
 
                 if (!isValid)
                 {
-                    Phone.ErrorText = string.Format(StringRes.PhoneShouldBeMaximumDigits, 40);
+                    Phone.ErrorText = string.Format(StringRes.PhoneShouldBeMaximumDigits, Constants.PhoneMaxLength);
                 }
             }
 
