@@ -89,9 +89,7 @@ namespace Reactor.Common.ViewModels
                 // otherwise the result stays NotFound and the invalid-code dialog appears.
                 if (cred != null && (string.IsNullOrEmpty(_currentImei) || _currentImei == cred.IMEI))
                 {
-                    var result = await Connect(cred.IMEI, cred.DeviceKey, System.Threading.CancellationToken.None);
-
-                    resultState = result;
+                    resultState = await Connect(cred.IMEI, cred.DeviceKey, System.Threading.CancellationToken.None);
                 }
 
                 switch (resultState)

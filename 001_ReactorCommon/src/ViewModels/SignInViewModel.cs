@@ -227,9 +227,8 @@ namespace Reactor.Common.ViewModels
             if (result != null && result.Value)
             {
                 var awsResendResult = await _awsAuthorizationService.ResendConfirmationCode(email);
-                var awsError = awsResendResult.ErrorState;
 
-                switch (awsError)
+                switch (awsResendResult.ErrorState)
                 {
                     case ErrorState.CustomError:
                         await _dialogService.ShowAsync(
@@ -363,8 +362,7 @@ namespace Reactor.Common.ViewModels
         {
             // The non-short-circuit & makes both checks run, so every field shows its error at
             // once.
-            var valid = ValidateRequiredFields() & ValidateFormatEmail(Email.Text);
-            return valid;
+            return ValidateRequiredFields() & ValidateFormatEmail(Email.Text);
         }
 
         private bool ValidateRequiredFields()
