@@ -50,14 +50,14 @@ namespace Reactor.Common.ViewModels
         /// The command parameter is the tapped row; the environment is chosen by its title, so
         /// titles must be unique.
         /// </summary>
-        public System.Windows.Input.ICommand ChangeEnvironmentCommand => _changeEnvironmentCommand ?? (_changeEnvironmentCommand = new MvxCommand<EnvironmentItemViewModel>(type =>
+        public System.Windows.Input.ICommand ChangeEnvironmentCommand => _changeEnvironmentCommand ?? (_changeEnvironmentCommand = new MvxCommand<EnvironmentItemViewModel>(selectedItem =>
         {
-            EnvironmentService.Instance.SetCurrentEnvironment(type.Title);
+            EnvironmentService.Instance.SetCurrentEnvironment(selectedItem.Title);
 
             // Exactly one row ends up marked, the one whose title matches the chosen title.
             foreach (var item in Items)
             {
-                item.Selected = item.Title == type.Title;
+                item.Selected = item.Title == selectedItem.Title;
             }
 
             // Settings are saved after switching so the chosen environment is kept across
