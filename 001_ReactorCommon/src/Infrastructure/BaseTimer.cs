@@ -15,8 +15,8 @@ namespace Reactor.Common.Infrastructure
         protected Timer _timer;
         readonly Func<Task> _callbackTask;
 
-        protected int PeriodTimeSec;
-        protected int DelayTimeSec;
+        protected int PeriodTimeMs;
+        protected int DelayTimeMs;
 
         #endregion
 
@@ -31,11 +31,11 @@ namespace Reactor.Common.Infrastructure
 
         #region Constructor
 
-        public BaseTimer(Func<Task> callbackTask, int periodTimeSec, int delayTimeSec = 0)
+        public BaseTimer(Func<Task> callbackTask, int periodTimeMs, int delayTimeMs = 0)
         {
             _callbackTask = callbackTask;
-            this.PeriodTimeSec = periodTimeSec;
-            this.DelayTimeSec = delayTimeSec;
+            this.PeriodTimeMs = periodTimeMs;
+            this.DelayTimeMs = delayTimeMs;
         }
 
         #endregion
@@ -44,13 +44,13 @@ namespace Reactor.Common.Infrastructure
 
         public void Start()
         {
-            this.Start(DelayTimeSec, PeriodTimeSec);
+            this.Start(DelayTimeMs, PeriodTimeMs);
         }
 
-        public virtual void ReStart(int delayTimeSec, int periodTimeSec)
+        public virtual void ReStart(int delayTimeMs, int periodTimeMs)
         {
-            this.PeriodTimeSec = periodTimeSec;
-            this.DelayTimeSec = delayTimeSec;
+            this.PeriodTimeMs = periodTimeMs;
+            this.DelayTimeMs = delayTimeMs;
             this.Start();
         }
 
@@ -58,11 +58,11 @@ namespace Reactor.Common.Infrastructure
         /// Disposes any running timer before creating a new one, so at most one timer fires at a
         /// time.
         /// </summary>
-        protected virtual void Start(int delayTimeSec, int period)
+        protected virtual void Start(int delayTimeMs, int period)
         {
             this.Dispose();
             // The delay and period values are passed through unchanged to this Timer type.
-            _timer = new Timer(TimerCallback, 1, delayTimeSec, period, true);
+            _timer = new Timer(TimerCallback, 1, delayTimeMs, period, true);
         }
 
         public void Dispose()

@@ -10,20 +10,20 @@ namespace Reactor.Common.Infrastructure
     public class DashboardTimer : BaseTimer
     {
         /// <summary>
-        /// Passed straight to the timer as the period, like PeriodTimeSec.
+        /// Passed straight to the timer as the period, like PeriodTimeMs.
         /// </summary>
-        private const int InvalidDataPeriodTimeSec = 3000;
+        private const int InvalidDataPeriodTimeMs = 3000;
 
         int _currentPeriod;
 
-        public DashboardTimer(Func<Task> callbackTask, int periodTimeSec, int delayTimeSec) : base(callbackTask, periodTimeSec, delayTimeSec)
+        public DashboardTimer(Func<Task> callbackTask, int periodTimeMs, int delayTimeMs) : base(callbackTask, periodTimeMs, delayTimeMs)
         {
         }
 
-        protected override void Start(int delayTimeSec, int period)
+        protected override void Start(int delayTimeMs, int period)
         {
             _currentPeriod = period;
-            base.Start(delayTimeSec, period);
+            base.Start(delayTimeMs, period);
         }
 
         /// <summary>
@@ -34,21 +34,21 @@ namespace Reactor.Common.Infrastructure
         {
             if(_timer != null)
             {
-                var newPeriod = errorState == ErrorState.DataInvalid ? InvalidDataPeriodTimeSec : PeriodTimeSec;
+                var newPeriod = errorState == ErrorState.DataInvalid ? InvalidDataPeriodTimeMs : PeriodTimeMs;
 
                 if(_currentPeriod != newPeriod)
                 {
-                    // A zero delay triggers an immediate poll with the new period; PeriodTimeSec
+                    // A zero delay triggers an immediate poll with the new period; PeriodTimeMs
                     // keeps the normal period to return to.
                     this.Start(0, newPeriod);
                 }
             }
         }
 
-        public override void ReStart(int delayTimeSec, int periodTimeSec)
+        public override void ReStart(int delayTimeMs, int periodTimeMs)
         {
-            _currentPeriod = periodTimeSec;
-            base.ReStart(delayTimeSec, periodTimeSec);
+            _currentPeriod = periodTimeMs;
+            base.ReStart(delayTimeMs, periodTimeMs);
         }
     }
 }

@@ -31,8 +31,8 @@ namespace Reactor.Common.ViewModels
         /// Passed to BaseTimer as the refresh period; 30 * 100 gives 3000, and the unit BaseTimer
         /// applies to it is not shown here.
         /// </summary>
-        private const int PeriodTimeSec = 30 * 100;
-        private const int DelayTimeSec = 0;
+        private const int PeriodTimeMs = 30 * 100;
+        private const int DelayTimeMs = 0;
 
         private readonly IMvxWebBrowserTask _browser;
         private readonly IMvxNavigationService _navigationService;
@@ -66,7 +66,7 @@ namespace Reactor.Common.ViewModels
             // A retry after an invalid response runs the same fetch the timer uses, so both paths
             // update Alerts the same way.
             InvalidResponseHandling = new InvalidResponseHandling(async () => await GetDeviceData());
-            _timer = new BaseTimer(GetDeviceData, PeriodTimeSec, DelayTimeSec);
+            _timer = new BaseTimer(GetDeviceData, PeriodTimeMs, DelayTimeMs);
         }
 
         public List<AlertModel> Alerts

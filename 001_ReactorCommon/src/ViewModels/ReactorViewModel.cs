@@ -52,8 +52,8 @@ namespace Reactor.Common.ViewModels
         private static BaseTimer _timer;
         private bool _reactorSwitchEnabled = true;
         private IMvxAsyncCommand _setControlCommand;
-        private const int PeriodTimeSec = 3000;
-        private const int DelayTimeSec = 3000;
+        private const int PeriodTimeMs = 3000;
+        private const int DelayTimeMs = 3000;
         private const int DelayAfterSend = 10000;
         private ReactorObservableCollection _events = new ReactorObservableCollection();
         private bool _isFirstInit;
@@ -1022,7 +1022,7 @@ namespace Reactor.Common.ViewModels
             InvalidResponseHandling = new InvalidResponseHandling(async () => await GetDeviceData(), 10);
             // The timer is static, so each new instance replaces the one used by every instance of
             // this screen.
-            _timer = new BaseTimer(GetDeviceData, PeriodTimeSec);
+            _timer = new BaseTimer(GetDeviceData, PeriodTimeMs);
             analyticsService.LogEvent(AnalyticsEvents.OPEN_REACTORS_SCREEN);
             analyticsService.LogReadTime();
         }
@@ -1100,9 +1100,9 @@ namespace Reactor.Common.ViewModels
         /// <summary>
         /// A delay of zero starts polling immediately.
         /// </summary>
-        private void ReStartTimer(int delayTimeSec = 0)
+        private void ReStartTimer(int delayTimeMs = 0)
         {
-            _timer.ReStart(delayTimeSec, PeriodTimeSec);
+            _timer.ReStart(delayTimeMs, PeriodTimeMs);
         }
 
         public override void ViewDisappeared()

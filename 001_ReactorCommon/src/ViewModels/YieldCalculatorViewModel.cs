@@ -55,8 +55,8 @@ namespace Reactor.Common.ViewModels
         /// Passed as the timer period, so device data is polled every 3000 of the timer's units;
         /// the delay of zero polls at once.
         /// </summary>
-        private const int PeriodTimeSec = 3000;
-        private const int DelayTimeSec = 0;
+        private const int PeriodTimeMs = 3000;
+        private const int DelayTimeMs = 0;
         private bool _isAuthorizationDialogShown;
         private bool _calculationFinished;
         private string _heightFieldErrorMessage;
@@ -86,7 +86,7 @@ namespace Reactor.Common.ViewModels
             //some mps do not return data for the first time
             InvalidResponseHandling = new InvalidResponseHandling(async () => await GetDeviceData());
 
-            _timer = new BaseTimer(TimerCallback, PeriodTimeSec, DelayTimeSec);
+            _timer = new BaseTimer(TimerCallback, PeriodTimeMs, DelayTimeMs);
         }
 
         #region BaseViewModel implementation

@@ -112,16 +112,16 @@ namespace Reactor.Common.ViewModels.PersonalInfo
 
         public override bool Validate()
         {
-            // The 40-character limit applies to the full string including "+", code and dash,
-            // while the error message also quotes 40.
-            var isValidLength = Validators.ValidateMaxLength(FullFormatPhone, 40);
+            // The length limit applies to the full string including "+", code and dash,
+            // while the error message also quotes it.
+            var isValidLength = Validators.ValidateMaxLength(FullFormatPhone, Constants.PhoneMaxLength);
             var isValidDigit = Validators.ValidateFormatPhoneWithoutCode(PersonalInfoInput.Text);
 
             var isValid = isValidLength && isValidDigit;
 
             if (!isValid)
             {
-                PersonalInfoInput.ErrorText = string.Format(StringRes.PhoneShouldBeMaximumDigits, 40);
+                PersonalInfoInput.ErrorText = string.Format(StringRes.PhoneShouldBeMaximumDigits, Constants.PhoneMaxLength);
             }
 
             return isValid;

@@ -52,8 +52,8 @@ namespace Galbenix.Reactor.ViewModels
         /// Passed to DashboardTimer and ReStart as a period, despite the "Sec" suffix. 60000 reads
         /// as one minute only if the timer counts milliseconds.
         /// </summary>
-        public const int PeriodTimeSec = 60000;
-        private const int DelayTimeSec = 60000;
+        public const int PeriodTimeMs = 60000;
+        private const int DelayTimeMs = 60000;
 
         private MvxCommand<ReactorItemViewModel> _showReactorCommand;
         private MvxCommand<int> _changeSortCommand;
@@ -78,7 +78,7 @@ namespace Galbenix.Reactor.ViewModels
             _filterService = filterService;
             _analytics = analytics;
 
-            _timer = new DashboardTimer(UpdateDataTimerCallBack, PeriodTimeSec, DelayTimeSec);
+            _timer = new DashboardTimer(UpdateDataTimerCallBack, PeriodTimeMs, DelayTimeMs);
 
             // On an error state, retrying runs the full first-load path again, with _isFirstInit
             // set.
@@ -535,9 +535,9 @@ namespace Galbenix.Reactor.ViewModels
         }
 
 
-        public void ReStartTimer(int delayTimeSec = 0)
+        public void ReStartTimer(int delayTimeMs = 0)
         {
-            _timer.ReStart(delayTimeSec, PeriodTimeSec);
+            _timer.ReStart(delayTimeMs, PeriodTimeMs);
         }
 
         public override void ViewDisappeared()
@@ -595,12 +595,12 @@ namespace Galbenix.Reactor.ViewModels
                     // dashboard polls again.
                     AppSettings.Instance.CurrentReactorIMEI = string.Empty;
                     AppSettings.Instance.Save();
-                    ReStartTimer(DelayTimeSec);
+                    ReStartTimer(DelayTimeMs);
                 }
             }
             else
             {
-                ReStartTimer(DelayTimeSec);
+                ReStartTimer(DelayTimeMs);
             }
 
             ShowTutorialIfNecessary();
