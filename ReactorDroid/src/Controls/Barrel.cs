@@ -229,7 +229,7 @@ namespace Reactor.Droid.Controls
         /// stores the level and requests a redraw.
         /// </summary>
         [Export("setYChange")]
-        public void SetCircleAngle(int currentY)
+        public void SetYChange(int currentY)
         {
             _currentY = currentY;
             Invalidate();
