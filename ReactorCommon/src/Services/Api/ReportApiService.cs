@@ -43,7 +43,7 @@ namespace Reactor.Common.Services.Api
 
             using (var apiService = CreateApiService())
             {
-                // Unlike the other two report calls, the fourth argument here is false. That flag
+                // Unlike the other two report calls, needRefreshToken is false here. That flag
                 // is passed through to CallApi unchanged.
                 var reportConfigurationsResult = await apiService.CallApi<ReportsApi>(uri, RequestType.POST, content, token, false, true, true);
                 switch (reportConfigurationsResult.ResponseStatus.ResponseType)
