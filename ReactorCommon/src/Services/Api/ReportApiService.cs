@@ -105,18 +105,7 @@ namespace Reactor.Common.Services.Api
                     reportDataWrapper.Error = reportResult.ResponseStatus.CustomError;
                     if (!String.IsNullOrEmpty(reportResult.ResponseStatus.CustomError))
                     {
-                        // Error text that is not valid JSON falls back to a NotFound custom error
-                        // with empty fields, as in ValidateReport.
-                        ApiResonseCustomError customError;
-                        try
-                        {
-                            customError = JsonConvert.DeserializeObject<ApiResonseCustomError>(reportResult.ResponseStatus.CustomError);
-                        }
-                        catch (Exception)
-                        {
-                            customError = new ApiResonseCustomError { ErrorType = CustomErrorType.NotFound, Message = "", ItemID = "" };
-                        }
-                        reportDataWrapper.CustomError = customError;
+                        reportDataWrapper.CustomError = ReadCustomError(reportResult.ResponseStatus.CustomError);
                         reportDataWrapper.ErrorState = ErrorState.CustomError;
                     }
                 }
@@ -164,19 +153,7 @@ namespace Reactor.Common.Services.Api
                         reportValidationDataWrapper.Error = validationResult.ResponseStatus.CustomError;
                         if (!String.IsNullOrEmpty(validationResult.ResponseStatus.CustomError))
                         {
-                            ApiResonseCustomError customError;
-                            // If the error text is not valid JSON, it falls back to a NotFound
-                            // custom error with empty fields, so callers always get a non-null
-                            // CustomError in this branch.
-                            try
-                            {
-                                customError = JsonConvert.DeserializeObject<ApiResonseCustomError>(validationResult.ResponseStatus.CustomError);
-                            }
-                            catch (Exception)
-                            {
-                                customError = new ApiResonseCustomError { ErrorType = CustomErrorType.NotFound, Message = "", ItemID = "" };
-                            }
-                            reportValidationDataWrapper.CustomError = customError;
+                            reportValidationDataWrapper.CustomError = ReadCustomError(validationResult.ResponseStatus.CustomError);
                             reportValidationDataWrapper.ErrorState = ErrorState.CustomError;
                         }
 
@@ -184,6 +161,22 @@ namespace Reactor.Common.Services.Api
                 }
 
                 return reportValidationDataWrapper;
+            }
+        }
+
+        /// <summary>
+        /// If the error text is not valid JSON, it falls back to a NotFound custom error with empty
+        /// fields, so callers always get a non-null CustomError.
+        /// </summary>
+        private static ApiResonseCustomError ReadCustomError(string customError)
+        {
+            try
+            {
+                return JsonConvert.DeserializeObject<ApiResonseCustomError>(customError);
+            }
+            catch (Exception)
+            {
+                return new ApiResonseCustomError { ErrorType = CustomErrorType.NotFound, Message = "", ItemID = "" };
             }
         }
     }
