@@ -176,8 +176,8 @@ namespace Reactor.Common.ViewModels
                 SetProperty(ref _heightString, value);
                 // Editing any input hides the last result until the next calculation.
                 CalculationFinished = false; // this is to avoid showing old MaterialYield result
-                // Parsed as the calculation parses it, with a comma turned into a dot.
-                if (float.TryParse(value?.Replace(',', '.'), NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out var height))
+                // Parsed as the calculation parses it.
+                if (TryParseInput(value, out var height))
                 {
                     _localReactorInfo.Height = height;
                     _calculatorService.UpdateReactorLocalInfo(_localReactorInfo);
@@ -204,7 +204,7 @@ namespace Reactor.Common.ViewModels
             {
                 SetProperty(ref _widthString, value);
                 CalculationFinished = false; // this is to avoid showing old MaterialYield result
-                if (float.TryParse(value?.Replace(',', '.'), NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out var width))
+                if (TryParseInput(value, out var width))
                 {
                     _localReactorInfo.Width = width;
                     _calculatorService.UpdateReactorLocalInfo(_localReactorInfo);
@@ -231,7 +231,7 @@ namespace Reactor.Common.ViewModels
             {
                 SetProperty(ref _averageThicknessString, value);
                 CalculationFinished = false; // this is to avoid showing old MaterialYield result
-                if (float.TryParse(value?.Replace(',', '.'), NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out var averageThickness))
+                if (TryParseInput(value, out var averageThickness))
                 {
                     _localReactorInfo.AverageThickness = averageThickness;
                     _calculatorService.UpdateReactorLocalInfo(_localReactorInfo);
@@ -340,6 +340,15 @@ namespace Reactor.Common.ViewModels
         }));
         #endregion
 
+        /// <summary>
+        /// A comma is turned into a dot so both decimal marks parse; only digits and a decimal
+        /// point are allowed, so signs, group separators and exponents fail.
+        /// </summary>
+        private static bool TryParseInput(string text, out float value)
+        {
+            return float.TryParse(text?.Replace(',', '.'), NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out value);
+        }
+
         public IMvxCommand CalculateCommand => _calculateCommand ?? (_calculateCommand = new MvxCommand(async () =>
         {
             CalculatorState = YieldState.Running;
@@ -361,18 +370,13 @@ namespace Reactor.Common.ViewModels
                 return;
             }
 
-            // A comma is turned into a dot so both decimal marks parse; only digits and a decimal
-            // point are allowed, so signs, group separators and exponents fail.
-            HeightFieldValid = float.TryParse(HeightString.Replace(',', '.'), NumberStyles.AllowDecimalPoint,
-                                   CultureInfo.InvariantCulture, out var height);
+            HeightFieldValid = TryParseInput(HeightString, out var height);
             if (!HeightFieldValid) HeightFieldErrorMessage = Resources.StringRes.FormatIsIncorrect;
 
-            WidthFieldValid = float.TryParse(WidthString.Replace(',', '.'), NumberStyles.AllowDecimalPoint,
-                                  CultureInfo.InvariantCulture, out var width);
+            WidthFieldValid = TryParseInput(WidthString, out var width);
             if (!WidthFieldValid) WidthFieldErrorMessage = Resources.StringRes.FormatIsIncorrect;
 
-            AverageThicknessValid = float.TryParse(AverageThicknessString.Replace(',', '.'), NumberStyles.AllowDecimalPoint,
-                                  CultureInfo.InvariantCulture, out var averageThickness);
+            AverageThicknessValid = TryParseInput(AverageThicknessString, out var averageThickness);
             if (!AverageThicknessValid) AverageThicknessFieldErrorMessage = Resources.StringRes.FormatIsIncorrect;
 
             if (WidthFieldValid && HeightFieldValid && AverageThicknessValid)
