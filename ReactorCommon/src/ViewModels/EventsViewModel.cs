@@ -28,8 +28,7 @@ namespace Reactor.Common.ViewModels
     public class EventsViewModel : BaseViewModel, IInvalidResponseHandling
     {
         /// <summary>
-        /// Passed to BaseTimer as the refresh period; 30 * 100 gives 3000, and the unit BaseTimer
-        /// applies to it is not shown here.
+        /// Passed to BaseTimer as the refresh period; 30 * 100 gives 3000 ms.
         /// </summary>
         private const int PeriodTimeMs = 30 * 100;
         private const int DelayTimeMs = 0;

@@ -265,7 +265,7 @@ namespace Reactor.Common.ViewModels
 
         /// <summary>
         /// Marks each row valid or invalid as a side effect and returns true only when no required
-        /// field is empty. Returns false when no validationResponse is selected.
+        /// field is empty. Returns false when no report is selected.
         /// </summary>
         private bool ValidateRequiredConfirations()
         {

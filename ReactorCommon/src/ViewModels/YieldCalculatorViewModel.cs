@@ -52,8 +52,8 @@ namespace Reactor.Common.ViewModels
         private float _materialYield;
         private readonly BaseTimer _timer;
         /// <summary>
-        /// Passed as the timer period, so device data is polled every 3000 of the timer's units;
-        /// the delay of zero polls at once.
+        /// Passed as the timer period, so device data is polled every 3000 ms; the delay of zero
+        /// polls at once.
         /// </summary>
         private const int PeriodTimeMs = 3000;
         private const int DelayTimeMs = 0;

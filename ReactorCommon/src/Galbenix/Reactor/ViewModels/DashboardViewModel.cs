@@ -49,8 +49,7 @@ namespace Galbenix.Reactor.ViewModels
 
         private bool _isFirstInit;
         /// <summary>
-        /// Passed to DashboardTimer and ReStart as a period, despite the "Sec" suffix. 60000 reads
-        /// as one minute only if the timer counts milliseconds.
+        /// Passed to DashboardTimer and ReStart as a period: 60000 ms is one minute.
         /// </summary>
         public const int PeriodTimeMs = 60000;
         private const int DelayTimeMs = 60000;
