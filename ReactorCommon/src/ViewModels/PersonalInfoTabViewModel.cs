@@ -144,9 +144,9 @@ namespace Reactor.Common.ViewModels
             var innerPersonalInfoItems = new List<BasePersonalInfoItemViewModel>
             {
                 new PersonalInfoItemViewModel(StringRes.Email, personalInfo.Email, PersonalInfoType.Email, true, false),
-                new PersonalInfoItemViewModel(StringRes.FirstName, personalInfo.FirstName, PersonalInfoType.FirstName, true, true, 100),
-                new PersonalInfoItemViewModel(StringRes.LastName, personalInfo.LastName, PersonalInfoType.LastName, true, true, 100),
-                new PersonalInfoItemViewModel(StringRes.Phone, personalInfo.Phone, PersonalInfoType.Phone, false, true, 40),
+                new PersonalInfoItemViewModel(StringRes.FirstName, personalInfo.FirstName, PersonalInfoType.FirstName, true, true, Constants.FirstLastNameMaxLength),
+                new PersonalInfoItemViewModel(StringRes.LastName, personalInfo.LastName, PersonalInfoType.LastName, true, true, Constants.FirstLastNameMaxLength),
+                new PersonalInfoItemViewModel(StringRes.Phone, personalInfo.Phone, PersonalInfoType.Phone, false, true, Constants.PhoneMaxLength),
                 new BooleanPersonalInfoItemViewModel(StringRes.ReceiveGalbenixNews, personalInfo.IsEmailSubscription, PersonalInfoType.ReceiveEmail)
             };
 
